@@ -1,0 +1,18 @@
+using UnityEngine.UI;
+using UnityEngine;
+using Worlds.Data.SoldierConfig;
+using EVLARO.Play;
+using Worlds.Data;
+
+namespace Worlds.Battle.ManualSoldierBuild
+{
+    /// <summary>
+    /// Holds the UI references for one unit entry.
+    /// </summary>
+    public class SoldierListItem : MonoBehaviour
+    {
+        public Image Icon;
+        public Button Btn;
+        public Text Name;
+    }
+}

@@ -1,0 +1,10 @@
+using EVLARO;
+using EVLARO.Core;
+using EVLARO.Play;
+using UnityEngine;
+using UnityEngine.ResourceManagement.AsyncOperations;
+using UnityEngine.UI;
+
+namespace Worlds.Battle
+{
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+using EVLARO.Core;
+using EVLARO.UI;
+namespace Worlds.Login
+{
+    /// <summary>
+    /// References that the help part's input and output look up from the object named HelpPanel.
+    /// </summary>
+    public class HelpPanelComps : MonoBehaviour
+    {
+        public Button Close;
+        public Button Url;
+        public Button DiscordUrl;
+        public PanelEffect_1 PanelEffect;
+
+    }
+}
