@@ -2,7 +2,7 @@ using EVLARO.Core;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
-using Worlds.GameMap.GameRecordDatas;
+using static Worlds.GameMap.GameRecordDatas;
 
 public class AudioManager : MonoBehaviour
 {

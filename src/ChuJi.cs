@@ -6,7 +6,6 @@ using BehaviorDesigner.Runtime;
 using PelneVik;
 using Worlds.Battle;
 using EVLARO.Play;
-using Worlds.Common;
 
 /// <summary>
 /// Spawns one enemy of type EnemyName at StartPos along curvyPath when the task starts.

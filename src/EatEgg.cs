@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using EVLARO.Play;
 using EVLARO.Core;
 
-using Torbedex.Util;
 using Worlds.Battle;
 
 /// <summary>

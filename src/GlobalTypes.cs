@@ -7,11 +7,7 @@ public enum AttackTargetMissType
     TargetDodge = 2,
     PreditMiss = 3,
     PassiveMiss = 4,
-}
-
-public interface IHeapItem<T> : IComparable<T>
-{
-    int heapIndex { get; set; }
+    Normal = None,
 }
 
 public interface ITerrainType
@@ -54,6 +50,10 @@ public enum RenderType
     地上特效 = 13,
     大表哥 = 14,
     毒雾 = 15,
+    Bottom = 最底层,
+    Top = 特殊塔,
+    SoldierFloor = 陆地单位,
+    SoldierTower = 塔上兵,
 }
 
 public enum TerrainType

@@ -1,7 +1,6 @@
 using UnityEngine;
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
-using Torbedex.Util;
 using EVLARO.Core;
 using EVLARO.Play;
 using Worlds.GameMap;

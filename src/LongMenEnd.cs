@@ -2,7 +2,6 @@ using UnityEngine;
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
 using EVLARO.Core;
-using Torbedex.Util;
 using Worlds.GameMap;
 using UnityEngine.UI;
 using Spine;

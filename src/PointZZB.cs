@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Worlds.Battle;
-using Worlds.Battle.Emoji;
 
 public class PointZZB : MonoBehaviour, IPointerClickHandler
     {

@@ -1,11 +1,9 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 using UnityEngine;
 using Worlds.Battle;
-using BattleCamera;
 /// <summary>
 /// Shakes TagCamera's local position randomly for shakeDuration seconds and then restores it. The
 /// task succeeds after the shake ends.

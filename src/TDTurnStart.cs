@@ -1,6 +1,7 @@
 using System;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using Action = BehaviorDesigner.Runtime.Tasks.Action;
 using UnityEngine;
 using Worlds.Battle;
 /// <summary>

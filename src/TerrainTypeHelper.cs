@@ -6,7 +6,7 @@ public static class TerrainTypeHelper
     /// <summary>
     /// True only for a non-null array of exactly seven entries. The contents are not checked.
     /// </summary>
-    public static bool Everything(TerrainType[] terrainTypes)
+    public static bool Everything(this TerrainType[] terrainTypes)
     {
         if (terrainTypes == null) { return false; }
         if (terrainTypes.Length != maxLength) { return false; }

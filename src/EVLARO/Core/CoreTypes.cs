@@ -45,8 +45,10 @@ namespace EVLARO.Core
         /// broadcast.
         /// </summary>
         void Add(K msgID, Action<V> callback, int weight = 0);
+        void Add(K msgID, Action<V> callback, MessengerDispatchOrder order) => Add(msgID, callback, (int)order);
         void Remove(K msgID, Action<V> callback);
-        void Broadcast(K msgID, V msg);
+        void Broadcast(K msgID, V msg = default);
+        void Broadcast<T>(K msgID, T msg) => Broadcast(msgID, (V)(object)msg);
         void Abort(K msgID);
     }
 

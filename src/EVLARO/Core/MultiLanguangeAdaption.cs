@@ -1,4 +1,3 @@
-using EVLARO.Manager;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using EVLARO.UI;
 using Worlds.GameMap;
 using System.Collections;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using EVLARO.Core;
-using SkillEnum;
 namespace Worlds.Battle
 {
     public class AirshipAttack : SkillComp

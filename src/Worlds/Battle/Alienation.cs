@@ -1,6 +1,5 @@
 using UnityEngine;
 using EVLARO.Core;
-using SkillEnum;
 
 namespace Worlds.Battle
 {

@@ -1,5 +1,4 @@
 using System;
-using Sound;
 using UnityEngine;
 
 namespace Worlds.Battle

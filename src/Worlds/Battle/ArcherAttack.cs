@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using EVLARO.Core;
-using Sound;
 using UnityEngine;
 using Worlds.Battle;
 using Worlds.GameMap;
@@ -66,7 +65,7 @@ namespace Worlds.Battle
                 {
                     yield break;
                 }
-                attackData.CreateBullet(null, false, null, setMapParent:true);
+                attackData.CreateBullet(null, false, null, ReFindEnemy: true);
                 yield return new WaitForSeconds(0.1f);
             }
         }

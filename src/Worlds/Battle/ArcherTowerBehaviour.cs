@@ -235,7 +235,7 @@ namespace Worlds.Battle
             _maxAlertCount = 0;
             return _skills.Find(s =>
             {
-                if (s.Config.AttackType == SoldierAttackType.None)
+                if (s.Config.AttackType == SkillAttackType.None)
                 {
                     return false;
                 }
@@ -324,7 +324,7 @@ namespace Worlds.Battle
 
                         // Previews the next level's bonus by summing every AttackRange buff it
                         // grants.
-                        int[] indexes = cfg.BuffId;
+                        int[] indexes = cfg.BuffId.ToArray();
                         for (int i = 0; i < indexes.Length; i++)
                         {
                             BuffId bbf = GlobalConfig.BuffIds[indexes[i]];

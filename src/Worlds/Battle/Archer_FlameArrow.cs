@@ -1,5 +1,4 @@
 using EVLARO.Core;
-using Sound;
 
 namespace Worlds.Battle
 {
@@ -37,7 +36,7 @@ namespace Worlds.Battle
                 StopSkill();
                 return;
             }
-            _attackData.CreateBullet(null, false, null, setMapParent:true);
+            _attackData.CreateBullet(null, false, null, ReFindEnemy: true);
             StartCoroutine(Next(SoldierAnimState.DirectedSkill_Cast, Finish));
             MonoSingleton<AudioManagerSource>.I.PlayAsync(string.Format("SFX_Skill{0}_01",(int)ID));
             

@@ -1,5 +1,4 @@
 using EVLARO.Core;
-using Sound;
 using UnityEngine.Serialization;
 
 namespace Worlds.Battle

@@ -1,5 +1,4 @@
 using EVLARO.Core;
-using Sound;
 
 namespace Worlds.Battle
 {
@@ -39,7 +38,7 @@ namespace Worlds.Battle
         {
             PlayAnima(SoldierAnimState.DirectedSkill_Finish);
             SetAttackData(BallisticType.TargetPoint);
-            _attackData.CreateBullet(null, false, null, setMapParent:true);
+            _attackData.CreateBullet(null, false, null, ReFindEnemy: true);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Worlds.Battle
                 // Bullet data is built at the attack frame, so aim uses the target's position at
                 // that moment.
                 SetAttackData(BallisticType.Parabola);
-                _attackData.CreateBullet(null, false, null, setMapParent: true);
+                _attackData.CreateBullet(null, false, null, ReFindEnemy: true);
                 // Plain random roll each shot, not the smoothed roll the archer uses.
                 if (Random.Range(0f, 1f) < _world.BattleTalentConfig.ArtilleryDouble)
                 {
@@ -54,7 +54,7 @@ namespace Worlds.Battle
         {
             yield return new WaitForSeconds(0.1f); 
             // Reuses the same attack data, so the second shell goes to the same aim point.
-            _attackData.CreateBullet(null, false, null, setMapParent: true);
+            _attackData.CreateBullet(null, false, null, ReFindEnemy: true);
         }
         void OnAnimPlayEnd()
         {

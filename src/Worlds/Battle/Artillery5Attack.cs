@@ -67,7 +67,7 @@ namespace Worlds.Battle
                 return;
             }
             SetAttackData(BallisticType.Parabola);
-            _attackData.CreateBullet(isBullet: true);
+            _attackData.CreateBullet(ReFindEnemy: true);
 
             // ArtilleryDouble is read as a probability from 0 to 1; 0 never doubles and 1 always
             // does.
@@ -84,7 +84,7 @@ namespace Worlds.Battle
         IEnumerator doubleShoot()
         {
             yield return new WaitForSeconds(0.1f);
-            _attackData.CreateBullet(isBullet: true);
+            _attackData.CreateBullet(ReFindEnemy: true);
         }
         //这一次的攻击完成
         void OnAnimPlayEnd()

@@ -78,7 +78,7 @@ namespace Worlds.Battle
                 // Adds 0.05s to the flight time so the bomb lands slightly after the predicted
                 // moment.
                 atkData.MoveTime += 0.05f;
-                atkData.CreateBullet(isBullet: true);
+                atkData.CreateBullet(ReFindEnemy: true);
 
             }
         }

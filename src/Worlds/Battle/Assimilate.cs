@@ -65,7 +65,7 @@ namespace Worlds.Battle
                     item.GetComponent<CircleCollider2D>().enabled = false;
                     _body.enemyComponent.Ridicule(curSoldiers);
                     curSoldiers.moveComponent.enabled = false;
-                    curSoldiers.SpineController.Play(Worlds.SoldierAnimState.Fly,null,true);
+                    curSoldiers.SpineController.Play(SoldierAnimState.Fly,null,true);
                     GameObject mObj = UnityEngine.AddressableAssets.Addressables
                                                   .InstantiateAsync("Battle/FX/Buff/ShengJiaChong_KongZhi.prefab",item.transform).WaitForCompletion();
                     mObj.transform.localPosition = curSoldiers.GetAttackedLocalPos();

@@ -1,7 +1,5 @@
 using EVLARO;
-using EVLARO.Load;
 using UnityEngine;
-using TableConfig;
 
 namespace Worlds.Battle
 {

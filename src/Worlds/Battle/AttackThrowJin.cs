@@ -1,6 +1,7 @@
 using Spine;
 using Spine.Unity;
 using UnityEngine;
+using EVLARO.Core;
 using Random = UnityEngine.Random;
 
 namespace Worlds.Battle

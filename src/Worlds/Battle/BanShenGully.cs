@@ -34,7 +34,7 @@ namespace Worlds.Battle
                 return;
             }
             //发射
-            _attackData.CreateBullet(isBullet: true);
+            _attackData.CreateBullet(ReFindEnemy: true);
 
             StartCoroutine(Next(SoldierAnimState.DirectedSkill_Cast, Finish, false, false));
             MonoSingleton<AudioManagerSource>.I.PlayAsync("SFX_Skill1035_01");

@@ -3,12 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using EVLARO.Core;
 using EVLARO.Play;
-using EVLARO.Res;
-using Worlds.Battle.AI.OwnCom.UI.Combat.Tools;
-using Worlds.Battle.Field;
 using Worlds.Battle.Soldier;
-using Worlds.Battle.Soldier.NavMesh.Scripts;
-using Worlds.Battle.Soldier.NavMesh.Utils;
 
 namespace Worlds.Battle
 {

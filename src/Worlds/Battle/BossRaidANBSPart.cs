@@ -1,10 +1,8 @@
 #undef TEST_LOG
 using System;
 using System.Collections.Generic;
-using Dr.FileHelper.Core;
 using EVLARO.Core;
 using EVLARO.Play;
-using EVLARO.Res;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Spine.Unity;

@@ -1,5 +1,4 @@
 #undef TEST_LOG
-using Dr.FileHelper.Core;
 using EVLARO.Core;
 using EVLARO.Play;
 

@@ -5,7 +5,6 @@ using UnityEngine.AddressableAssets;
 using System.Threading.Tasks;
 using Event = System.Action<int>;
 using System;
-using Dr.FileHelper.Core;
 using System.Linq;
 
 namespace Worlds.Battle

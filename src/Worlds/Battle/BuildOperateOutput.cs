@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using EVLARO.Play;
 using EVLARO.Core;
-using EVLARO.Resource;
 using System;
 
 namespace Worlds.Battle

@@ -54,7 +54,7 @@ namespace Worlds.Battle
 		{
 			if (obj == SpineAnimFrameEventName.Attack)
 			{
-				_attackData.CreateBullet(isDistance:true);
+				_attackData.CreateBullet(ReFindEnemy: true);
 			}
 			// This sound plays on every frame event, not just on Attack.
 			AudioManagerSource.I.PlayAsync($"SFX_Skill{(int) ID}_01");

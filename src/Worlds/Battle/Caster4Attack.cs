@@ -53,11 +53,11 @@ namespace Worlds.Battle
 				// The flag checked here is also read in the death and before-attack hooks below.
 				if (!_body.skillManager.isCanUseWithUrgentHaste)
 				{
-					_attackData.CreateBullet(null, false, "WithUrgentHaste",isDistance:true);
+					_attackData.CreateBullet(null, false, "WithUrgentHaste",ReFindEnemy: true);
 				}
 				else
 				{
-					_attackData.CreateBullet(isDistance:true);
+					_attackData.CreateBullet(ReFindEnemy: true);
 				}
 				
                 // Without the LightningSpell skill, no proc roll is made, but the bullet has

@@ -86,7 +86,7 @@ namespace Worlds.Battle
         public override Vector3 StartPos(BulletAttackData atkData)
         {
             bool hasBone = false;
-            return _body.GetBoneNodePos("SkillAttack", out hasBone);
+            return _body.GetBoneNodePos("SkillAttack", ref hasBone);
         }
 
         /// <summary>

@@ -543,7 +543,7 @@ namespace Worlds.Battle
             return prefabs[path];
         }
 
-        public List<SoldierBase> GetSoldiers(List<int> indexs,bool filterMoveing)
+        public List<SoldierBase> GetSoldiers(List<int> indexs,bool filterMoveing = true)
         {
             List<SoldierBase> soldiers = new List<SoldierBase>();
             // A null or empty index list gives an empty result rather than every soldier.

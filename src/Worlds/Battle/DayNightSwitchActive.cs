@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms.Impl;
 using Worlds.Battle;
 
 namespace Worlds.Battle

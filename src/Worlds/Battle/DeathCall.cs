@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using EVLARO.Core;
-using SkillEnum;
 using System.Collections;
 
 namespace Worlds.Battle

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Worlds.Battle.Map;
 
 namespace Worlds.Battle
 {

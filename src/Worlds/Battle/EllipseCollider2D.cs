@@ -1,4 +1,3 @@
-using Worlds.Battle.Map;
 using UnityEngine;
 
 namespace Worlds.Battle

@@ -139,7 +139,7 @@ namespace Worlds.Battle
         {
             string indexStr = "_" + _body.RoadID;
             List<Transform> curPaths = new List<Transform>();
-            foreach (var temp in this._world.Terrain.OffensivePaths)
+            foreach (Transform temp in this._world.Terrain.OffensivePaths)
             {
                 // A plain substring match: "_1" also matches names such as "_10".
                 if (temp.name.IndexOf(indexStr) != -1)

@@ -2,6 +2,7 @@ using EVLARO.Play;
 using Spine.Unity;
 using System.Threading.Tasks;
 using UnityEngine;
+using EVLARO.Core;
 using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Worlds.GameMap;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Ui.Worlds.Battle;
 using Worlds.GameMap;
 namespace Worlds.Battle
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Data;
 
 namespace Worlds.Battle
 {
@@ -395,6 +394,10 @@ namespace Worlds.Battle
 
         //BOSS死亡 结束战斗 清兵管家
         BossDeath = 6,
+
+        SkillKill = 7,//技能击杀
+        MASSACRE = 8,//夜盗屠杀
+        COUNTERATTACK = 9,//夜盗反击
     }
 
     public enum Env
@@ -416,7 +419,7 @@ namespace Worlds.Battle
     public enum SkillAttackType
     {
         /// <summary>
-        /// Values are implicit, 0 to 7 in declaration order. Reordering renumbers them.
+        /// Values are implicit, 0 to 8 in declaration order. Reordering renumbers them.
         /// </summary>
         None,
         FarCommonAttack, //远程普通攻击
@@ -426,6 +429,7 @@ namespace Worlds.Battle
         Idle,//待机
         Summon,   //召唤 1006
         NightRaid,//夜盗
+        DeathRelease,//死亡释放
     }
 
     /// <summary>
@@ -445,7 +449,7 @@ namespace Worlds.Battle
     public enum SoldierAnimState
     {
         /// <summary>
-        /// Values run without gaps from 0 to 29.
+        /// Values run without gaps from 0 to 31.
         /// </summary>
         None = 0,
         Create = 1,
@@ -477,6 +481,8 @@ namespace Worlds.Battle
         Walk2Swim = 27,
         Death_Water = 28,
         Appear = 29,//出生
+        Berserk = 30,//狂暴（有远程攻击技能时的待机）
+        MoveB = 31,//移动B
     }
     /// <summary>
     /// 士兵动作数据
@@ -500,6 +506,7 @@ namespace Worlds.Battle
         Charge = 2,
         Cast = 3,
         Finish = 4,
+        Create = 5,
     }
 
     /// <summary>
@@ -514,6 +521,7 @@ namespace Worlds.Battle
         /// only negative value.
         /// </summary>
         None = 0,
+        Empty = 0,//未填id，与None相同
         MeleeAttack_Defender = 201,
         MeleeAttack_Offensive = 301,
         Archer1Attack = 202,
@@ -697,6 +705,13 @@ namespace Worlds.Battle
         ShuangYu = 1110,//海妖-釜爻 技能
         ShuangJieGun = 1111,//法斩旃檀步卒
         ZhuFuYinJi = 1112,//高昌边城怨使射手技能
+
+        FakeFireMonster2 = 1011,//技能塔
+        FakeThunder2 = 1012,//技能塔
+        Flower_Seed = 1013,//花仙子
+        Flower_Sap = 1014,//花仙子
+        Wind_1019 = 1019,//罗马异夫 速度光圈
+        Wind_1020 = 1020,//罗马异夫 攻击光圈
     }
 
     public enum TalentType
@@ -1348,11 +1363,27 @@ namespace Worlds.Battle
         RainGuanlian = 4,
         Sunny = 5, //晴天
         Night = 6,
+        Default = 7,//按场景模式选择：夜盗为Night，否则Sunny
     }
 
     public interface IStoryModeStart
     {
         void Init(BattleWorld  world);
+    }
+
+    /// <summary>
+    /// One step of a story sequence; the sequence waits on it as on an IEnumerator until MoveNext
+    /// returns false.
+    /// </summary>
+    public interface IStoryModeItem : System.Collections.IEnumerator
+    {
+    }
+
+    /// <summary>
+    /// A skill effect that keeps running after its cast and is ended by Dispose.
+    /// </summary>
+    public interface IActiveSkill : System.IDisposable
+    {
     }
 }
 

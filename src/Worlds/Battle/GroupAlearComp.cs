@@ -268,10 +268,10 @@ namespace Worlds.Battle
                 });
             }
             distanceSoldier.Sort((a, b) => { return (int)(a.distance - b.distance); }); //【工作中排序是双向的，有升序】 
-            var enemy = distanceSoldier[0].soldier;
-            SetAlertTarget(sourceSoldier, enemy);
+            var nearest = distanceSoldier[0].soldier;
+            SetAlertTarget(sourceSoldier, nearest);
 
-            return enemy;
+            return nearest;
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace Worlds.Battle
                 {
                     yield break;
                 }
-                attackData.CreateBullet(preloadBulletName: null, isClone: false, prtPos: null, useTargetAttackedPos:true);
+                attackData.CreateBullet(bulletName: null, IsKill: false, prt: null, ReFindEnemy:true);
 
                 yield return new WaitForSeconds(0.1f);
             }

@@ -1,4 +1,3 @@
-using FGUIWorks;
 using UnityEngine;
 
 namespace Worlds.Battle

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using Config;
 using EVLARO;
 using EVLARO.Core;
 using EVLARO.Play;
 using UnityEngine;
 using UnityEngine.UI;
-using Worlds.BattleTalent;
 using Worlds.GameMap;
 using Debug = UnityEngine.Debug;
 

@@ -3,9 +3,7 @@ using UnityEngine;
 using Spine;
 using Event = Spine.Event;
 using EVLARO.Core;
-using EVLARO.Load;
 using System.Collections;
-using SkillEnum;
 
 namespace Worlds.Battle
 {

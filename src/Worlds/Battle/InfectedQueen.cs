@@ -74,7 +74,7 @@ namespace Worlds.Battle
             // Offensive paths whose name holds "_" and the queen's RoadID count as the same road.
             string key = "_" + _body.RoadID.ToString();
             List<Transform> transforms = new List<Transform>();
-            foreach (var item in _world.Terrain.OffensivePaths)
+            foreach (Transform item in _world.Terrain.OffensivePaths)
             {
                 if (item.name.IndexOf(key) != -1)
                     transforms.Add(item);

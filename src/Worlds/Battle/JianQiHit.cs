@@ -40,7 +40,7 @@ namespace Worlds.Battle
         {
             Faction[] aleardFactions = Data.Factions.ToArray();
             MovingType[] movingTypes = SkillConfig.MovingTypes.ToArray();
-            SoldierBase[] soldiers = AttackCompute.OverlapEllipseSoldier(SkillConfig.DamageRange, point, aleardFactions, movingTypes);
+            SoldierBase[] soldiers = AttackCompute.OverlapEllipseSoldier(SkillConfig.DamageRange, point, aleardFactions, movingTypes).ToArray();
             foreach (var item in soldiers)
             {
                 BulletAttackData bulletAttackData = new BulletAttackData

@@ -28,7 +28,7 @@ namespace Worlds.Battle
             EVLARO.Core.MonoSingleton<EVLARO.Core.AudioManagerSource>.I.PlayAsync("SFX_Skill1053_01");
             Faction[] aleardFactions = Data.Factions.ToArray();
             MovingType[] movingTypes = SkillConfig.MovingTypes.ToArray();
-            SoldierBase[] soldiers = AttackCompute.OverlapEllipseSoldier(SkillConfig.DamageRange, new Vector3(_body.transform.position.x, _body.transform.position.y + _body.Config.GraphicOffset.y, 0), aleardFactions, movingTypes);
+            SoldierBase[] soldiers = AttackCompute.OverlapEllipseSoldier(SkillConfig.DamageRange, new Vector3(_body.transform.position.x, _body.transform.position.y + _body.Config.GraphicOffset.y, 0), aleardFactions, movingTypes).ToArray();
 
             foreach (var item in soldiers)
             {

@@ -105,7 +105,7 @@ namespace Worlds.Battle
             // Offensive paths are matched by name containing "_" plus the road id.
             var roadId = "_" + _body.RoadID.ToString();
             var lstLines = new List<Transform>();
-            foreach (var item in _world.Terrain.OffensivePaths)
+            foreach (Transform item in _world.Terrain.OffensivePaths)
             {
                 if (item.name.IndexOf(roadId) != -1)
                 {

@@ -43,11 +43,11 @@ namespace Worlds.Battle
         {
             // Containing Defender gives AlertOffense. A set with neither faction, including an
             // empty one, falls through to AlertDefense.
-            if (factions.IndexOf(Faction.Defender) > -1 && factions.IndexOf(Faction.Offensive) > -1)
+            if (System.Array.IndexOf(factions, Faction.Defender) > -1 && System.Array.IndexOf(factions, Faction.Offensive) > -1)
             {
                 return AlertOffenseAndDefense;
             }
-            else if (factions.IndexOf(Faction.Defender) > -1)
+            else if (System.Array.IndexOf(factions, Faction.Defender) > -1)
             {
                 return AlertOffense;
             }

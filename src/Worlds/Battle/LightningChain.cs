@@ -57,7 +57,7 @@ namespace Worlds.Battle
 
                 Faction[] aleardFactions = Data.Factions.ToArray();
                 MovingType[] movingTypes = SkillConfig.MovingTypes.ToArray();
-                SoldierBase[] soldiers = AttackCompute.OverlapEllipseSoldier(SkillConfig.DamageRange, _attackData.Target.GetAttackedPos(), aleardFactions, movingTypes);
+                SoldierBase[] soldiers = AttackCompute.OverlapEllipseSoldier(SkillConfig.DamageRange, _attackData.Target.GetAttackedPos(), aleardFactions, movingTypes).ToArray();
 
                 foreach (var item in soldiers)
                 {

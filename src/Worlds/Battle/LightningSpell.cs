@@ -33,7 +33,7 @@ namespace Worlds.Battle
                     TowerChildRenderOrder.Buff_Bottom);
                 _body.SpineController.Graphic.AnimationState.SetAnimation(0, "General/ShowBuddha", false);
                 Part.SpineController.Graphic.AnimationState.SetAnimation(0, "Create", false);
-                Part.SpineController.Graphic.AnimationState.AddAnimation(0, "Standby", true);
+                Part.SpineController.Graphic.AnimationState.AddAnimation(0, "Standby", true, 0);
                 CoroutineHelper.Start(WaitPart());
             }
 
@@ -76,7 +76,7 @@ namespace Worlds.Battle
             // The hit list is rebuilt on every cast so earlier casts don't block targets; the
             // first target is added before the chain starts so it is never struck twice.
             useOver = new List<SoldierBase>();
-            AudioManager.I.PlayAsync($"SFX_Skill{(int) ID}_01");
+            AudioManagerSource.I.PlayAsync($"SFX_Skill{(int) ID}_01");
             // The opening bolt runs from the caster's arrow start point to the current target.
             CoroutineHelper.Start(playLineAnim(_attackData, _body.GetArrowStartPos()));
             useOver.Add(Target);

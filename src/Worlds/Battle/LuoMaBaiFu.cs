@@ -62,7 +62,7 @@ namespace Worlds.Battle
 
             if (Level < 2)
             {
-                AudioManager.I.PlayAsync($"VO_Skill{(int) ID}_01");
+                AudioManagerSource.I.PlayAsync($"VO_Skill{(int) ID}_01");
             }
         }
     }

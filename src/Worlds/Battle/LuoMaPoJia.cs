@@ -22,7 +22,7 @@ namespace Worlds.Battle
             _probability = SkillConfig.Probability;
             if (Level < 2)
             {
-                AudioManager.I.PlayAsync($"VO_Skill{(int) ID}_01");
+                AudioManagerSource.I.PlayAsync($"VO_Skill{(int) ID}_01");
             }
         }
 

@@ -1,4 +1,3 @@
-using Config;
 using EVLARO;
 using EVLARO.Core;
 using EVLARO.Play;

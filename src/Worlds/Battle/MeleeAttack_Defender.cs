@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Spine;
 using UnityEngine;
-using Worlds.Battle.Projectiles;
+using EVLARO.Core;
 using Worlds.Battle.Soldier;
 
 namespace Worlds.Battle
@@ -94,7 +94,7 @@ namespace Worlds.Battle
                     break;
             }
 
-            AudioManager.I.PlayAsync($"SFX_Skill{(int) ID}_0{n}");
+            AudioManagerSource.I.PlayAsync($"SFX_Skill{(int) ID}_0{n}");
         }
 
         void onAnimPlayEnd()

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using EVLARO.Core;
 using Spine;
 using UnityEngine;
-using Worlds.Battle.Projectiles;
 
 namespace Worlds.Battle
 {
@@ -89,7 +88,7 @@ namespace Worlds.Battle
             // Soldier types not listed play no melee sound.
             if (n != null)
             {
-                AudioManager.I.PlayAsync($"SFX_Skill{(int) ID}_0{n}");
+                AudioManagerSource.I.PlayAsync($"SFX_Skill{(int) ID}_0{n}");
             }
         }
 

@@ -1,5 +1,6 @@
 using Spine;
 using UnityEngine;
+using EVLARO.Core;
 
 namespace Worlds.Battle
 {
@@ -23,7 +24,7 @@ namespace Worlds.Battle
             // credited to NightRaidBoom.
             _body.skillManager.CurrentSkill = this;
             var trackEntry = _body.SpineController.Graphic.AnimationState.SetAnimation(0, "1087", false);
-            AudioManager.I.PlayAsync("SFX_Skill1087_01");
+            AudioManagerSource.I.PlayAsync("SFX_Skill1087_01");
             trackEntry.Complete += Anima_Complete;
             _guardTower = guardTower;
             _posid = posid;

@@ -1,6 +1,5 @@
 using EVLARO;
 using EVLARO.Core;
-using EVLARO.Domain;
 using EVLARO.Play;
 using System;
 using System.Collections;

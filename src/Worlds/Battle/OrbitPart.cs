@@ -1,13 +1,11 @@
 using EVLARO;
 using EVLARO.Play;
 using EVLARO.Core;
-using EVLARO.Domain;
 using UnityEngine;
 using UnityEngine.UI;
 using Spine.Unity;
 using Worlds.Battle.Bullet;
 using UnityEngine.AddressableAssets;
-using EVLARO.Core.UI;
 
 namespace Worlds.Battle
 {

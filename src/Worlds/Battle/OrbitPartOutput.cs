@@ -5,7 +5,6 @@ using EVLARO.Play;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using System.Collections.Generic;
-using EVLARO.Core.UI;
 using Spine.Unity;
 using Worlds.Battle.Bullet;
 using System.Linq;

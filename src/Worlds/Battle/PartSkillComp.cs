@@ -1,4 +1,3 @@
-using Battle.Tile.Tower;
 using UnityEngine;
 using UnityEngine.UI;
 namespace Worlds.Battle

@@ -15,7 +15,7 @@ namespace Worlds.Battle
         string _soldierID;
         int _soldierCount;
         Vector3 _worldPos;
-        SpineAnimationCtrl.SpineAnimator _spineController;
+        EVLARO.Core.SpineAnimationCtrl.SpineAnimator _spineController;
         int _pathID;
         int _roadID;
         int _pathLineIndex;
@@ -114,7 +114,7 @@ namespace Worlds.Battle
             var curr = "_" + _roadID;
             List<Transform> lines = new List<Transform>();
 
-            foreach (var item in _world.Terrain.OffensivePaths)
+            foreach (Transform item in _world.Terrain.OffensivePaths)
             {
                 if (item.name.IndexOf(curr) != -1)
                     lines.Add(item);

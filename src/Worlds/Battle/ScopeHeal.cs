@@ -3,7 +3,6 @@ using UnityEngine;
 using EVLARO.Core;
 using System.Collections;
 using UnityEngine.AddressableAssets;
-using SkillEnum;
 
 namespace Worlds.Battle
 {

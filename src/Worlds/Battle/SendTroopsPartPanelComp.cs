@@ -1,14 +1,10 @@
 using System.Collections.Generic;
 using EVLARO.Core;
 using EVLARO.Play;
-using EVLARO.HotFix.Battle;
-using Unity.FPS.AI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using DG.Tweening;
-using MxGame;
-using MxML;
 using Spine.Unity;
 using PelneVik;
 

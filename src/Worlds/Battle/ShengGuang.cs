@@ -1,4 +1,5 @@
 using UnityEngine;
+using EVLARO.Core;
 
 namespace Worlds.Battle
 {

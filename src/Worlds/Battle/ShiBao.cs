@@ -20,7 +20,7 @@ namespace Worlds.Battle
             }
             foreach (SoldierBase item in soldiers)
             {
-                AttackData attackData = CreateBulletAttackData(BallisticType.Beline,item);
+                BulletAttackData attackData = CreateBulletAttackData(BallisticType.Beline,item);
 
                 attackData.SkillAttack(SkillConfig.Damage1, true, false);
             }

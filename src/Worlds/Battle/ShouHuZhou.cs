@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using EVLARO.Core;
+using Worlds.Battle.Bullet;
 
 namespace Worlds.Battle
 {

@@ -1,7 +1,4 @@
-using Buffs;
-using FComs;
 using EVLARO.Core;
-using Services;
 using Spine.Unity;
 using System;
 using System.Collections;
@@ -12,7 +9,6 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Worlds.Battle.Bullet;
 using Worlds.Battle.Soldier;
-using Worlds.Convert;
 using Worlds.GameMap;
 using GameRecordDatas = Worlds.GameMap.GameRecordDatas;
 
@@ -298,7 +294,7 @@ namespace Worlds.Battle
             // be set right away.
             var prefab = Addressables.InstantiateAsync("Battle/FX/Buff/ShengSiTianPing.prefab", _world.Terrain.transform, false, true).WaitForCompletion();
             prefab.transform.position = _body.transform.position;
-            var time = FComs.GlobalConfig.BuffIds[NumberHelper.ToInt32(data[1])].KeepTime;
+            var time = GlobalConfig.BuffIds[NumberHelper.ToInt32(data[1])].KeepTime;
             prefab.GetComponent<DestroyByWorldTime>().Delay = time;
         }
 
@@ -369,7 +365,7 @@ namespace Worlds.Battle
             }
         }
 
-        public List<DistanceSoldier> RangeSoldiers(SoldierSortType sortType, bool filterMoveing)
+        public List<DistanceSoldier> RangeSoldiers(SoldierSortType sortType, bool filterMoveing = true)
         {
             // With no alert component, null is passed as the target set.
             var ls = _world.Part<DataManager>().GetSoldiers(alertComponent?.Targets, filterMoveing);

@@ -1,7 +1,6 @@
 using EVLARO.Core;
 using System.Collections.Generic;
 using UnityEngine;
-using SkillEnum;
 using System;
 
 namespace Worlds.Battle

@@ -465,7 +465,7 @@ namespace Worlds.Battle
         /// falls inside one leg. Example: velocity 2, legs of length 4 and 6, time 3: the first leg
         /// takes 2 s, leaving 1 s, so the result is 2 units along the second leg.
         /// </summary>
-        public static Vector3 GetPredictPos(float time, float velocity, Vector3 startPos, int pathIdx, List<Vector3> path, Vector3 moveEndOffset)
+        public static Vector3 GetPredictPos(float time, float velocity, Vector3 startPos, int pathIdx, List<Vector3> path, Vector3 moveEndOffset = default)
         {
             int idx = pathIdx;
             Vector3 endPos = Vector3.zero;
@@ -503,7 +503,7 @@ namespace Worlds.Battle
         /// Moves pathIdx forward to the waypoint nearest pos that still lies ahead of pos. The
         /// returned index is never smaller than the one passed in.
         /// </summary>
-        public static int FindPathIndex(List<Vector3> path, Vector3 pos, int pathIdx)
+        public static int FindPathIndex(List<Vector3> path, Vector3 pos, int pathIdx = 0)
         {
             // Already on the last waypoint, so there is nothing further to advance to.
             if (pathIdx == path.Count - 1)

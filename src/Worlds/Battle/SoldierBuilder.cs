@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Unity.FPS.AI;
 using UnityEngine;
 
 namespace Worlds.Battle

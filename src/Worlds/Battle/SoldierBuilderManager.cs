@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SoldierPathPointGenerator;
 using PelneVik;
 using EVLARO.Play;
 using EVLARO.Core;

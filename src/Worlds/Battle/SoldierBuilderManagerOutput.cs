@@ -5,7 +5,6 @@ using System.Text;
 using EVLARO;
 using EVLARO.Core;
 using EVLARO.Play;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using PelneVik;
@@ -189,7 +188,7 @@ namespace Worlds.Battle
             stppc.Clear();
             // Markers are re-initialised from this turn's dispatch data before they are grouped,
             // since grouping reads each marker's PathTip.
-            _comps.List.Foreach(_world.Part<SoldierBuilderManager>().SendTroopsDatas, (comp, data) =>
+            _comps.List.Foreach(_world.Part<SoldierBuilderManager>().SendTroopsDatas, (SendTroopsPartPanelComp comp, SendTroopsData data) =>
             {
                 comp.Init(data);
             });

@@ -1,6 +1,5 @@
 using EVLARO.Core;
 using EVLARO.Play;
-using EVLARO.Runtime;
 using UnityEngine;
 
 namespace Worlds.Battle

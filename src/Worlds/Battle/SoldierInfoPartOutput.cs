@@ -5,7 +5,6 @@ using EVLARO.Core;
 using EVLARO.Play;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 using Worlds.GameMap;
 using Object = UnityEngine.Object;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using EVLARO.Core;
 using PelneVik;
+using Worlds.Battle.Bullet;
 
 namespace Worlds.Battle
 {

@@ -1,4 +1,5 @@
 using EVLARO.Play;
+using EVLARO.Core;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading.Tasks;

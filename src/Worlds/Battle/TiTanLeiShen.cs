@@ -1,4 +1,3 @@
-using BaseData.Config;
 using EVLARO.Core;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
-using BaseData.Config;
 using EVLARO.Core;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UI.GamePlay;
 using PelneVik;
 
 namespace Worlds.Battle
@@ -132,7 +130,7 @@ namespace Worlds.Battle
             //先随机让近卫兵从哪条路线出
             string roadKey = "_" + _body.RoadID.ToString();
             List<Transform> roads = new();
-            foreach (var item in _world.Terrain.OffensivePaths)
+            foreach (Transform item in _world.Terrain.OffensivePaths)
             {
                 if (item.name.EndsWith(roadKey))
                 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using TMPro;
 using DG.Tweening;
 using EVLARO.Core;
-using UI.GamePlay;
 using Spine;
 
 namespace Worlds.Battle

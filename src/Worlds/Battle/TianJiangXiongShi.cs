@@ -1,6 +1,4 @@
-using BaseData.Config;
 using EVLARO.Core;
-using UI.GamePlay;
 using System;
 using System.Collections;
 using UnityEngine;

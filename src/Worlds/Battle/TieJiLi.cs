@@ -1,6 +1,4 @@
-using BaseData.Config;
 using EVLARO.Core;
-using UI.GamePlay;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -6,7 +6,6 @@ using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Worlds.Battle.Bullet;
-using Worlds.GameEvent;
 using Worlds.GameMap;
 
 namespace Worlds.Battle
@@ -458,8 +457,8 @@ namespace Worlds.Battle
             Spines.Clear();
             if (Config.Spines != null)
             {
-                // Spines take render orders from 2 (Spine) upward, one per entry; for example, a
-                // third spine lands on 4 (Outer).
+                // Spines take render orders from 2 (Spine0) upward, one per entry; for example, a
+                // third spine lands on 4 (Spine2).
                 var index = 2;
                 foreach (var spineName in Config.Spines)
                 {
@@ -662,20 +661,6 @@ namespace Worlds.Battle
     public class TowerChildRenderOrderComp : MonoBehaviour
     {
         public TowerChildRenderOrder Order;
-    }
-    /// <summary>
-    /// The numeric values set the draw order; spines use 2 and the values after it, one per spine.
-    /// </summary>
-    public enum TowerChildRenderOrder
-    {
-        None,
-        Base,
-        Spine,
-        Outline,
-        Outer,
-        Buff_Bottom,
-        Buff_Spine,
-        Buff_Top,
     }
     [Serializable]
     public class TowerStrengthen

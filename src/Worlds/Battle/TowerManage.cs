@@ -4,7 +4,6 @@ using EVLARO.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using Worlds.Battle.Bullet;
-using Worlds.GameEvent;
 using Worlds.GameMap;
 
 namespace Worlds.Battle
@@ -203,7 +202,7 @@ namespace Worlds.Battle
                TowerType == TowerType.Ruins ||
                TowerType == TowerType.Base;
         }
-        public static bool BaseTower(TowerType TowerType)
+        public static bool BaseTower(this TowerType TowerType)
         {
             return
                TowerType == TowerType.Archer ||

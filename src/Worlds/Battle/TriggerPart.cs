@@ -4,7 +4,6 @@ using EVLARO.Core;
 using EVLARO.Play;
 using Spine.Unity;
 using UnityEngine;
-using EVLARO.UI;
 using Spine;
 using UnityEngine.UI;
 using Event = Spine.Event;

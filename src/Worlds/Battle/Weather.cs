@@ -1,6 +1,5 @@
 using EVLARO.Core;
 using UnityEngine;
-using UnityEngine.Tilemaps;
 
 namespace Worlds.Battle
 {

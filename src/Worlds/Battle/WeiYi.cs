@@ -1,5 +1,3 @@
-using BaseData.Config;
-using UI.GamePlay;
 using EVLARO.Core;
 using System.Collections;
 using System.Collections.Generic;

@@ -24,7 +24,7 @@ namespace Worlds.Battle
             EVLARO.Core.MonoSingleton<EVLARO.Core.AudioManagerSource>.I.PlayAsync("SFX_Skill1053_01");
             Faction[] aleardFactions = Data.Factions.ToArray();
             MovingType[] movingTypes = SkillConfig.MovingTypes.ToArray();
-            SoldierBase[] soldiers = AttackCompute.OverlapEllipseSoldier(SkillConfig.DamageRange, _body.transform.position, aleardFactions, movingTypes);
+            SoldierBase[] soldiers = AttackCompute.OverlapEllipseSoldier(SkillConfig.DamageRange, _body.transform.position, aleardFactions, movingTypes).ToArray();
             foreach (var item in soldiers)
             {
                 BulletAttackData bulletAttackData = new BulletAttackData

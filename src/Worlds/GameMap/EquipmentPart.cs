@@ -13,6 +13,16 @@ namespace Worlds.GameMap
         /// Static, so it is shared by every EquipmentPart.
         /// </summary>
         public static int equipFlag = 0b11;
+
+        /// <summary>
+        /// What a click on a ready slot does, as stored in equipFlag.
+        /// </summary>
+        public enum EquipState
+        {
+            Equip = 1, // 装备
+            UnLoad = 2, // 移除
+            View = 3, // 查看
+        }
         EquipmentPartInput _partInput;
         EquipmentPartOutput _partOutput;
         public static WaresType currWareType;

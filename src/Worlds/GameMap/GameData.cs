@@ -1,7 +1,4 @@
-using BaseFramework;
 using System;
-using Data;
-using FGUI;
 using UnityEngine;
 
 namespace Worlds.GameMap
@@ -290,6 +287,40 @@ namespace Worlds.GameMap
         /// 西门和潘
         /// </summary>
         XiMenAndPan = 52,
+
+        /// <summary>
+        /// 英雄忠诚
+        /// </summary>
+        heroloyal = 53,
+    }
+
+    /// <summary>
+    /// 成就判定项类型: the number in field 0 of each '|'-separated rule of ScoreConfig.Rule.
+    /// </summary>
+    public enum AchievementRuleType
+    {
+        Star = 1,//星数
+        NewSoldierTip = 2,//新兵提示
+        SkillCastCount = 3,//技能释放次数
+        BuildTowerCount = 4,//本场建塔数
+        BuildTowerCount2 = 5,//累计建塔数
+        DispatchCount = 6,//出兵次数
+        DispatchOneTime = 7,//限时出兵次数
+        KillSoldier = 8,//击杀士兵
+        SellTower = 9,//卖塔
+        BarracksMove = 10,//移动兵营
+        WaveWithOutDispatch = 11,//每波都提前出兵
+        HireSoldierCount = 12,//雇佣士兵
+        HeroLevelAndUnlock = 13,//英雄等级
+        LevelPassTime = 14,//通关
+        SceneStar = 15,//本场星数
+        CompleteDifficultyAndMode = 16,//完成难度与模式
+        EasterEgg = 17,//彩蛋
+        NeverBeenHit = 18,//无暇魔女
+        ZhuFuZhanShi = 19,//主父战士
+        OneWeekHuman = 20,//体验一周人类
+        SceneStarCount = 21,//鲍鲍奖励
+        UnlockAllDungeons = 22,//逐火者
     }
 
     /// <summary>

@@ -198,7 +198,7 @@ namespace Worlds.GameMap
                 for (int j = 0; j < cur; j++)
                 {
                     // The talent indexer is 1-based in both row and column.
-                    TalentNodeConfig config = talentPart[i + 1, j + 1];
+                    TalentConfig config = talentPart[i + 1, j + 1];
                     useStar += config.Stars;
                 }
             }

@@ -1,9 +1,6 @@
 using System;
-using Data;
 using EVLARO.Core;
 using LitJson;
-using Tool;
-using Tools;
 using Unity.Mathematics;
 using UnityEngine;
 using UnityEngine.AddressableAssets;

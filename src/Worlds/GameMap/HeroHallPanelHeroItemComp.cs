@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using EVLARO.Core;
+using EVLARO.Play;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

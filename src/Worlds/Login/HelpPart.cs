@@ -1,7 +1,6 @@
 using UnityEngine;
 using EVLARO.Core;
 using EVLARO.Play;
-using EVLARO.UI;
 using System.Threading.Tasks;
 using UnityEngine.AddressableAssets;
 namespace Worlds.Login

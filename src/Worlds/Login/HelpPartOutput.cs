@@ -1,7 +1,6 @@
 using UnityEngine;
 using EVLARO.Core;
 using EVLARO.Play;
-using EVLARO.UI;
 
 namespace Worlds.Login
 {

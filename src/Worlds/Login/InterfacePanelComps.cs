@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using EVLARO.Core;
-using EVLARO.UI;
 namespace Worlds.Login
 {
     /// <summary>

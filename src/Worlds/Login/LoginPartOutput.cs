@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using EVLARO.Core;
 using EVLARO.Play;
+using Worlds.GameMap;
 using UnityEngine;
 
 namespace Worlds.Login

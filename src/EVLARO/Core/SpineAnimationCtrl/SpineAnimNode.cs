@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Worlds.Battle;
-using static Worlds.Battle.SoldierAnimBinding;
 
 namespace EVLARO.Core.SpineAnimationCtrl
 {

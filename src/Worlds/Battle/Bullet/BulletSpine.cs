@@ -3,7 +3,6 @@ using Spine;
 using System;
 using UnityEngine;
 using Worlds.Battle;
-using Worlds.Unit;
 
 namespace Worlds.Battle.Bullet
 {
@@ -22,7 +21,7 @@ namespace Worlds.Battle.Bullet
         /// <summary>
         /// Spine动画组件
         /// </summary>
-        public SpineAnimationCtrl.SpineAnimator SpineAnimator;
+        public EVLARO.Core.SpineAnimationCtrl.SpineAnimator SpineAnimator;
 
         /// <summary>
         /// 图片组件

@@ -143,7 +143,7 @@ namespace Worlds.Battle.Bullet
             var filteredPaths = new List<Transform>();
 
             // 遍历所有进攻路线
-            foreach (var path in _world.Terrain.OffensivePaths)
+            foreach (Transform path in _world.Terrain.OffensivePaths)
             {
                 // 检查路线名称是否包含匹配字符串
                 if (path.name.IndexOf(matchingStr) != -1)

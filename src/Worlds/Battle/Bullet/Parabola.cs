@@ -16,7 +16,7 @@ namespace Worlds.Battle.Bullet
         {
             // On a miss the aim point is moved at random first, so the arc is computed to the miss
             // position.
-            if (attackData.AttackTargetMissType != Battle.AttackTargetMissType.None)
+            if (attackData.AttackTargetMissType != AttackTargetMissType.None)
             {
                 attackData.RandPreditPosOnMiss();
             }

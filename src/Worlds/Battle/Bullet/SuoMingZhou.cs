@@ -8,7 +8,7 @@ namespace Worlds.Battle.Bullet
         {
             // Deals Damage1 to the current target, then the bullet removes itself.
             AttackData.SkillAttack(AttackData.SkillConfig.Damage1);
-            StartCoroutine(Destory());
+            StartCoroutine(Destory(false));
         }
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using EVLARO.Play;
-using Worlds.Data.SoldierConfig;
 using System;
 using EVLARO.Core;
 using Worlds.Battle.NightRaid;

@@ -1,8 +1,6 @@
 using UnityEngine.UI;
 using UnityEngine;
-using Worlds.Data.SoldierConfig;
 using EVLARO.Play;
-using Worlds.Data;
 
 namespace Worlds.Battle.ManualSoldierBuild
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using EVLARO.Core;
 using EVLARO.Play;
-using SYNEVAN;
 using UnityEngine;
 using Worlds.Battle;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using EVLARO.Core;
 using Spine;
 using UnityEngine;
-using SYNEVAN;
 
 namespace Worlds.Battle.Soldier
 {

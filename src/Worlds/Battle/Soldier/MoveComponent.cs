@@ -1,11 +1,9 @@
 using UnityEngine;
 using EVLARO.Core;
 using EVLARO.Play;
-using Worlds.Data.SoldierConfig;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Worlds.Data;
 using Worlds.GameMap;
 
 namespace Worlds.Battle.Soldier

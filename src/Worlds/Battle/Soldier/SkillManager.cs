@@ -2,10 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
-using Worlds.Battle.Data;
-using UnityEngine.Pool;
-using Worlds.Data.SoldierConfig;
-using static Worlds.Battle.Soldier.SoldierInAttackData;
 using Spine.Unity;
 
 namespace Worlds.Battle.Soldier

@@ -1,0 +1,9 @@
+namespace EVLARO.ECS
+{
+    /// <summary>
+    /// The world that systems are initialised with (ISystem.OnInit).
+    /// </summary>
+    public class World
+    {
+    }
+}
