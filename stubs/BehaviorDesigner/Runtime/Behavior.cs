@@ -1,9 +1,9 @@
 // Stand-in for Behavior Designer (Opsive): Behavior and BehaviorTree, the component that runs a
 // tree of tasks. The tree is built in Behavior Designer's editor, which is not here: the stand-in
-// runs the tasks given to SetTasks (stand-in only) as one Sequence. Each frame the current task
-// gets OnStart (when it begins) and OnUpdate; when it returns Success or Failure it gets OnEnd, and
-// on Success the next task begins in the same frame, as a Sequence does. A Failure, or the last
-// Success, ends the tree with that status (and restarts it next frame when restartWhenComplete).
+// runs the tasks given to SetTasks (stand-in only) as one Sequence. When the tree starts every task
+// gets OnAwake; then each frame the current task gets OnStart (when it begins) and OnUpdate; when it
+// returns Success or Failure it gets OnEnd, and on Success the next task begins in the same frame,
+// as a Sequence does. A Failure, or the last Success, ends the tree with that status.
 using System.Collections.Generic;
 using System.Reflection;
 using BehaviorDesigner.Runtime.Tasks;
@@ -14,22 +14,17 @@ namespace BehaviorDesigner.Runtime
     /// <summary>A component that runs a tree of tasks on its object.</summary>
     public abstract class Behavior : MonoBehaviour
     {
-        public bool startWhenEnabled = true;
-        public bool restartWhenComplete;
-
         private readonly List<Task> _tasks = new List<Task>();
         private int _current;
         private bool _taskRunning;
-        private bool _awoken;
-        private bool _enabled;
 
         /// <summary>Inactive before the tree starts, Running while it runs, then Success or Failure.</summary>
         public TaskStatus ExecutionStatus { get; private set; } = TaskStatus.Inactive;
 
         /// <summary>
         /// Stand-in only: makes the tree a Sequence of these tasks (in order), binds them to this
-        /// object, fills their null shared-variable fields with fresh variables (as Behavior
-        /// Designer's serializer leaves them) and starts it if startWhenEnabled.
+        /// object and fills their null shared-variable fields with fresh variables (as Behavior
+        /// Designer's serializer leaves them). The tree starts at the next Update.
         /// </summary>
         public void SetTasks(params Task[] tasks)
         {
@@ -40,52 +35,25 @@ namespace BehaviorDesigner.Runtime
                 task.Bind(this);
                 FillSharedVariables(task);
             }
-            _awoken = false;
-            Restart();
-            _enabled = startWhenEnabled;
-        }
-
-        /// <summary>Starts (or resumes) running the tree.</summary>
-        public void EnableBehavior()
-        {
-            _enabled = true;
-        }
-
-        /// <summary>Stops running the tree; the running task gets OnEnd.</summary>
-        public void DisableBehavior()
-        {
-            if (_taskRunning)
-            {
-                _taskRunning = false;
-                _tasks[_current].OnEnd();
-            }
-            _enabled = false;
-            Restart();
+            _current = 0;
+            _taskRunning = false;
+            ExecutionStatus = TaskStatus.Inactive;
         }
 
         protected virtual void Update()
         {
-            if (!_enabled || _tasks.Count == 0)
+            if (_tasks.Count == 0 || ExecutionStatus == TaskStatus.Success || ExecutionStatus == TaskStatus.Failure)
             {
                 return;
             }
-            if (ExecutionStatus == TaskStatus.Success || ExecutionStatus == TaskStatus.Failure)
+            if (ExecutionStatus == TaskStatus.Inactive)
             {
-                if (!restartWhenComplete)
-                {
-                    return;
-                }
-                Restart();
-            }
-            if (!_awoken)
-            {
-                _awoken = true;
+                ExecutionStatus = TaskStatus.Running;
                 foreach (Task task in _tasks)
                 {
                     task.OnAwake();
                 }
             }
-            ExecutionStatus = TaskStatus.Running;
             while (_current < _tasks.Count)
             {
                 Task task = _tasks[_current];
@@ -118,13 +86,6 @@ namespace BehaviorDesigner.Runtime
             {
                 task.OnBehaviorComplete();
             }
-        }
-
-        private void Restart()
-        {
-            _current = 0;
-            _taskRunning = false;
-            ExecutionStatus = TaskStatus.Inactive;
         }
 
         private static void FillSharedVariables(Task task)

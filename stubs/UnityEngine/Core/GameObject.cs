@@ -269,12 +269,6 @@ namespace UnityEngine
             return component != null;
         }
 
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = FindComponent(type);
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return GetComponents(typeof(T)).Cast<T>().ToArray();
@@ -317,11 +311,6 @@ namespace UnityEngine
             results.AddRange(InChildren(typeof(T), includeInactive).Cast<T>());
         }
 
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return InChildren(type, includeInactive).ToArray();
-        }
-
         internal IEnumerable<Component> InChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy && !IsPrefab)
@@ -347,11 +336,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
             return (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault();
-        }
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false)
-        {
-            return InParent(type, includeInactive).FirstOrDefault();
         }
 
         internal IEnumerable<Component> InParent(Type type, bool includeInactive)
@@ -380,11 +364,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         /// <summary>Calls methodName (no parameter or one) on every MonoBehaviour of this object.</summary>

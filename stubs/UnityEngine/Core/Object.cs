@@ -133,11 +133,6 @@ namespace UnityEngine
             DestroyNow(obj);
         }
 
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyNow(obj);
-        }
-
         internal static void DestroyNow(Object obj)
         {
             if (IsNull(obj))
@@ -205,21 +200,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original, parent, true, position, rotation);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original, null, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return Cloner.Clone(original, parent, false, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Cloner.Clone(original, null, true, position, rotation);
-        }
-
         // ---- Find ----
 
         public static T FindObjectOfType<T>() where T : Object
@@ -227,36 +207,22 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-        {
-            return (T)FindAll(typeof(T), includeInactive).FirstOrDefault();
-        }
-
         public static Object FindObjectOfType(Type type)
         {
-            return FindAll(type, false).FirstOrDefault();
+            return FindAll(type).FirstOrDefault();
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return FindAll(typeof(T), false).Cast<T>().ToArray();
+            return FindAll(typeof(T)).Cast<T>().ToArray();
         }
 
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-        {
-            return FindAll(typeof(T), includeInactive).Cast<T>().ToArray();
-        }
-
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return FindAll(type, false).ToArray();
-        }
-
-        private static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        /// <summary>The active objects and components of that type, as Unity's FindObjectsOfType finds them.</summary>
+        private static IEnumerable<Object> FindAll(Type type)
         {
             foreach (GameObject go in GameObject.AllLive.ToList())
             {
-                if (!includeInactive && !go.activeInHierarchy)
+                if (!go.activeInHierarchy)
                 {
                     continue;
                 }

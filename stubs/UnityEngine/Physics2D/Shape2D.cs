@@ -189,7 +189,7 @@ namespace UnityEngine
                     }
                 }
             }
-            return distance <= maxDistance;
+            return !float.IsPositiveInfinity(distance) && distance <= maxDistance;
         }
 
         private static float Cross(Vector2 a, Vector2 b) => a.x * b.y - a.y * b.x;
