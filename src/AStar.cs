@@ -57,6 +57,9 @@ internal static class AStar
                     if (!openSet.Contains(neighbour))
                     {
                         openSet.Add(neighbour);
+                    }
+                    else
+                    {
                         openSet.UpdateItem(neighbour);
                     }
                 }

@@ -17,5 +17,18 @@ namespace Game.Tests
             Assert.NotEmpty(GlobalConfig.BattleSceneConfigs);
             Assert.DoesNotContain(GameHost.Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
         }
+
+        [Fact]
+        public void SecondStartLoadsTheSavedRecordsInsteadOfCopying()
+        {
+            GameHost.Reset();
+            var saved = new GameRecordDatas { Records = new System.Collections.Generic.List<GameRecordData> { new GameRecordData() }, LanguageIndex = 2 };
+            File.WriteAllText(GameRecordDatas.Path, saved.Encode());
+            GameObject.Find("Launcher").GetComponent<Launcher>();
+            GameHost.WaitFor<LoginWorld>();
+            Assert.Equal(saved.Encode(), File.ReadAllText(GameRecordDatas.Path));
+            Assert.Single(GameRecordDatas.RecordDatas.Records);
+            Assert.Equal(2, EVLARO.Core.MultiLanguage.LanguageIndex);
+        }
     }
 }

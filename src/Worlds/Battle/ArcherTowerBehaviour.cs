@@ -255,7 +255,8 @@ namespace Worlds.Battle
                 List<SoldierBase> alertSoldiers = new List<SoldierBase>();
                 if (s != null && s.Alert != null)
                 {
-                    alertSoldiers = _world.Part<DataManager>().GetSoldiers(s.Alert.Targets);
+                    // Towers shoot walking enemies too, as the skills' own defender checks do.
+                    alertSoldiers = _world.Part<DataManager>().GetSoldiers(s.Alert.Targets, false);
                 }
 
                 if (alertSoldiers.Count > _maxAlertCount)

@@ -167,10 +167,9 @@ namespace Worlds.Battle
             comp.Init(GlobalConfig.SoldierConfigs[_world.MainHero], _world);
 
             var heros = _world.SceneConfig.Heros;
-            // Starts at 1 and reads heros[i], so the first entry of SceneConfig.Heros is never
-            // shown and i == Length indexes past the end. A null Heros array compares false and
-            // skips the loop.
-            for (int i = 1; i <= heros?.Length; i++)
+            // Starts at 1 and reads heros[i], so the first entry of SceneConfig.Heros (the main
+            // hero's slot) is not shown again. A null Heros array compares false and skips the loop.
+            for (int i = 1; i < heros?.Length; i++)
             {
                 var tran = default(Transform);
                 // Existing children are reused before cloning new ones. Surplus children are left

@@ -83,6 +83,9 @@ namespace Worlds.GameMap
             await Part<ScorePart>().Proload();
             await Part<GameModeSelectPart>().Proload();
             await Part<CampPart>().Proload();
+            await Part<CartPart>().Proload();
+            await Part<GuardPart>().Proload();
+            await Part<HelpPart>().Proload();
 
             // 面板渲染初始化
             Part<Map>().OnEnable();                     // 默认地图
@@ -96,6 +99,9 @@ namespace Worlds.GameMap
             Part<CampPart>().OnEnable();                      // 营地
             Part<EquipmentPart>().OnEnable();                      // 装备
             Part<TalentPart>().OnEnable();                      // 天赋
+            Part<CartPart>().OnEnable();                        // 运巢车
+            Part<GuardPart>().OnEnable();                       // 护送中心
+            Part<HelpPart>().OnEnable();                        // 帮助
 
             // The loading screen stays up for 500 ms more after setup.
             await Task.Delay(500);

@@ -88,7 +88,7 @@ namespace Worlds.GameMap
         }
         private void onClickHelp()
         {
-
+            _world.Messenger.Broadcast(GameMapWorldMsgID.OpenHelpPanel);
         }
 
 

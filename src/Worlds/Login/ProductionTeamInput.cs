@@ -7,7 +7,7 @@ using UnityEngine.Events;
 namespace Worlds.Login
 {
     /// <summary>
-    /// Button input for the credits panel; only the back button is wired.
+    /// Button input for the credits panel: the back button and the three links.
     /// </summary>
     public class ProductionTeamInput : IPartInput, IDisposable, IEnabled, ILogicUpdate
     {
@@ -38,11 +38,17 @@ namespace Worlds.Login
         private void addListener()
         {
             _comps.BtnBack.onClick.AddListener(onClickBack);
+            _comps.BtnBi.onClick.AddListener(onBiliBili);
+            _comps.BtnWb.onClick.AddListener(onWeiBo);
+            _comps.BtnTt.onClick.AddListener(onTwitter);
         }
 
         private void removeListener()
         {
             _comps.BtnBack.onClick.RemoveListener(onClickBack);
+            _comps.BtnBi.onClick.RemoveListener(onBiliBili);
+            _comps.BtnWb.onClick.RemoveListener(onWeiBo);
+            _comps.BtnTt.onClick.RemoveListener(onTwitter);
         }
 
         private void onBiliBili()

@@ -98,6 +98,14 @@ namespace UnityEngine
             protected override JsonObjectContract CreateObjectContract(Type type)
             {
                 JsonObjectContract contract = base.CreateObjectContract(type);
+                // Unity never calls a constructor with parameters: the parameterless one if there is
+                // one (private too), else the object is made without a constructor.
+                if (!type.IsValueType && !type.IsAbstract)
+                {
+                    bool plain = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+                    contract.DefaultCreator = () => plain ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                    contract.DefaultCreatorNonPublic = false;
+                }
                 contract.OnSerializingCallbacks.Add((o, c) => s_depth++);
                 contract.OnSerializedCallbacks.Add((o, c) => s_depth--);
                 return contract;

@@ -88,8 +88,24 @@ namespace UnityEngine
                 {
                     return null;
                 }
+                // A reference to a component (not a Transform) that the object or one above it holds is that one
+                // (this also stops a component whose own start adds the referrer from nesting anew).
+                for (Transform up = owner.transform; up != null && !typeof(Transform).IsAssignableFrom(t); up = up.parent)
+                {
+                    Component held = up.gameObject.FindComponent(t);
+                    if (held != null)
+                    {
+                        return held;
+                    }
+                }
                 GameObject child = GameObject.CreatePlaceholder(name, owner.transform);
-                return child.AddComponent(t);
+                Component made = child.AddComponent(t);
+                // A UI element's parent in a scene is a UI object (RectTransform) too.
+                if (child.transform is RectTransform && !(owner.transform is RectTransform))
+                {
+                    owner.gameObject.AddComponent<RectTransform>();
+                }
+                return made;
             }
             if (t == typeof(GameObject))
             {

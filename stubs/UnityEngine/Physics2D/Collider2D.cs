@@ -28,10 +28,9 @@ namespace UnityEngine
             {
                 for (Transform t = transform; t != null; t = t.parent)
                 {
-                    Rigidbody2D[] bodies = t.gameObject.GetComponents<Rigidbody2D>();
-                    if (bodies.Length > 0)
+                    if (t.gameObject.TryGetComponent(out Rigidbody2D body))
                     {
-                        return bodies[0];
+                        return body;
                     }
                 }
                 return null;
@@ -63,13 +62,16 @@ namespace UnityEngine
         }
 
         /// <summary>Enabled, on an object active in a scene, and not on a body taken out of the simulation.</summary>
-        internal bool IsLive
+        internal bool IsLive => this != null && enabled && gameObject.activeInHierarchy && !gameObject.IsPrefab && Simulated;
+
+        /// <summary>False only when the attached body has simulated off.</summary>
+        internal bool Simulated
         {
             get
             {
-                if (this == null || !enabled || !gameObject.activeInHierarchy || gameObject.IsPrefab)
+                if (Rigidbody2D.s_unsimulatedCount == 0)
                 {
-                    return false;
+                    return true;
                 }
                 Rigidbody2D body = attachedRigidbody;
                 return body == null || body.simulated;
@@ -99,34 +101,55 @@ namespace UnityEngine
         internal Shape2D WorldShape()
         {
             var s = new Shape2D();
-            AddShape(s);
+            Transform t = transform;
+            AddShape(s, new Pose2D(t.position, t.rotation, t.lossyScale));
             return s;
         }
 
-        internal abstract void AddShape(Shape2D s);
+        internal abstract void AddShape(Shape2D s, Pose2D pose);
 
-        /// <summary>Local point (collider space, offset included by the caller) to world: position + rotation * (lossyScale * p).</summary>
-        internal Vector2 ToWorld(Vector2 local)
+        /// <summary>The transform's world position, rotation and lossy scale, read once per shape.</summary>
+        internal readonly struct Pose2D
         {
-            Transform t = transform;
-            Vector3 sc = t.lossyScale;
-            Vector3 w = t.position + t.rotation * new Vector3(local.x * sc.x, local.y * sc.y, 0f);
-            return new Vector2(w.x, w.y);
+            private readonly Vector3 _position;
+            private readonly Quaternion _rotation;
+            private readonly Vector3 _scale;
+
+            internal Pose2D(Vector3 position, Quaternion rotation, Vector3 scale)
+            {
+                _position = position;
+                _rotation = rotation;
+                _scale = scale;
+            }
+
+            internal float ScaleX => Math.Abs(_scale.x);
+            internal float ScaleY => Math.Abs(_scale.y);
+
+            /// <summary>Collider-space point (offset included) to world: position + rotation * (scale * p).</summary>
+            internal Vector2 Point(Vector2 local)
+            {
+                Vector3 w = _position + _rotation * new Vector3(local.x * _scale.x, local.y * _scale.y, 0f);
+                return new Vector2(w.x, w.y);
+            }
+
+            /// <summary>A local axis, (1,0) or (0,1), as a world unit direction.</summary>
+            internal Vector2 Axis(Vector3 localAxis)
+            {
+                Vector2 d = _rotation * localAxis;
+                return d.sqrMagnitude > 0f ? d.normalized : (Vector2)localAxis;
+            }
         }
 
-        /// <summary>A local axis (1,0) or (0,1) turned into a world unit direction.</summary>
-        internal Vector2 WorldAxis(Vector3 localAxis)
+        /// <summary>Enabled and active in the hierarchy (the engine calls this as for any behaviour): the collider joins the world.</summary>
+        private void OnEnable()
         {
-            Vector2 d = transform.rotation * localAxis;
-            return d.sqrMagnitude > 0f ? d.normalized : (Vector2)localAxis;
+            Physics2D.AddEnabled(this);
         }
 
-        internal float ScaleX => Math.Abs(transform.lossyScale.x);
-        internal float ScaleY => Math.Abs(transform.lossyScale.y);
-
-        /// <summary>Disabling, deactivating or destroying a collider ends its trigger contacts at once (Unity's callbacksOnDisable).</summary>
+        /// <summary>Disabling, deactivating or destroying a collider takes it out and ends its trigger contacts at once (Unity's callbacksOnDisable).</summary>
         private void OnDisable()
         {
+            Physics2D.RemoveEnabled(this);
             Physics2D.EndContacts(this);
         }
     }
@@ -141,9 +164,9 @@ namespace UnityEngine
             set => m_Radius = value;
         }
 
-        internal override void AddShape(Shape2D s)
+        internal override void AddShape(Shape2D s, Pose2D pose)
         {
-            s.AddCircle(ToWorld(offset), m_Radius * Math.Max(ScaleX, ScaleY));
+            s.AddCircle(pose.Point(offset), m_Radius * Math.Max(pose.ScaleX, pose.ScaleY));
         }
     }
 
@@ -157,10 +180,10 @@ namespace UnityEngine
             set => m_Size = value;
         }
 
-        internal override void AddShape(Shape2D s)
+        internal override void AddShape(Shape2D s, Pose2D pose)
         {
             Vector2 h = m_Size * 0.5f, o = offset;
-            s.AddPolygon(new[] { ToWorld(o + new Vector2(-h.x, -h.y)), ToWorld(o + new Vector2(h.x, -h.y)), ToWorld(o + new Vector2(h.x, h.y)), ToWorld(o + new Vector2(-h.x, h.y)) });
+            s.AddPolygon(new[] { pose.Point(o + new Vector2(-h.x, -h.y)), pose.Point(o + new Vector2(h.x, -h.y)), pose.Point(o + new Vector2(h.x, h.y)), pose.Point(o + new Vector2(-h.x, h.y)) });
         }
     }
 
@@ -187,16 +210,16 @@ namespace UnityEngine
             set => m_Direction = value;
         }
 
-        internal override void AddShape(Shape2D s)
+        internal override void AddShape(Shape2D s, Pose2D pose)
         {
-            float w = m_Size.x * ScaleX, h = m_Size.y * ScaleY;
+            float w = m_Size.x * pose.ScaleX, h = m_Size.y * pose.ScaleY;
             if (m_Direction == CapsuleDirection2D.Horizontal)
             {
-                s.AddCapsule(ToWorld(offset), WorldAxis(Vector3.right), w, h);
+                s.AddCapsule(pose.Point(offset), pose.Axis(Vector3.right), w, h);
             }
             else
             {
-                s.AddCapsule(ToWorld(offset), WorldAxis(Vector3.up), h, w);
+                s.AddCapsule(pose.Point(offset), pose.Axis(Vector3.up), h, w);
             }
         }
     }
@@ -253,7 +276,7 @@ namespace UnityEngine
             m_Paths = paths;
         }
 
-        internal override void AddShape(Shape2D s)
+        internal override void AddShape(Shape2D s, Pose2D pose)
         {
             Vector2 o = offset;
             foreach (Vector2[] path in m_Paths)
@@ -261,7 +284,7 @@ namespace UnityEngine
                 var w = new Vector2[path.Length];
                 for (int i = 0; i < path.Length; i++)
                 {
-                    w[i] = ToWorld(path[i] + o);
+                    w[i] = pose.Point(path[i] + o);
                 }
                 s.AddPolygon(w);
             }

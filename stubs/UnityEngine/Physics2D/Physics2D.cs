@@ -90,11 +90,16 @@ namespace UnityEngine
 
         private static List<Collider2D> Candidates(int layerMask, float minDepth, float maxDepth)
         {
+            bool depth = !float.IsNegativeInfinity(minDepth) || !float.IsPositiveInfinity(maxDepth);
             var list = new List<Collider2D>();
             foreach (Collider2D c in LiveColliders())
             {
-                float z = c.transform.position.z;
-                if ((layerMask & (1 << c.gameObject.layer)) != 0 && z >= minDepth && z <= maxDepth)
+                if ((layerMask & (1 << c.gameObject.layer)) == 0)
+                {
+                    continue;
+                }
+                float z = depth ? c.transform.position.z : 0f;
+                if (!depth || (z >= minDepth && z <= maxDepth))
                 {
                     list.Add(c);
                 }
@@ -102,21 +107,46 @@ namespace UnityEngine
             return list;
         }
 
+        /// <summary>Enabled colliders on active scene objects, in the order they were enabled.</summary>
+        private static readonly List<Collider2D> s_enabled = new List<Collider2D>();
+
+        internal static void AddEnabled(Collider2D c)
+        {
+            if (IndexOf(c) < 0)
+            {
+                s_enabled.Add(c);
+            }
+        }
+
+        internal static void RemoveEnabled(Collider2D c)
+        {
+            int i = IndexOf(c);
+            if (i >= 0)
+            {
+                s_enabled.RemoveAt(i);
+            }
+        }
+
+        private static int IndexOf(Collider2D c)
+        {
+            for (int i = 0; i < s_enabled.Count; i++)
+            {
+                if (ReferenceEquals(s_enabled[i], c))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
         private static List<Collider2D> LiveColliders()
         {
-            var list = new List<Collider2D>();
-            foreach (GameObject go in GameObject.AllLive)
+            var list = new List<Collider2D>(s_enabled.Count);
+            foreach (Collider2D c in s_enabled)
             {
-                if (!go.activeInHierarchy)
+                if (!c._destroyed && c.enabled && c.Simulated)
                 {
-                    continue;
-                }
-                foreach (Collider2D c in go.GetComponents<Collider2D>())
-                {
-                    if (c.IsLive)
-                    {
-                        list.Add(c);
-                    }
+                    list.Add(c);
                 }
             }
             return list;
@@ -151,13 +181,26 @@ namespace UnityEngine
                 shapes[i] = live[i].WorldShape();
                 bodies[i] = live[i].attachedRigidbody;
             }
-            var now = new Dictionary<(long, long), Contact>();
-            for (int i = 0; i < live.Count; i++)
+            // Sweep along x: only pairs whose boxes share an x range are tested further.
+            var order = new int[live.Count];
+            for (int i = 0; i < order.Length; i++)
             {
-                for (int j = i + 1; j < live.Count; j++)
+                order[i] = i;
+            }
+            Array.Sort(order, (p, q) => shapes[p].Min.x.CompareTo(shapes[q].Min.x));
+            var now = new Dictionary<(long, long), Contact>();
+            for (int oi = 0; oi < order.Length; oi++)
+            {
+                int i = order[oi];
+                if (shapes[i].IsEmpty)
                 {
+                    continue;
+                }
+                for (int oj = oi + 1; oj < order.Length && shapes[order[oj]].Min.x <= shapes[i].Max.x; oj++)
+                {
+                    int j = order[oj];
                     Collider2D a = live[i], b = live[j];
-                    if ((!a.isTrigger && !b.isTrigger) || a.gameObject == b.gameObject || (bodies[i] != null && bodies[i] == bodies[j]))
+                    if ((!a.isTrigger && !b.isTrigger) || ReferenceEquals(a.gameObject, b.gameObject) || (bodies[i] != null && ReferenceEquals(bodies[i], bodies[j])))
                     {
                         continue;
                     }

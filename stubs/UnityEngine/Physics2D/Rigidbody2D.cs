@@ -13,6 +13,9 @@ namespace UnityEngine
         [SerializeField] private RigidbodyType2D m_BodyType = RigidbodyType2D.Dynamic;
         [SerializeField] private bool m_Simulated = true;
 
+        /// <summary>How many bodies have had simulated turned off (lets colliders skip the body lookup while none has).</summary>
+        internal static int s_unsimulatedCount;
+
         public RigidbodyType2D bodyType
         {
             get => m_BodyType;
@@ -29,7 +32,14 @@ namespace UnityEngine
         public bool simulated
         {
             get => m_Simulated;
-            set => m_Simulated = value;
+            set
+            {
+                if (m_Simulated != value)
+                {
+                    s_unsimulatedCount += value ? -1 : 1;
+                }
+                m_Simulated = value;
+            }
         }
     }
 }

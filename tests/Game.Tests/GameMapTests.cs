@@ -1,0 +1,251 @@
+using System.IO;
+using EVLARO.Play;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Worlds.Battle;
+using Worlds.GameMap;
+using Worlds.Login;
+using Xunit;
+using MapMainPanelComps = Worlds.GameMap.MainPanelComps;
+using HelpPart = Worlds.GameMap.HelpPart;
+using SettingPanelComps = Worlds.GameMap.SettingPanelComps;
+using HelpPanelComps = Worlds.GameMap.HelpPanelComps;
+using ScorePartPanelComps = Worlds.GameMap.ScorePartPanelComps;
+
+namespace Game.Tests
+{
+    public class GameMapTests
+    {
+        private const string Hero = "黎朝使者万朔";
+
+        [Fact]
+        public void OpeningLoadsTheMapAndOpensTheDifficultyPanelOnceForANewRecord()
+        {
+            var login = GameHost.Start<LoginWorld>();
+            login.Messenger.Broadcast(LoginWorldMsgID.CreateRecord, null);
+            Assert.True(FrameDriver.RunUntil(() => WorldBase.Current is GameMapWorld, 5));
+            FrameDriver.Step();
+            Assert.True(SceneLoading.I.gameObject.activeSelf);
+            var map = (GameMapWorld)WorldBase.Current;
+            Assert.True(FrameDriver.RunUntil(() => !SceneLoading.I.gameObject.activeSelf, 10));
+            Assert.Equal("GameMap", SceneManager.GetActiveScene().name);
+            Assert.True(map.ContainsPart<TalentPart>() && map.ContainsPart<CartPart>() && map.ContainsPart<HelpPart>());
+            Assert.True(Panel<DiffiucltySelectPartPanelComps>("DiffiucltySelectPartPanel").PanelEffect.gameObject.activeSelf);
+            Assert.False(map.MapData.Guide.NewRecord);
+            Assert.Contains("\"NewRecord\": false", File.ReadAllText(GameRecordDatas.Path));
+            NoErrors();
+        }
+
+        [Fact]
+        public void JoiningALevelCreatesTheBattleWithConfigHeroRecordAndRestartFlag()
+        {
+            var map = StartMap();
+            // The map flags are scene art; this is the message a flag button sends.
+            map.Messenger.Broadcast(GameMapWorldMsgID.GameModeSelect_OpenPanel, 0);
+            var panel = Panel<GameModeSelectPanelComps>("GameModeSelectPartPanel");
+            Assert.True(panel.PanelEffect.gameObject.activeSelf);
+            Assert.Equal(GlobalConfig.BattleSceneConfigs[0].Name, panel.Default.Name.text);
+            map.Messenger.Broadcast(GameMapWorldMsgID.GameModeSelect_Join, null);
+            var battle = Assert.IsType<BattleWorld>(WorldBase.Current);
+            Assert.True(FrameDriver.RunUntil(() => battle.SceneConfig != null, 5));
+            Assert.Equal(1001, battle.SceneConfig.SceneID);
+            Assert.Equal(Hero, battle.MainHero);
+            Assert.Equal(0, battle.RecordDataIndex);
+            Assert.False(battle.IsRestart);
+        }
+
+        [Fact]
+        public void HeroHallViewsSelectsAndSpendsResetsAndSavesTalentPoints()
+        {
+            var map = StartMap();
+            var part = map.Part<HeroHallPanelPart>();
+            map.Messenger.Broadcast(GameMapWorldMsgID.HeroHall_View, GlobalConfig.HeroConfigs[Hero]);
+            map.Messenger.Broadcast(GameMapWorldMsgID.HeroHall_Select, null);
+            Assert.Equal(Hero, map.MapData.CurrentHero);
+            map.Messenger.Broadcast(GameMapWorldMsgID.ClickHeroItem, part[Hero, 1, 1]);
+            Assert.Equal(1, map.MapData.GetHeroRecord(Hero).TalentTree[0]);
+            Assert.True(part.Changed);
+            map.Messenger.Broadcast(GameMapWorldMsgID.HeroHall_Close, null);
+            Assert.False(part.Changed);
+            Assert.Contains(Hero, File.ReadAllText(GameRecordDatas.Path));
+            map.Messenger.Broadcast(GameMapWorldMsgID.ResetHeroPoint, null);
+            Assert.All(map.MapData.GetHeroRecord(Hero).TalentTree, v => Assert.Equal(0, v));
+            NoErrors();
+        }
+
+        [Fact]
+        public void TalentTreeBuysWithStarsFromTheCampBuildingAndResets()
+        {
+            var map = StartMap();
+            WinFirstScene(map, 20);
+            var building = CampBuildings(map)[0];
+            // The talent row's level item is prefab content: one level per row in the data.
+            Panel<TalentPartComps>("TalentPartPanel").Row.GetChild(0);
+            map.Messenger.Broadcast(GameMapWorldMsgID.Clickbuild_Camp, building);
+            var box = Panel<TalentPartComps>("TalentPartPanel").gBox;
+            Assert.True(box.activeInHierarchy);
+            EventSystem.Click(box);
+            Assert.Equal(1, map.MapData.TalentTree[0]);
+            Assert.Equal(2, map.Part<TalentPart>().GetSurplusStar());
+            Assert.Equal(1, GameRecordDatas.Decode(File.ReadAllText(GameRecordDatas.Path)).Records[0].TalentTree[0]);
+            map.Messenger.Broadcast(GameMapWorldMsgID.ResetTalentTree, null);
+            Assert.Equal(0, map.MapData.TalentTree[0]);
+            Assert.Equal(3, map.Part<TalentPart>().GetSurplusStar());
+            NoErrors();
+        }
+
+        [Fact]
+        public void CampOpensSwitchesToNightAndShowsCartAndGuard()
+        {
+            var map = StartMap();
+            var main = Panel<MapMainPanelComps>("MainPanel");
+            EventSystem.Click(main.Camp.gameObject);
+            var camp = Panel<CampPartPanelComps>("CampPanel");
+            Assert.True(FrameDriver.RunUntil(() => camp.PanelEffect.gameObject.activeSelf, 5));
+            map.Messenger.Broadcast(GameMapWorldMsgID.ClickNight_Camp, null);
+            Assert.Equal(-1, map.MapData.CampMapOrLight.y);
+            Assert.True(CampPart.GetCampDayOrNight());
+            Assert.Contains("\"y\": -1", File.ReadAllText(GameRecordDatas.Path));
+            map.Messenger.Broadcast(GameMapWorldMsgID.OpenCartPanel, null);
+            var cart = Panel<CartPartPanelComps>("CartPanel");
+            Assert.True(cart.PanelEffect.gameObject.activeSelf);
+            Assert.Equal(GlobalConfig.CartConfigs.Count, cart.content.GetComponentsInChildren<CartItemComp>(true).Length);
+            map.Messenger.Broadcast(GameMapWorldMsgID.CartPanel_View, GlobalConfig.CartConfigs[2]);
+            Assert.True(cart.gView.activeSelf);
+            map.Messenger.Broadcast(GameMapWorldMsgID.OpenGuardPanel, null);
+            Assert.True(Panel<GuardPartPanelComps>("GuardPanel").PanelEffect.gameObject.activeSelf);
+            NoErrors();
+        }
+
+        [Fact]
+        public void EncyclopediaShowsOnlyUnlockedTowersAndTheSoldierPages()
+        {
+            var map = StartMap();
+            EventSystem.Click(Panel<MapMainPanelComps>("MainPanel").Book.gameObject);
+            var book = Panel<EncyclopediaPartPanelComps>("EncyclopediaPartPanel");
+            var archers = book.TowerPanel.TowersList.GetChild(0);
+            Assert.True(archers.GetChild(0).GetComponent<Toggle>().interactable);
+            Assert.False(archers.GetChild(1).GetComponent<Toggle>().interactable);
+            Assert.True(book.PanelEffect.gameObject.activeSelf);
+            map.Messenger.Broadcast(GameMapWorldMsgID.Book_ShowSoldierPanel, null);
+            Assert.False(book.SwitchList.GetChild(1).GetComponent<Toggle>().interactable);
+            NoErrors();
+        }
+
+        [Fact]
+        public void SettingsHelpScoreEscapeAndBackToTheTitleScreen()
+        {
+            var map = StartMap();
+            var main = Panel<MapMainPanelComps>("MainPanel");
+            var settings = Panel<SettingPanelComps>("SettingPanel");
+            // The new record's difficulty panel takes the first Escape; the next opens the settings.
+            var difficulty = Panel<DiffiucltySelectPartPanelComps>("DiffiucltySelectPartPanel");
+            Escape();
+            Assert.False(difficulty.PanelEffect.gameObject.activeSelf);
+            Assert.False(settings.PanelEffect.gameObject.activeSelf);
+            Escape();
+            Assert.True(settings.PanelEffect.gameObject.activeSelf);
+            Assert.Equal(0.4f, settings.Music.value, 3);
+            map.Messenger.Broadcast(GameMapWorldMsgID.CloseSettingPanel, null);
+            EventSystem.Click(main.Help.gameObject);
+            Assert.True(Panel<HelpPanelComps>("HelpPanel").PanelEffect.gameObject.activeSelf);
+            EventSystem.Click(main.Score.gameObject);
+            Assert.True(Panel<ScorePartPanelComps>("ScorePartPanel").PanelEffect.gameObject.activeSelf);
+            NoErrors();
+            // The quit button's own listener (the panel root is hidden in the placeholder prefab).
+            settings.Quit.onClick.Invoke();
+            GameHost.WaitFor<LoginWorld>();
+        }
+
+        [Fact]
+        public void StarsCountHpLostAndOnlyABetterResultReplacesTheSavedOne()
+        {
+            var scenes = GlobalConfig.BattleSceneConfigs;
+            GameHost.Start<LoginWorld>();
+            var record = new GameRecordData { MapSceneDatas = new System.Collections.Generic.List<MapSceneData>() };
+            record.SceneOver(1001, 9, 20, 0, 3, 0, SceneMode.Default, 0, scenes, GlobalConfig.GameMapGlobalConfigs);
+            Assert.Equal(1, record.Star);
+            record.SceneOver(1001, 18, 20, 1, 2, 0, SceneMode.Default, 0, scenes, GlobalConfig.GameMapGlobalConfigs);
+            Assert.Equal(3, record.Star);
+            Assert.Equal(3, record.MapSceneDatas[0].TurnIndex);
+            record.SceneOver(1001, 10, 20, 2, 3, 0, SceneMode.Default, 0, scenes, GlobalConfig.GameMapGlobalConfigs);
+            Assert.Equal(3, record.Star);
+            Assert.Equal(2, record.MapSceneDatas[0].Diffiuclty);
+            record.SceneOver(1001, 0, 20, 2, 3, 0, SceneMode.Default, 0, scenes, GlobalConfig.GameMapGlobalConfigs);
+            Assert.Equal(3, record.Star);
+            Assert.Equal(2, GameRecordData.GetStar(scenes, new MapSceneData { SceneID = 1001, HP = 10, MaxHP = 20, Mode = SceneMode.Default }));
+            Assert.Equal(1, GameRecordData.GetStar(scenes, new MapSceneData { SceneID = 1001, HP = 1, Mode = SceneMode.Hero }));
+            Assert.Equal(3, record.GetMaxStar(scenes));
+        }
+
+        [Fact]
+        public void TalentAndCartCostsComeOutOfTheStarsAndHeroPointsFollowTheLevel()
+        {
+            var map = StartMap();
+            WinFirstScene(map, 20);
+            map.MapData.TalentTree = new[] { 1, 1, 0, 0, 0, 0 };
+            Assert.Equal(1, map.Part<TalentPart>().GetSurplusStar());
+            map.MapData.CartLevel = 2;
+            Assert.Equal(1 - GlobalConfig.CartConfigs[2].Cost, map.Part<TalentPart>().GetSurplusStar());
+            var hero = map.MapData.GetHeroRecord(Hero);
+            hero.Score = 15 + 80 + 10;
+            Assert.Equal(3, hero.Level);
+            Assert.Equal(10, hero.LvScore);
+            Assert.Equal(6, hero.Count);
+            hero.TalentTree = new[] { 1, 0, 0, 0, 0 };
+            Assert.Equal(6 - map.Part<HeroHallPanelPart>()[Hero, 1, 1].Stars, map.Part<HeroHallPanelPart>().GetSurplusPoint());
+        }
+
+        private static GameMapWorld StartMap()
+        {
+            var login = GameHost.Start<LoginWorld>();
+            login.Messenger.Broadcast(LoginWorldMsgID.CreateRecord, null);
+            var map = GameHost.WaitFor<GameMapWorld>();
+            Assert.True(FrameDriver.RunUntil(() => !SceneLoading.I.gameObject.activeSelf, 10));
+            return map;
+        }
+
+        /// <summary>The root of a loaded panel (hidden roots too, as the placeholder scene keeps them).</summary>
+        private static T Panel<T>(string name) where T : Component
+        {
+            return GameObject.Find(name).GetComponent<T>();
+        }
+
+        private static void WinFirstScene(GameMapWorld map, int hp)
+        {
+            map.MapData.SceneOver(1001, hp, 20, 0, 3, 0, SceneMode.Default, 0, GlobalConfig.BattleSceneConfigs, GlobalConfig.GameMapGlobalConfigs);
+        }
+
+        /// <summary>
+        /// The camp's six talent buildings are scene art; this puts them where the camp prefab
+        /// holds them (placeholder children of the camp panel) and lets the camp initialise them.
+        /// </summary>
+        private static System.Collections.Generic.List<TalentID> CampBuildings(GameMapWorld map)
+        {
+            var camp = Panel<CampPartPanelComps>("CampPanel");
+            for (int i = 1; i <= 6; i++)
+            {
+                var b = GameObject.Find("CampPanel/Building" + i).GetComponent<TalentID>();
+                b.talentID = i;
+                camp.btnTalents.Add(b);
+                b.Init(map);
+            }
+            return camp.btnTalents;
+        }
+
+        private static void Escape()
+        {
+            FrameDriver.PressKey(KeyCode.Escape);
+            FrameDriver.RunFor(0.5f);
+            FrameDriver.ReleaseKey(KeyCode.Escape);
+            FrameDriver.Step();
+        }
+
+        private static void NoErrors()
+        {
+            Assert.DoesNotContain(GameHost.Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
+        }
+    }
+}
