@@ -154,7 +154,7 @@ namespace Game.Tests
         /// road tip and road area, one tower slot beside it, a hero start point and the cart's two guard points
         /// away from the road, and no story chain.
         /// </summary>
-        private static void SetUpScene(Scene scene, LoadSceneMode mode)
+        internal static void SetUpScene(Scene scene, LoadSceneMode mode)
         {
             SceneManager.sceneLoaded -= SetUpScene;
             Camera.main.orthographicSize = 540;

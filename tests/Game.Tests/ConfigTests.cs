@@ -178,6 +178,10 @@ namespace Game.Tests
             {
                 foreach (SkillNames id in soldier.Skill_IDs ?? new SkillNames[0])
                 {
+                    if (id == SkillNames.HeroExpStatistics)
+                    {
+                        continue; // runs with no config row: it turns WarnOnLoseConfig off
+                    }
                     SkillConfig skill = GlobalConfig.GetSkillConfig(id);
                     Assert.True(skill != null, soldier.SoldierType + " names skill " + (int)id + " that has no level-1 row");
                     Assert.All(skill.BuffId, buff => Assert.Contains(buff, GlobalConfig.BuffIds.Keys));

@@ -1,6 +1,9 @@
 using System.IO;
+using System.Linq;
+using EVLARO.Core;
 using EVLARO.Play;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -54,24 +57,75 @@ namespace Game.Tests
             Assert.Equal(Hero, battle.MainHero);
             Assert.Equal(0, battle.RecordDataIndex);
             Assert.False(battle.IsRestart);
+            // The new record, never shown in the hero hall, holds the main hero's record that
+            // Create looks up before it loads the level.
+            Assert.NotNull(GameRecordDatas.RecordDatas.Records[0].HeroRecords.Find(h => h.SoldierType == Hero));
+            Assert.True(FrameDriver.RunUntil(() => battle.Terrain != null, 5));
         }
 
         [Fact]
-        public void HeroHallViewsSelectsAndSpendsResetsAndSavesTalentPoints()
+        public void HeroHallListsAndViewsTheHeroAndSpendsResetsAndSavesTalentPoints()
         {
-            var map = StartMap();
-            var part = map.Part<HeroHallPanelPart>();
-            map.Messenger.Broadcast(GameMapWorldMsgID.HeroHall_View, GlobalConfig.HeroConfigs[Hero]);
-            map.Messenger.Broadcast(GameMapWorldMsgID.HeroHall_Select, null);
-            Assert.Equal(Hero, map.MapData.CurrentHero);
-            map.Messenger.Broadcast(GameMapWorldMsgID.ClickHeroItem, part[Hero, 1, 1]);
+            var map = StartMap(SetUpHeroHallPanel);
+            map.MapData.GetHeroRecord(Hero).Score = 15;
+            var main = Panel<MapMainPanelComps>("MainPanel");
+            EventSystem.Click(main.Hero.gameObject);
+            var hall = Panel<HeroHallPanelPartComps>("HeroHallPartPanel");
+            Assert.True(hall.gameObject.activeSelf);
+            FrameDriver.Step();
+            var row = hall.HeroItemRows.GetComponentInChildren<HeroHallPanelHeroItemComp>().GetComponent<Toggle>();
+            Assert.True(row.interactable && row.isOn);
+            // The opening marks the current hero's row; clicking it off and on again views it.
+            EventSystem.Click(row.gameObject);
+            EventSystem.Click(row.gameObject);
+            Assert.Equal(MultiLanguage.ToCL(GlobalConfig.SoldierConfigs[Hero].Name), hall.heroName.text);
+            Assert.False(hall.SelectHero.gameObject.activeSelf);
+            Assert.Equal("3", hall.TotalPoint.text);
+            EventSystem.Click(hall.HeroPointRows.GetChild(0).gameObject);
             Assert.Equal(1, map.MapData.GetHeroRecord(Hero).TalentTree[0]);
-            Assert.True(part.Changed);
-            map.Messenger.Broadcast(GameMapWorldMsgID.HeroHall_Close, null);
-            Assert.False(part.Changed);
-            Assert.Contains(Hero, File.ReadAllText(GameRecordDatas.Path));
-            map.Messenger.Broadcast(GameMapWorldMsgID.ResetHeroPoint, null);
+            Assert.True(hall.TipBox.activeSelf && map.Part<HeroHallPanelPart>().Changed);
+            EventSystem.Click(hall.Complete.gameObject);
+            Assert.False(map.Part<HeroHallPanelPart>().Changed);
+            Assert.Equal(1, GameRecordDatas.Decode(File.ReadAllText(GameRecordDatas.Path)).Records[0].HeroRecords[0].TalentTree[0]);
+            Assert.True(FrameDriver.RunUntil(() => !hall.gameObject.activeSelf, 2));
+            EventSystem.Click(main.Hero.gameObject);
+            EventSystem.Click(hall.ResetPoint.gameObject);
             Assert.All(map.MapData.GetHeroRecord(Hero).TalentTree, v => Assert.Equal(0, v));
+            NoErrors();
+        }
+
+        [Fact]
+        public void EquipmentViewsWaresAndEquipsAndRemovesOnlyUnlockedOnes()
+        {
+            var map = StartMap(SetUpEquipmentPanel);
+            var unlock = GlobalConfig.ScoreConfigs.First(s => s.Value.WareId > 0);
+            map.MapData.UnlockScore.Add(unlock.Key);
+            EventSystem.Click(Panel<MapMainPanelComps>("MainPanel").Equip.gameObject);
+            var panel = Panel<EquipmentPartComps>("EquipmentPartPanel");
+            Assert.True(panel.gameObject.activeSelf);
+            FrameDriver.Step();
+            var items = panel.ItemRowsContent.GetChild(0).GetComponentsInChildren<EquipmentPartItemComp>();
+            Assert.Equal(unlock.Value.WareId, items[0]._config.WareId);
+            // A locked ware shows its unlock text and cannot be equipped.
+            EventSystem.Click(items[1].gameObject);
+            Assert.True(panel.Lock.gameObject.activeSelf);
+            Assert.False(panel.btnEquip.gameObject.activeSelf);
+            // The opening marks the first ware; clicking it off and on again views it.
+            EventSystem.Click(items[0].gameObject);
+            EventSystem.Click(items[0].gameObject);
+            Assert.False(panel.Lock.gameObject.activeSelf);
+            EventSystem.Click(panel.btnEquip.gameObject);
+            var slot = panel.ReadyEquip.GetChild(1).gameObject;
+            EventSystem.Click(slot);
+            Assert.Equal(new[] { 0, unlock.Value.WareId, 0 }, map.MapData.Equipment);
+            Assert.Equal(new[] { 0, unlock.Value.WareId, 0 }, GameRecordDatas.Decode(File.ReadAllText(GameRecordDatas.Path)).Records[0].Equipment);
+            // A click on the filled slot views its ware, which can then be removed.
+            EventSystem.Click(slot);
+            Assert.True(panel.btnRemove.gameObject.activeSelf);
+            EventSystem.Click(panel.btnRemove.gameObject);
+            Assert.Equal(new[] { 0, 0, 0 }, GameRecordDatas.Decode(File.ReadAllText(GameRecordDatas.Path)).Records[0].Equipment);
+            EventSystem.Click(panel.btnClose.gameObject);
+            Assert.True(FrameDriver.RunUntil(() => !panel.gameObject.activeSelf, 2));
             NoErrors();
         }
 
@@ -198,9 +252,10 @@ namespace Game.Tests
             Assert.Equal(6 - map.Part<HeroHallPanelPart>()[Hero, 1, 1].Stars, map.Part<HeroHallPanelPart>().GetSurplusPoint());
         }
 
-        private static GameMapWorld StartMap()
+        private static GameMapWorld StartMap(System.Action setUpPrefabs = null)
         {
             var login = GameHost.Start<LoginWorld>();
+            setUpPrefabs?.Invoke();
             login.Messenger.Broadcast(LoginWorldMsgID.CreateRecord, null);
             var map = GameHost.WaitFor<GameMapWorld>();
             Assert.True(FrameDriver.RunUntil(() => !SceneLoading.I.gameObject.activeSelf, 10));
@@ -233,6 +288,68 @@ namespace Game.Tests
                 b.Init(map);
             }
             return camp.btnTalents;
+        }
+
+        /// <summary>
+        /// What the equipment panel's prefab holds: its show and hide on the panel root, one item
+        /// row with one ware item (the panel copies both as it needs), a page toggle with its
+        /// number, and three ready slots, each set to its place in the record's Equipment.
+        /// </summary>
+        private static void SetUpEquipmentPanel()
+        {
+            var panel = Prefab("Worlds/GameMap/EquipmentPart/Panel");
+            panel.AddComponent<PanelEffect_1>();
+            var comps = panel.GetComponent<EquipmentPartComps>();
+            var item = comps.ItemRowsContent.GetChild(0).GetChild(0).gameObject;
+            item.AddComponent<Toggle>();
+            item.AddComponent<EquipmentPartItemComp>();
+            var page = comps.Pages.GetChild(0);
+            page.GetComponent<Toggle>();
+            page.GetChild(1).GetComponent<Text>();
+            for (int i = 0; i < 3; i++)
+            {
+                var slot = comps.ReadyEquip.GetChild(i).gameObject;
+                slot.AddComponent<Button>();
+                slot.AddComponent<EquipmentPartReadyItemComp>().index = i;
+            }
+            Settle(panel);
+        }
+
+        /// <summary>
+        /// What the hero hall's prefab holds: its show and hide on the panel root, a hero row
+        /// (a toggle with its portrait as first child) for the one hero in the data, the five
+        /// talent rows and the text beside the select button.
+        /// </summary>
+        private static void SetUpHeroHallPanel()
+        {
+            var panel = Prefab("Worlds/GameMap/HeroHallPart/Panel");
+            panel.AddComponent<PanelEffect_1>();
+            var comps = panel.GetComponent<HeroHallPanelPartComps>();
+            comps.gUseText.AddComponent<Text>();
+            var hero = comps.HeroItemRows.GetChild(0).gameObject;
+            hero.AddComponent<Toggle>();
+            hero.transform.GetChild(0).GetComponent<Image>();
+            hero.AddComponent<HeroHallPanelHeroItemComp>();
+            for (int i = 0; i < 5; i++)
+            {
+                comps.HeroPointRows.GetChild(i).GetComponent<HeroHallItemComp>();
+            }
+            Settle(panel);
+        }
+
+        private static GameObject Prefab(string key)
+        {
+            return Addressables.LoadAssetAsync<GameObject>(key).WaitForCompletion();
+        }
+
+        /// <summary>Makes a placeholder and its children plain objects, as a finished prefab holds them.</summary>
+        private static void Settle(GameObject go)
+        {
+            go.IsPlaceholder = false;
+            foreach (Transform child in go.transform)
+            {
+                Settle(child.gameObject);
+            }
         }
 
         private static void Escape()

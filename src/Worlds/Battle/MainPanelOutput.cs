@@ -83,10 +83,8 @@ namespace Worlds.Battle
 
         public void LogicUpdate()
         {
-            // Runs before the null guard, so it needs _soldierBuildManager to be set.
-            StartBuildCheck();
-
             if (_dataManager == null || _soldierBuildManager.SoldierBuildConfigs == null) return;
+            StartBuildCheck();
 
             // Negative base HP displays as 0.
             _comps.HP.text = Mathf.Clamp(_dataManager.HP, 0, int.MaxValue).ToString();

@@ -40,7 +40,9 @@ namespace Worlds.GameMap
             _world = WorldBase.Current as GameMapWorld;
             _world.Messenger.Add(GameMapWorldMsgID.HeroHall_Select,onHeroHall_Select);
         }
-        private void Start()
+        // Awake, not Start: the panel is hidden as soon as it loads, so Start would only come
+        // after the first Init and lock the row again.
+        private void Awake()
         {
             GetComponent<Toggle>().interactable = false;
             GetComponent<Toggle>().isOn = false;

@@ -29,9 +29,10 @@ namespace Worlds.GameMap
             _comps = GameObject.Find("HeroHallPartPanel").GetComponent<HeroHallPanelPartComps>();
             _comps.gameObject.SetActive(false);
             _comps.TipBox.SetActive(false);
-            // One item comp per hero row; InitHeroList fills them in order, so there must be at
-            // least as many as there are hero configs.
-            heroItemComps = _comps.HeroItemRows.GetComponentsInChildren<HeroHallPanelHeroItemComp>();
+            // One item comp per hero row (the panel is hidden by now, hence inactive ones too);
+            // InitHeroList fills them in order, so there must be at least as many as there are
+            // hero configs.
+            heroItemComps = _comps.HeroItemRows.GetComponentsInChildren<HeroHallPanelHeroItemComp>(true);
         }
 
         public void Dispose()

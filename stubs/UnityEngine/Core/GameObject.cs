@@ -479,12 +479,16 @@ namespace UnityEngine
             {
                 child.gameObject.Teardown();
             }
+            // As in Unity, every OnDestroy still finds its object's other components.
             foreach (Component c in _components.ToArray())
             {
                 if (c._awoken)
                 {
                     Lifecycle.Call(c, "OnDestroy");
                 }
+            }
+            foreach (Component c in _components.ToArray())
+            {
                 c._destroyed = true;
             }
             _destroyed = true;

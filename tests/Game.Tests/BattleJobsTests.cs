@@ -1,0 +1,302 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using EVLARO.Play;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Worlds.Battle;
+using Worlds.Battle.Soldier;
+using Spine;
+using Spine.Unity;
+using EVLARO.Core.SpineAnimationCtrl;
+using Worlds.GameMap;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BattleJobsTests
+    {
+        /// <summary>
+        /// Starts the shipped level as BattleTests does; when the battle scene loads, before the
+        /// parts are made, the level's config can be changed (a mode flag, its HP) and the skill
+        /// prefab list gets the extra skills' prefabs.
+        /// </summary>
+        private static BattleWorld Start(Action<BattleSceneConfig> config = null)
+        {
+            UnityEngine.Events.UnityAction<Scene, LoadSceneMode> hook = null;
+            hook = (scene, mode) =>
+            {
+                if (!(WorldBase.Current is BattleWorld world) || world.Terrain != null || world.SceneConfig == null)
+                    return;
+                SceneManager.sceneLoaded -= hook;
+                SetUpArt();
+                config?.Invoke(world.SceneConfig);
+            };
+            SceneManager.sceneLoaded += hook;
+            var w = BattleTests.StartBattle();
+            SceneManager.sceneLoaded -= hook;
+            return w;
+        }
+
+        /// <summary>The placeholder prefab under this key (the one the game loads).</summary>
+        private static GameObject Prefab(string key)
+        {
+            return Addressables.LoadAssetAsync<GameObject>(key).WaitForCompletion();
+        }
+
+        /// <summary>A skeleton whose named animations last 0.3 s and fire one event at 0.1 s.</summary>
+        private static SkeletonDataAsset Skeleton(string name, params (string anim, string evt)[] anims)
+        {
+            var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+            asset.name = name;
+            var data = asset.GetSkeletonData(false);
+            foreach (var (anim, evt) in anims)
+            {
+                var timeline = new EventTimeline(1);
+                timeline.SetFrame(0, new Spine.Event(0.1f, new EventData(evt)));
+                data.Animations.Add(new Spine.Animation(anim, new ExposedList<Timeline> { timeline }, 0.3f));
+            }
+            return asset;
+        }
+
+        /// <summary>
+        /// What the missing art gives the jobs here: the skill prefabs of the player's lightning and
+        /// the hero's experience count, the hero's melee swing frames and the lightning's strike.
+        /// </summary>
+        private static void SetUpArt()
+        {
+            var skills = Addressables.LoadAssetAsync<SkillPrefabs>("Worlds/Battle/SkillPrefabs").WaitForCompletion();
+            var field = typeof(SkillPrefabs).GetField("_skillPrefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            var list = ((SkillPrefab[])field.GetValue(skills)).ToList();
+            foreach (var id in new[] { SkillNames.LeiPiJiNeng, SkillNames.HeroExpStatistics })
+            {
+                var prefab = Prefab("Worlds/Battle/Skills/" + id + ".prefab");
+                prefab.AddComponent(typeof(SkillComp).Assembly.GetType("Worlds.Battle." + id));
+                // Its object references unset (None), as the prefab file leaves them.
+                foreach (Transform child in prefab.transform)
+                {
+                    UnityEngine.Object.DestroyImmediate(child.gameObject);
+                }
+                prefab.IsPlaceholder = false;
+                list.Add(new SkillPrefab { ID = id, Prefab = prefab });
+            }
+            field.SetValue(skills, list.ToArray());
+
+            var melee = from n in new[] { 1, 2 } from dir in new[] { "S", "SL", "SR", "FL", "FR", "BL", "BR" } select ($"General/AttackMelee{n}_{dir}", "Attack");
+            foreach (string spine in new[] { "User_TD_H_1_01", "User_TD_E_1_01" })
+            {
+                Prefab("Battle/Spine/" + spine + ".prefab").transform.Find("spine").GetComponent<SpineAnimator>().Graphic.skeletonDataAsset = Skeleton(spine, melee.ToArray());
+            }
+            // The wave markers are images.
+            var troops = Prefab("Worlds/Battle/SoldierBuilderManager/SoldierBuilderManagerPanel").GetComponent<SoldierBuilderManagerPanelComps>();
+            troops.List.GetChild(0).gameObject.AddComponent<Image>();
+            // The HP bars and the aiming range are drawn over the map and take no clicks.
+            var bars = Prefab("Worlds/Battle/HPShow/Panel").GetComponent<HPShowComps>();
+            foreach (var bar in new[] { bars.Def_Defense, bars.Def_Offense, bars.Hero, bars.Boss, bars.Elite })
+            {
+                bar.GetChild(0).GetComponent<HPShowComp>().HPImg.raycastTarget = false;
+            }
+            Prefab("Worlds/Battle/PositionOperate/Panel").GetComponent<PositionOperateComps>().Range.raycastTarget = false;
+            var lightning = Prefab("Worlds/Battle/PlayerSkillPart/Lightning");
+            lightning.GetComponent<SkeletonGraphic>().skeletonDataAsset = Skeleton("Lightning", ("ThunderSky_01", "Hurt"));
+        }
+
+        /// <summary>The level's scene file again, for a battle that loads its scene a second time.</summary>
+        private static readonly UnityEngine.Events.UnityAction<Scene, LoadSceneMode> SceneFile = BattleTests.SetUpScene;
+
+        private static List<SoldierBase> Enemies(BattleWorld world)
+        {
+            return world.Part<DataManager>().Soldiers.Values.Where(s => s != null && s.Faction == Faction.Offensive && !s.IsDeath).ToList();
+        }
+
+        /// <summary>Calls the first wave as its button does and waits for its first soldier.</summary>
+        private static SoldierBase FirstEnemy(BattleWorld world)
+        {
+            world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
+            Assert.True(FrameDriver.RunUntil(() => Enemies(world).Count > 0, 6), "no soldier spawned");
+            return Enemies(world)[0];
+        }
+
+        /// <summary>A left click on the map at this world point.</summary>
+        private static void ClickMap(Vector3 world)
+        {
+            FrameDriver.SetMouse(Camera.main.WorldToScreenPoint(world));
+            FrameDriver.MouseButton(0, true);
+            FrameDriver.Step();
+            FrameDriver.MouseButton(0, false);
+            FrameDriver.Step();
+        }
+
+        private static void Press(KeyCode key)
+        {
+            FrameDriver.PressKey(key);
+            FrameDriver.Step();
+            FrameDriver.ReleaseKey(key);
+            FrameDriver.Step();
+        }
+
+        [Fact]
+        public void TheHeroIsSelectedMovedByAClickAndTakesOnAnEnemy()
+        {
+            var world = Start();
+            var part = world.Part<Hero>();
+            var hero = part.Heros[0];
+            Assert.Equal("黎朝使者万朔", hero.Config.SoldierType);
+            Press(KeyCode.H);
+            Assert.Equal("黎朝使者万朔", part.CurrectHeroName);
+            var road = world.Terrain.transform.Find("Road").position;
+            ClickMap(road);
+            Assert.Null(part.CurrectHeroName);
+            Time.timeScale = 4;
+            Assert.True(FrameDriver.RunUntil(() => (hero.transform.position - road).magnitude < 1, 10), "the hero did not walk to the click: " + hero.transform.position);
+            var enemy = FirstEnemy(world);
+            Assert.True(FrameDriver.RunUntil(() => hero.skillManager.CurrentSkill?.ID == SkillNames.MeleeAttack_Defender, 10), "the hero never went for the enemy");
+            Assert.NotNull(hero.skillManager.Get(SkillNames.HeroExpStatistics));
+        }
+
+        [Fact]
+        public void ExperienceRaisesTheHerosLevelAndItsStrength()
+        {
+            var world = Start();
+            var hero = world.Part<Hero>().Heros[0];
+            var record = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].GetHeroRecord(hero.Config.SoldierType);
+            int level = record.Level;
+            float maxHP = hero.MaxHP;
+            // 15 points of score take level 1 to level 2 (Score2Level[0]).
+            float need = record.Score2Level[level - 1] - record.LvScore;
+            world.Messenger.Broadcast(BattleWorldMsgID.Hero_ExpStatistics, need - 1);
+            Assert.Equal(level, record.Level);
+            world.Messenger.Broadcast(BattleWorldMsgID.Hero_ExpStatistics, null);
+            Assert.Equal(level + 1, record.Level);
+            Assert.Equal(maxHP + GlobalConfig.HeroConfigs[hero.Config.SoldierType].Blood, hero.MaxHP);
+        }
+
+        [Fact]
+        public void ThePlayersLightningIsCastOnTheRoadThenCoolsDownAndCanBeLocked()
+        {
+            var world = Start();
+            var part = world.Part<PlayerSkillPart>();
+            Assert.Equal(new[] { SkillNames.LeiPiJiNeng, SkillNames.HeroSkill }, part.Items.Keys.ToArray());
+            var enemy = FirstEnemy(world);
+            Assert.True(part.CanCast(SkillNames.LeiPiJiNeng));
+            FrameDriver.RunUntil(() => enemy.transform.position.x > -250, 5);
+            Press(KeyCode.Q);
+            ClickMap(enemy.transform.position + new Vector3(60, 0, 0));
+            var skill = part.Player.skillManager.Get(SkillNames.LeiPiJiNeng);
+            Assert.True(skill.CdRemain > 0, "not cast");
+            Assert.False(part.CanCast(SkillNames.LeiPiJiNeng));
+            Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 3), "the lightning did not strike");
+            world.Messenger.Broadcast(BattleWorldMsgID.StoryMode_LockSkill, SkillNames.LeiPiJiNeng);
+            Assert.True(PlayerSkillPart.IsLocking(world, SkillNames.LeiPiJiNeng));
+            world.Messenger.Broadcast(BattleWorldMsgID.StoryMode_UnlockSkill, SkillNames.LeiPiJiNeng);
+            Assert.False(PlayerSkillPart.IsLocking(world, SkillNames.LeiPiJiNeng));
+        }
+
+        [Fact]
+        public void TheLightningsCooldownRunsOnWorldTimeAndStandsStillInAPause()
+        {
+            var world = Start();
+            var part = world.Part<PlayerSkillPart>();
+            FirstEnemy(world);
+            var skill = part.Player.skillManager.Get(SkillNames.LeiPiJiNeng);
+            skill.PlayerSkillCast(Vector3.zero);
+            Assert.Equal(skill.Data.Cd, skill.CdRemain, 1);
+            // Paused, the cooldown stands still.
+            world.Messenger.Broadcast(BattleWorldMsgID.GamePause);
+            FrameDriver.RunFor(0.5f);
+            Assert.Equal(skill.Data.Cd, skill.CdRemain, 1);
+            world.Messenger.Broadcast(BattleWorldMsgID.GameUnpause);
+            FrameDriver.RunFor(0.5f);
+            Assert.InRange(skill.CdRemain, skill.Data.Cd - 0.8f, skill.Data.Cd - 0.4f);
+        }
+
+        [Fact]
+        public void EscapePausesTheSettingsPanelResumesRestartsAndQuitsToTheMap()
+        {
+            var world = Start();
+            var settings = GameObject.Find("SettingPanel").GetComponent<SettingComps>();
+            Press(KeyCode.Escape);
+            Assert.True(settings.Panel.activeSelf && world.GamePause);
+            Assert.Equal(0, Time.timeScale);
+            EventSystem.Click(settings.Back.gameObject);
+            Assert.True(!settings.Panel.activeSelf && !world.GamePause);
+            Assert.Equal(1, Time.timeScale);
+
+            Press(KeyCode.Escape);
+            SceneManager.sceneLoaded += SceneFile;
+            EventSystem.Click(settings.Restart.gameObject);
+            var again = GameHost.WaitFor<BattleWorld>();
+            Assert.NotSame(world, again);
+            Assert.True(again.IsRestart);
+            Assert.True(FrameDriver.RunUntil(() => !again.GamePause, 10), "the restarted battle did not start");
+            Assert.True(GameHost.Logged("重启 无Tip:True"));
+
+            Press(KeyCode.Escape);
+            EventSystem.Click(GameObject.Find("SettingPanel").GetComponent<SettingComps>().Quit.gameObject);
+            GameHost.WaitFor<GameMapWorld>();
+        }
+
+        [Fact]
+        public void LosingTheLastHpShowsTheLosePanelAndRecordsTheScene()
+        {
+            var world = Start(c => c.HP = 1);
+            Time.timeScale = 6;
+            FirstEnemy(world);
+            var over = GameObject.Find("GameOverPanel").GetComponent<GameOverComps>();
+            Assert.True(FrameDriver.RunUntil(() => over.Panel.activeSelf, 15), "no game-over panel");
+            Assert.True(over.Lose_Panel.activeSelf && !over.Def_Win_Panel.activeSelf && world.GameOver);
+            var saved = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].MapSceneDatas.Find(m => m.SceneID == 1001);
+            Assert.Equal((0, 1), (saved.HP, saved.TurnIndex));
+            Assert.Contains("\"SceneID\": 1001", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "gamerecords.json")));
+        }
+
+        [Fact]
+        public void EndingTheLastWaveWinsWithStarsForTheHpLeftAndQuitsToTheMap()
+        {
+            var world = Start();
+            Time.timeScale = 8;
+            FirstEnemy(world);
+            var over = GameObject.Find("GameOverPanel").GetComponent<GameOverComps>();
+            Assert.True(FrameDriver.RunUntil(() => over.Panel.activeSelf, 20), "no game-over panel");
+            // All 12 soldiers reached the core: 8 of 20 HP left, 12 lost gives one star.
+            Assert.True(over.Def_Win_Panel.activeSelf && !over.Lose_Panel.activeSelf);
+            Assert.Equal(new[] { true, false, false }, Enumerable.Range(0, 3).Select(i => over.Stars.GetChild(i).gameObject.activeSelf).ToArray());
+            var saved = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].MapSceneDatas.Find(m => m.SceneID == 1001);
+            Assert.Equal((8, 20, 3), (saved.HP, saved.MaxHP, saved.TurnIndex));
+            Assert.Equal(1, GameRecordData.GetStar(GlobalConfig.BattleSceneConfigs, saved));
+            EventSystem.Click(over.Def_Win_Quit.gameObject);
+            GameHost.WaitFor<GameMapWorld>();
+        }
+
+        [Fact]
+        public void StarsCountTheHpLost()
+        {
+            GameHost.Start<Worlds.Login.LoginWorld>();
+            int Star(int hp) => GameRecordData.GetStar(GlobalConfig.BattleSceneConfigs, new MapSceneData { SceneID = 1001, HP = hp, MaxHP = 20, Mode = SceneMode.Default });
+            Assert.Equal(new[] { 0, 1, 2, 2, 3, 3 }, new[] { 0, 9, 10, 17, 18, 20 }.Select(Star).ToArray());
+        }
+
+        [Fact]
+        public void ANegativeSceneOrderTurnsOnManualSoldierBuilding()
+        {
+            var world = Start(c => c.SceneOrder = -1);
+            Assert.True(FrameDriver.RunUntil(() => world.ContainsPart<ManualSoldierBuildPart>() && world.Part<ManualSoldierBuildPart>().Enabled, 3));
+        }
+
+        [Fact]
+        public void TheNightRaidFlagStartsTheNightRaidPart()
+        {
+            // A record that has seen the night guide starts the raid at once.
+            var world = Start(c =>
+            {
+                c.SceneMode = SceneMode.NightRaid;
+                GameRecordDatas.RecordDatas.Records.Last().GuideNight = false;
+            });
+            Assert.True(world.Part<NightRaidPart>().Enabled);
+            Assert.True(GameObject.Find("MainPanel").GetComponent<Worlds.Battle.MainPanelComps>().GuideNight.gameObject.activeSelf);
+        }
+    }
+}
