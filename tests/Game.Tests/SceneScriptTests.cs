@@ -49,6 +49,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WaveTasksFollowTheBattlesWavesAndCancelTheHeroEvent()
+        {
+            var world = BattleTests.StartBattle();
+            var builder = world.Part<SoldierBuilderManager>();
+            var turn = new SharedInt();
+            var tree = new GameObject("Guide").AddComponent<BehaviorTree>();
+            tree.SetTasks(new TDStart { RoadId = 0 }, new SaveTurn { RoadId = turn }, new TDEnd { RoadId = 2 }, new TDTurnStart { RoadId = turn, RoadAdd = 0 });
+            FrameDriver.RunFor(0.2f);
+            Assert.Equal((TaskStatus.Running, 0), (tree.ExecutionStatus, turn.Value));
+
+            // Level 1001: wave 1 sends 3 soldiers 2 s apart, wave 2 sends 4; each is called as its button does.
+            Time.timeScale = 4;
+            world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
+            Assert.True(FrameDriver.RunUntil(() => turn.Value == 1, 1), "SaveTurn did not store wave 1");
+            // Wave 1 sent: TDEnd sees wave 2 next; TDTurnStart waits for a wave past the stored one.
+            Assert.True(FrameDriver.RunUntil(() => builder.CanDispatch, 3), "wave 2 could not be called");
+            FrameDriver.Step();
+            Assert.Equal((TaskStatus.Running, 1, 3), (tree.ExecutionStatus, builder.CurrentTurn, builder.SoldierCreateIdx));
+            // Real speed again, so wave 2's second soldier (2 s later) cannot come before the check.
+            Time.timeScale = 1;
+            world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
+            Assert.True(FrameDriver.RunUntil(() => tree.ExecutionStatus != TaskStatus.Running, 1), "TDTurnStart never saw wave 2");
+            Assert.Equal((TaskStatus.Success, 2, 4), (tree.ExecutionStatus, builder.CurrentTurn, builder.SoldierCreateIdx));
+
+            // Wave 2 is past the event's wave 1 and no hero reached it: the event is called off.
+            var attack = new GameObject("HeBoAttack").AddComponent<HeBoAttack>();
+            var back = new GameObject("PosReturn");
+            back.SetActive(false);
+            var cancel = new GameObject("HeBo").AddComponent<BehaviorTree>();
+            cancel.SetTasks(new HeBoTurn { RoadId = 1, heBoAttack = attack, PosReturn = back });
+            FrameDriver.Step();
+            Assert.Equal(TaskStatus.Failure, cancel.ExecutionStatus);
+            Assert.True(attack.End && !attack.gameObject.activeSelf && back.activeSelf);
+        }
+
+        [Fact]
         public void ClickMarkerFindsTheTargetThroughItsTrigger()
         {
             GameHost.Reset();
