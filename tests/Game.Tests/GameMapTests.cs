@@ -95,6 +95,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HeroHallSelectsAnotherUnlockedHeroAndSavesIt()
+        {
+            var map = StartMap(SetUpHeroHallPanel);
+            EventSystem.Click(Panel<MapMainPanelComps>("MainPanel").Hero.gameObject);
+            var hall = Panel<HeroHallPanelPartComps>("HeroHallPartPanel");
+            FrameDriver.Step();
+            var rows = hall.HeroItemRows.GetComponentsInChildren<HeroHallPanelHeroItemComp>();
+            // The second row is the second hero, unlocked by the first scene a new record holds.
+            EventSystem.Click(rows[1].gameObject);
+            Assert.Equal(MultiLanguage.ToCL(GlobalConfig.SoldierConfigs["LinYue"].Name), hall.heroName.text);
+            EventSystem.Click(hall.SelectHero.gameObject);
+            Assert.Equal("LinYue", map.MapData.CurrentHero);
+            Assert.False(hall.SelectHero.gameObject.activeSelf);
+            // The first hero, viewed again (its row off and on), can be selected back.
+            EventSystem.Click(rows[0].gameObject);
+            EventSystem.Click(rows[0].gameObject);
+            Assert.True(hall.SelectHero.gameObject.activeSelf);
+            EventSystem.Click(hall.Complete.gameObject);
+            Assert.Equal("LinYue", GameRecordDatas.Decode(File.ReadAllText(GameRecordDatas.Path)).Records[0].CurrentHero);
+            NoErrors();
+        }
+
+        [Fact]
         public void EquipmentViewsWaresAndEquipsAndRemovesOnlyUnlockedOnes()
         {
             var map = StartMap(SetUpEquipmentPanel);
@@ -317,7 +340,7 @@ namespace Game.Tests
 
         /// <summary>
         /// What the hero hall's prefab holds: its show and hide on the panel root, a hero row
-        /// (a toggle with its portrait as first child) for the one hero in the data, the five
+        /// (a toggle with its portrait as first child) for each hero in the data, the five
         /// talent rows and the text beside the select button.
         /// </summary>
         private static void SetUpHeroHallPanel()
@@ -326,10 +349,13 @@ namespace Game.Tests
             panel.AddComponent<PanelEffect_1>();
             var comps = panel.GetComponent<HeroHallPanelPartComps>();
             comps.gUseText.AddComponent<Text>();
-            var hero = comps.HeroItemRows.GetChild(0).gameObject;
-            hero.AddComponent<Toggle>();
-            hero.transform.GetChild(0).GetComponent<Image>();
-            hero.AddComponent<HeroHallPanelHeroItemComp>();
+            for (int i = 0; i < GlobalConfig.HeroConfigs.Count; i++)
+            {
+                var hero = comps.HeroItemRows.GetChild(i).gameObject;
+                hero.AddComponent<Toggle>();
+                hero.transform.GetChild(0).GetComponent<Image>();
+                hero.AddComponent<HeroHallPanelHeroItemComp>();
+            }
             for (int i = 0; i < 5; i++)
             {
                 comps.HeroPointRows.GetChild(i).GetComponent<HeroHallItemComp>();
