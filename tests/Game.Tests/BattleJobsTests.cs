@@ -24,7 +24,7 @@ namespace Game.Tests
         /// parts are made, the level's config can be changed (a mode flag, its HP) and the skill
         /// prefab list gets the extra skills' prefabs.
         /// </summary>
-        private static BattleWorld Start(Action<BattleSceneConfig> config = null)
+        private static BattleWorld Start(Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null)
         {
             UnityEngine.Events.UnityAction<Scene, LoadSceneMode> hook = null;
             hook = (scene, mode) =>
@@ -34,6 +34,11 @@ namespace Game.Tests
                 SceneManager.sceneLoaded -= hook;
                 SetUpArt();
                 config?.Invoke(world.SceneConfig);
+                if (terrain != null)
+                {
+                    // The scene file's terrain settings, once the level's scene is made.
+                    System.Threading.SynchronizationContext.Current.Post(_ => terrain(UnityEngine.Object.FindObjectOfType<TerrainComps>()), null);
+                }
             };
             SceneManager.sceneLoaded += hook;
             var w = BattleTests.StartBattle();
@@ -47,12 +52,20 @@ namespace Game.Tests
             return Addressables.LoadAssetAsync<GameObject>(key).WaitForCompletion();
         }
 
-        /// <summary>A skeleton whose named animations last 0.3 s and fire one event at 0.1 s.</summary>
-        private static SkeletonDataAsset Skeleton(string name, params (string anim, string evt)[] anims)
+        /// <summary>
+        /// A skeleton whose named animations last 0.3 s and fire one event at 0.1 s. With a graphic
+        /// raised by `feet` over its soldier, its attack-position bones "1" to "3" stand on the
+        /// soldier's ground line, 30 to each side, where a melee foe comes to fight it.
+        /// </summary>
+        private static SkeletonDataAsset Skeleton(string name, float feet, params (string anim, string evt)[] anims)
         {
             var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
             asset.name = name;
             var data = asset.GetSkeletonData(false);
+            foreach (var (bone, x) in new[] { ("1", 30f), ("2", -30f), ("3", 30f) })
+            {
+                data.Bones.Add(new BoneData(data.Bones.Count, bone, data.Bones.Items[0]) { X = x, Y = -feet });
+            }
             foreach (var (anim, evt) in anims)
             {
                 var timeline = new EventTimeline(1);
@@ -86,9 +99,10 @@ namespace Game.Tests
             field.SetValue(skills, list.ToArray());
 
             var melee = from n in new[] { 1, 2 } from dir in new[] { "S", "SL", "SR", "FL", "FR", "BL", "BR" } select ($"General/AttackMelee{n}_{dir}", "Attack");
-            foreach (string spine in new[] { "User_TD_H_1_01", "User_TD_E_1_01" })
+            // Their graphics stand 50 and 45 over the soldiers (GraphicOffset).
+            foreach (var (spine, feet) in new[] { ("User_TD_H_1_01", 50f), ("User_TD_E_1_01", 45f) })
             {
-                Prefab("Battle/Spine/" + spine + ".prefab").transform.Find("spine").GetComponent<SpineAnimator>().Graphic.skeletonDataAsset = Skeleton(spine, melee.ToArray());
+                Prefab("Battle/Spine/" + spine + ".prefab").transform.Find("spine").GetComponent<SpineAnimator>().Graphic.skeletonDataAsset = Skeleton(spine, feet, melee.ToArray());
             }
             // The wave markers are images.
             var troops = Prefab("Worlds/Battle/SoldierBuilderManager/SoldierBuilderManagerPanel").GetComponent<SoldierBuilderManagerPanelComps>();
@@ -101,7 +115,7 @@ namespace Game.Tests
             }
             Prefab("Worlds/Battle/PositionOperate/Panel").GetComponent<PositionOperateComps>().Range.raycastTarget = false;
             var lightning = Prefab("Worlds/Battle/PlayerSkillPart/Lightning");
-            lightning.GetComponent<SkeletonGraphic>().skeletonDataAsset = Skeleton("Lightning", ("ThunderSky_01", "Hurt"));
+            lightning.GetComponent<SkeletonGraphic>().skeletonDataAsset = Skeleton("Lightning", 0, ("ThunderSky_01", "Hurt"));
         }
 
         /// <summary>The level's scene file again, for a battle that loads its scene a second time.</summary>
@@ -154,6 +168,13 @@ namespace Game.Tests
             Assert.True(FrameDriver.RunUntil(() => (hero.transform.position - road).magnitude < 1, 10), "the hero did not walk to the click: " + hero.transform.position);
             var enemy = FirstEnemy(world);
             Assert.True(FrameDriver.RunUntil(() => hero.skillManager.CurrentSkill?.ID == SkillNames.MeleeAttack_Defender, 10), "the hero never went for the enemy");
+            // The swing's frame event strikes the enemy, who stops on the road to fight the hero.
+            Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 3), "the hero's swing did not hurt the enemy");
+            Assert.Same(hero, enemy.enemyComponent.NearAttackEnemy);
+            // The hurt enemy's HP bar shows what is left.
+            var bar = enemy.transform.Find("HPShow").GetComponent<HPShowComp>();
+            Assert.Equal(Vector3.one, bar.transform.localScale);
+            Assert.Equal(enemy.HP / enemy.MaxHP, bar.HPImg.fillAmount);
             Assert.NotNull(hero.skillManager.Get(SkillNames.HeroExpStatistics));
         }
 
@@ -277,6 +298,35 @@ namespace Game.Tests
             GameHost.Start<Worlds.Login.LoginWorld>();
             int Star(int hp) => GameRecordData.GetStar(GlobalConfig.BattleSceneConfigs, new MapSceneData { SceneID = 1001, HP = hp, MaxHP = 20, Mode = SceneMode.Default });
             Assert.Equal(new[] { 0, 1, 2, 2, 3, 3 }, new[] { 0, 9, 10, 17, 18, 20 }.Select(Star).ToArray());
+        }
+
+        [Fact]
+        public void TheScenesWeatherIsShownWithItsBuff()
+        {
+            // The scene starts in rain; the rain prefab's Weather as its prefab file sets it.
+            var world = Start(terrain: t =>
+            {
+                t.Weather = WeatherName.RainGuanlian;
+                var rain = Prefab("Weather/Prefab/RainGuanlian.prefab").GetComponent<Weather>();
+                (rain.WeatherName, rain.WeatherType) = (WeatherName.RainGuanlian, WeatherType.Rain);
+            });
+            Assert.True(FrameDriver.RunUntil(() => world.Terrain.WeatherSystem != null && world.Terrain.WeatherSystem.Contains(WeatherType.Rain), 3), "no rain");
+            Assert.True(GameHost.Logged("[Weather]显示天气, RainGuanlian"));
+            Assert.Equal(EVLARO.Core.MultiLanguage.ToCL("75"), world.Part<MainPanel>().UIComps.weatherBuff.text.text);
+        }
+
+        [Fact]
+        public void ClickingASoldierShowsItsInfo()
+        {
+            var world = Start();
+            var enemy = FirstEnemy(world);
+            // The message a click on the soldier's outline sends (the outline is skeleton art).
+            world.Messenger.Broadcast(BattleWorldMsgID.SoldierInfo_ShowSoldier, enemy);
+            var panel = GameObject.Find("SoldierInfoPartPanel").GetComponent<SoldierInfoPartPanelComps>();
+            Assert.Equal(EVLARO.Core.MultiLanguage.ToCL(enemy.Config.Name), panel.Name.text);
+            Assert.True(panel.CoreAttack.activeSelf && !panel.CD.activeSelf);
+            world.Messenger.Broadcast(BattleWorldMsgID.SoldierInfo_Hide);
+            Assert.False(panel.Range_RT.gameObject.activeSelf);
         }
 
         [Fact]
