@@ -348,5 +348,90 @@ namespace Game.Tests
             Assert.True(world.Part<NightRaidPart>().Enabled);
             Assert.True(GameObject.Find("MainPanel").GetComponent<Worlds.Battle.MainPanelComps>().GuideNight.gameObject.activeSelf);
         }
+
+        /// <summary>Clicks the tower, then the build panel's item at this position.</summary>
+        private static void Operate(TowerBase tower, int position)
+        {
+            EventSystem.Click(tower.gameObject);
+            var items = GameObject.Find("BuildOperatePanel").GetComponent<BuildOperateComps>().Items;
+            EventSystem.Click(items.GetChild(position).GetChild(0).gameObject);
+            FrameDriver.RunFor(0.5f);
+        }
+
+        [Fact]
+        public void AnArcherTowersKillPopsUpItsAttackCharacter()
+        {
+            var world = Start();
+            // The table's 3-in-10 chance (event 33) made certain.
+            world.Part<AttackCharPart>().AttackCharConfigs[BattleWorldMsgID.ArcherTowerKill].Probability = 1;
+            var panel = GameObject.Find("AttackCharPartPanel").transform;
+            Operate(world.Terrain.TowerBases[0], 0);
+            var enemy = FirstEnemy(world);
+            Time.timeScale = 4;
+            Transform Pop() => panel.Cast<Transform>().FirstOrDefault(t => t.name.StartsWith("AttackChar_Hit"));
+            Assert.True(FrameDriver.RunUntil(() => Pop() != null, 8), "no pop-up for the tower's kill");
+            Assert.True(enemy.IsDeath);
+            // It stays one second of world time.
+            Assert.True(FrameDriver.RunUntil(() => Pop() == null, 3), "the pop-up stayed");
+        }
+
+        [Fact]
+        public void AStoryTalkShowsItsLineWithTheOperationsOffUntilItEnds()
+        {
+            // The shipped talk table has no rows: one two-second line for the scene's talk.
+            var world = Start(c =>
+            {
+                var line = new GlobalStoryModeTalkConfig($"9001,{GameRecordDatas.RecordDatas.LanguageIndex},Hold#the road,2,1,,");
+                GlobalConfig.StoryModeTalkConfigs = GlobalConfig.StoryModeTalkConfigs.Append(line).ToArray();
+            }, t =>
+            {
+                // The scene's story chain: on game ready, a talker whose intro fires "Talk".
+                var root = new GameObject("StoryMode");
+                root.transform.SetParent(t.transform, false);
+                t.StoryModeRoot = root.transform;
+                var start = new GameObject("Start");
+                start.transform.SetParent(root.transform, false);
+                start.AddComponent<StoryModeStart_GameReady>();
+                var step = new GameObject("Talk");
+                step.SetActive(false);
+                step.transform.SetParent(start.transform, false);
+                var talk = step.AddComponent<StoryModeTalkComp>();
+                talk.TalkId = 9001;
+                var spine = new GameObject("spine");
+                spine.transform.SetParent(step.transform, false);
+                talk.SpineAnim = spine.AddComponent<SkeletonGraphic>();
+                talk.SpineAnim.skeletonDataAsset = Skeleton("Talker", 0, ("Anim01", "Talk"));
+            });
+            var bubble = world.Part<StoryModePart>().Comps.TaskComp;
+            Assert.True(FrameDriver.RunUntil(() => bubble.Task_Text.text == "Hold\nthe road", 2), "the talk did not show");
+            Assert.True(bubble.gameObject.activeSelf);
+            Assert.False(world.Part<BuildOperate>().Enabled || world.Part<PositionOperate>().Enabled);
+            Assert.True(FrameDriver.RunUntil(() => world.Part<BuildOperate>().Enabled, 4), "the operations were not given back");
+            Assert.False(bubble.gameObject.activeSelf);
+            Assert.True(world.Part<PositionOperate>().Enabled);
+        }
+
+        [Fact]
+        public void OpeningAHiddenRoadShowsItsColliderThenItsPathOnceTheAnimationEnds()
+        {
+            var world = Start();
+            // The scene's hidden road over the level's path, its path shut until it opens.
+            var road = new GameObject("HideRoad");
+            road.transform.SetParent(world.Terrain.transform, false);
+            var collider = new GameObject("Collider");
+            collider.transform.SetParent(road.transform, false);
+            collider.SetActive(false);
+            var graphic = road.AddComponent<SkeletonGraphic>();
+            graphic.skeletonDataAsset = Skeleton("HideRoad", 0, ("Open", "Opened"));
+            var path = world.Terrain.OffensivePaths.GetChild(0).gameObject;
+            path.SetActive(false);
+            int id = world.Part<SoldierBuilderManager>().GetRoadID(0);
+            world.Terrain.HideRoads.Add(new HideRoadComps { RoadCollider = collider, SpineGraphic = graphic, RoadID = id });
+            // What the OpenAWay task sends.
+            world.Messenger.Broadcast(BattleWorldMsgID.Trigger_OpenHideRoad_NoSoldier, id);
+            Assert.True(collider.activeSelf);
+            Assert.False(path.activeSelf);
+            Assert.True(FrameDriver.RunUntil(() => path.activeSelf, 2), "the path did not open");
+        }
     }
 }
