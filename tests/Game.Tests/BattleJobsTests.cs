@@ -349,15 +349,6 @@ namespace Game.Tests
             Assert.True(GameObject.Find("MainPanel").GetComponent<Worlds.Battle.MainPanelComps>().GuideNight.gameObject.activeSelf);
         }
 
-        /// <summary>Clicks the tower, then the build panel's item at this position.</summary>
-        private static void Operate(TowerBase tower, int position)
-        {
-            EventSystem.Click(tower.gameObject);
-            var items = GameObject.Find("BuildOperatePanel").GetComponent<BuildOperateComps>().Items;
-            EventSystem.Click(items.GetChild(position).GetChild(0).gameObject);
-            FrameDriver.RunFor(0.5f);
-        }
-
         [Fact]
         public void AnArcherTowersKillPopsUpItsAttackCharacter()
         {
@@ -365,7 +356,7 @@ namespace Game.Tests
             // The table's 3-in-10 chance (event 33) made certain.
             world.Part<AttackCharPart>().AttackCharConfigs[BattleWorldMsgID.ArcherTowerKill].Probability = 1;
             var panel = GameObject.Find("AttackCharPartPanel").transform;
-            Operate(world.Terrain.TowerBases[0], 0);
+            BattleTests.Operate(world.Terrain.TowerBases[0], 0);
             var enemy = FirstEnemy(world);
             Time.timeScale = 4;
             Transform Pop() => panel.Cast<Transform>().FirstOrDefault(t => t.name.StartsWith("AttackChar_Hit"));

@@ -259,7 +259,7 @@ namespace Game.Tests
         }
 
         /// <summary>Clicks the tower, then the build panel's item at this position.</summary>
-        private static void Operate(TowerBase tower, int position)
+        internal static void Operate(TowerBase tower, int position)
         {
             EventSystem.Click(tower.gameObject);
             var items = GameObject.Find("BuildOperatePanel").GetComponent<BuildOperateComps>().Items;
