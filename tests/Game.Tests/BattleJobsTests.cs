@@ -24,7 +24,7 @@ namespace Game.Tests
         /// parts are made, the level's config can be changed (a mode flag, its HP) and the skill
         /// prefab list gets the extra skills' prefabs.
         /// </summary>
-        private static BattleWorld Start(Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null)
+        internal static BattleWorld Start(Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null, bool ready = true)
         {
             UnityEngine.Events.UnityAction<Scene, LoadSceneMode> hook = null;
             hook = (scene, mode) =>
@@ -41,13 +41,13 @@ namespace Game.Tests
                 }
             };
             SceneManager.sceneLoaded += hook;
-            var w = BattleTests.StartBattle();
+            var w = BattleTests.StartBattle(ready);
             SceneManager.sceneLoaded -= hook;
             return w;
         }
 
         /// <summary>The placeholder prefab under this key (the one the game loads).</summary>
-        private static GameObject Prefab(string key)
+        internal static GameObject Prefab(string key)
         {
             return Addressables.LoadAssetAsync<GameObject>(key).WaitForCompletion();
         }
@@ -57,7 +57,7 @@ namespace Game.Tests
         /// raised by `feet` over its soldier, its attack-position bones "1" to "3" stand on the
         /// soldier's ground line, 30 to each side, where a melee foe comes to fight it.
         /// </summary>
-        private static SkeletonDataAsset Skeleton(string name, float feet, params (string anim, string evt)[] anims)
+        internal static SkeletonDataAsset Skeleton(string name, float feet, params (string anim, string evt)[] anims)
         {
             var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
             asset.name = name;
@@ -121,13 +121,13 @@ namespace Game.Tests
         /// <summary>The level's scene file again, for a battle that loads its scene a second time.</summary>
         private static readonly UnityEngine.Events.UnityAction<Scene, LoadSceneMode> SceneFile = BattleTests.SetUpScene;
 
-        private static List<SoldierBase> Enemies(BattleWorld world)
+        internal static List<SoldierBase> Enemies(BattleWorld world)
         {
             return world.Part<DataManager>().Soldiers.Values.Where(s => s != null && s.Faction == Faction.Offensive && !s.IsDeath).ToList();
         }
 
         /// <summary>Calls the first wave as its button does and waits for its first soldier.</summary>
-        private static SoldierBase FirstEnemy(BattleWorld world)
+        internal static SoldierBase FirstEnemy(BattleWorld world)
         {
             world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
             Assert.True(FrameDriver.RunUntil(() => Enemies(world).Count > 0, 6), "no soldier spawned");
@@ -135,7 +135,7 @@ namespace Game.Tests
         }
 
         /// <summary>A left click on the map at this world point.</summary>
-        private static void ClickMap(Vector3 world)
+        internal static void ClickMap(Vector3 world)
         {
             FrameDriver.SetMouse(Camera.main.WorldToScreenPoint(world));
             FrameDriver.MouseButton(0, true);
@@ -144,7 +144,7 @@ namespace Game.Tests
             FrameDriver.Step();
         }
 
-        private static void Press(KeyCode key)
+        internal static void Press(KeyCode key)
         {
             FrameDriver.PressKey(key);
             FrameDriver.Step();
@@ -403,6 +403,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStoryGuideStepPausesTheBattleUntilEscapeClosesIt()
+        {
+            var world = Start(c =>
+            {
+                var guide = Prefab("GuidePanel/Guide_Build.prefab");
+                guide.AddComponent<Guide_Panel>().Tips = new[] { guide.transform.Find("Page1").gameObject };
+            }, t =>
+            {
+                // The scene's story chain: on game ready, a step that shows the build guide.
+                var root = new GameObject("StoryMode");
+                root.transform.SetParent(t.transform, false);
+                t.StoryModeRoot = root.transform;
+                var start = new GameObject("Start");
+                start.transform.SetParent(root.transform, false);
+                start.AddComponent<StoryModeStart_GameReady>();
+                var step = new GameObject("Guide");
+                step.SetActive(false);
+                step.transform.SetParent(start.transform, false);
+                step.AddComponent<StoryModeGuideComp>().GuidePanel = "Guide_Build";
+            }, ready: false);
+            Assert.True(FrameDriver.RunUntil(() => UnityEngine.Object.FindObjectOfType<Guide_Panel>() != null, 10), "no guide");
+            FrameDriver.Step();
+            Assert.True(world.GamePause);
+            Assert.False(world.Part<BuildOperate>().Enabled);
+            Press(KeyCode.Escape);
+            Assert.True(FrameDriver.RunUntil(() => world.Part<BuildOperate>().Enabled, 2), "the guide step did not end");
+            Assert.True(UnityEngine.Object.FindObjectOfType<Guide_Panel>() == null && !world.GamePause);
+            // The guide took the key: the settings panel stays shut.
+            Assert.False(GameObject.Find("SettingPanel").GetComponent<SettingComps>().Panel.activeSelf);
+        }
+
+        [Fact]
         public void OpeningAHiddenRoadShowsItsColliderThenItsPathOnceTheAnimationEnds()
         {
             var world = Start();
@@ -423,6 +455,45 @@ namespace Game.Tests
             Assert.True(collider.activeSelf);
             Assert.False(path.activeSelf);
             Assert.True(FrameDriver.RunUntil(() => path.activeSelf, 2), "the path did not open");
+        }
+
+        [Fact]
+        public void TheCartoonTheTowerTipAndTheNightGuideEachHoldTheStartUntilClosed()
+        {
+            var world = Start(c =>
+            {
+                (c.Cartoon, c.NewTowerTip, c.SceneMode) = ("Cartoon_1", "Tip_1", SceneMode.NightRaid);
+                // What the three prefabs hold: the cartoon's close button (its End animation shows
+                // it), the tip's close and a two-page guide.
+                Prefab("Worlds/Battle/NewTipPart/Prefab/Cartoon_1.prefab").AddComponent<CartoonComp>().CloseBtn.SetActive(false);
+                Prefab("Worlds/Battle/NewTipPart/Prefab/Tip_1.prefab").AddComponent<TowerTipComp>();
+                var guide = Prefab("GuidePanel/Guide_Night.prefab");
+                guide.AddComponent<Guide_Panel>().Tips = new[] { guide.transform.Find("Page1").gameObject, guide.transform.Find("Page2").gameObject };
+                // The level's scene holds its terrain (BattleTests.SetUpScene fills it) and nothing
+                // else, so a lookup for a panel finds only the panel.
+                GameObject.Find("Canvas/terrain");
+                SceneManager.GetActiveScene()._data.isPlaceholder = false;
+            }, ready: false);
+
+            Assert.True(FrameDriver.RunUntil(() => UnityEngine.Object.FindObjectOfType<CartoonComp>() is CartoonComp c && c.AnimCtrl.enabled, 10), "the cartoon did not play");
+            Assert.True(world.GamePause);
+            var cartoon = UnityEngine.Object.FindObjectOfType<CartoonComp>();
+            cartoon.OnClickBG();
+            cartoon.CloseBtn.SetActive(true);
+            cartoon.OnClickBG();
+
+            Assert.True(FrameDriver.RunUntil(() => GameObject.Find("Tip_1") != null, 2), "no tower tip");
+            Press(KeyCode.Escape);
+            Assert.True(FrameDriver.RunUntil(() => GameObject.Find("Guide_Night") != null, 2), "no night guide");
+            var panel = GameObject.Find("Guide_Night").GetComponent<Guide_Panel>();
+            Assert.True(panel.Next.gameObject.activeSelf && !panel.Close.gameObject.activeSelf);
+            panel.OnClickNext();
+            Assert.True(panel.Close.gameObject.activeSelf && panel.Tips[1].activeSelf && !panel.Tips[0].activeSelf);
+            Assert.False(GameHost.Logged("GameReadyComplete"));
+            panel.DeleteGameobje();
+            Assert.True(FrameDriver.RunUntil(() => GameHost.Logged("GameReadyComplete"), 2), "the game was not made ready");
+            Assert.False(GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].GuideNight);
+            Assert.Contains("\"GuideNight\": false", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "gamerecords.json")));
         }
     }
 }

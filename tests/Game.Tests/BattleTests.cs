@@ -24,10 +24,10 @@ namespace Game.Tests
     public class BattleTests
     {
         /// <summary>
-        /// Starts the shipped level (SceneID 1001) the way the map's start does and runs until its
-        /// world update has begun.
+        /// Starts the shipped level (SceneID 1001) the way the map's start does and, when ready,
+        /// runs until its world update has begun.
         /// </summary>
-        internal static BattleWorld StartBattle()
+        internal static BattleWorld StartBattle(bool ready = true)
         {
             var login = GameHost.Start<LoginWorld>();
             // A fresh record holding the hero record that the map's hero panel adds for the
@@ -41,7 +41,7 @@ namespace Game.Tests
             login.Destroy();
             new BattleWorld().Create(config, record.CurrentHero, GameRecordDatas.RecordDatas.Records.Count - 1, false);
             var world = GameHost.WaitFor<BattleWorld>();
-            Assert.True(FrameDriver.RunUntil(() => !world.GamePause, 10), "the battle's world update never started");
+            Assert.True(!ready || FrameDriver.RunUntil(() => !world.GamePause, 10), "the battle's world update never started");
             return world;
         }
 
