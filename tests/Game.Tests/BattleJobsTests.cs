@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.IO;
+using EVLARO.Core;
 using EVLARO.Play;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
@@ -9,6 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Worlds.Battle;
 using Worlds.Battle.Soldier;
+using Worlds.Battle.Bullet;
 using Spine;
 using Spine.Unity;
 using EVLARO.Core.SpineAnimationCtrl;
@@ -21,8 +25,8 @@ namespace Game.Tests
     {
         /// <summary>
         /// Starts the shipped level as BattleTests does; when the battle scene loads, before the
-        /// parts are made, the level's config can be changed (a mode flag, its HP) and the skill
-        /// prefab list gets the extra skills' prefabs.
+        /// parts are made, the level's config can be changed (a mode flag, its HP), the scene file
+        /// gets the test's settings and the skill prefab list gets the extra skills' prefabs.
         /// </summary>
         internal static BattleWorld Start(Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null, bool ready = true)
         {
@@ -34,11 +38,7 @@ namespace Game.Tests
                 SceneManager.sceneLoaded -= hook;
                 SetUpArt();
                 config?.Invoke(world.SceneConfig);
-                if (terrain != null)
-                {
-                    // The scene file's terrain settings, once the level's scene is made.
-                    System.Threading.SynchronizationContext.Current.Post(_ => terrain(UnityEngine.Object.FindObjectOfType<TerrainComps>()), null);
-                }
+                BattleTests.SceneSettings = terrain;
             };
             SceneManager.sceneLoaded += hook;
             var w = BattleTests.StartBattle(ready);
@@ -316,17 +316,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClickingASoldierShowsItsInfo()
+        public void ClickingASoldierOnTheMapShowsItsInfo()
         {
             var world = Start();
             var enemy = FirstEnemy(world);
-            // The message a click on the soldier's outline sends (the outline is skeleton art).
-            world.Messenger.Broadcast(BattleWorldMsgID.SoldierInfo_ShowSoldier, enemy);
             var panel = GameObject.Find("SoldierInfoPartPanel").GetComponent<SoldierInfoPartPanelComps>();
+            // The soldier's click outline, a UI image over it, raycast through the event system.
+            Assert.True(FrameDriver.RunUntil(() => enemy.SpineController.SpineAnimBound != null, 1), "no click outline");
+            ClickMap(enemy.SpineController.SpineAnimBound.transform.position);
             Assert.Equal(EVLARO.Core.MultiLanguage.ToCL(enemy.Config.Name), panel.Name.text);
-            Assert.True(panel.CoreAttack.activeSelf && !panel.CD.activeSelf);
-            world.Messenger.Broadcast(BattleWorldMsgID.SoldierInfo_Hide);
-            Assert.False(panel.Range_RT.gameObject.activeSelf);
+            Assert.True(panel.PanelEffect.gameObject.activeSelf && panel.CoreAttack.activeSelf && !panel.CD.activeSelf);
+            // A click elsewhere on the map closes it.
+            ClickMap(enemy.transform.position + new Vector3(0, 300, 0));
+            Assert.False(panel.PanelEffect.gameObject.activeSelf);
         }
 
         [Fact]
@@ -494,6 +496,177 @@ namespace Game.Tests
             Assert.True(FrameDriver.RunUntil(() => GameHost.Logged("GameReadyComplete"), 2), "the game was not made ready");
             Assert.False(GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].GuideNight);
             Assert.Contains("\"GuideNight\": false", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "gamerecords.json")));
+        }
+
+        [Fact]
+        public void AGuardSpellsBulletFliesToItsWalkingTargetAndWaitsInAPause()
+        {
+            var world = Start();
+            var tower = world.Terrain.TowerBases[0];
+            BattleTests.Operate(tower, 0);
+            var enemy = FirstEnemy(world);
+            // The bullet prefabs are UI objects.
+            Prefab("OrbitPart/ShouHuZhou.prefab").AddComponent<RectTransform>();
+            // What ShouHuZhou.Cast sends (its SetAttackData), with the row the shipped skill table lacks.
+            var data = tower.TopSoldiers[0].skillManager.Get(SkillNames.ArcherAttack).CreateBulletAttackData(BallisticType.TargetPoint, enemy);
+            data.SkillConfig = new SkillConfig { ID = SkillNames.ShouHuZhou, Level = 1, FlySpeed = 600, BulletName = "ShouHuZhou" };
+            data.Skill = SkillNames.ShouHuZhou;
+            GameObject landed = null;
+            data.OnMoveEnd = (d, bullet) => landed = bullet;
+            world.Messenger.Broadcast(BattleWorldMsgID.BullteAttack, data);
+            var bullet = world.Terrain.transform.Cast<Transform>().Last();
+            Assert.StartsWith("ShouHuZhou_", bullet.name);
+            FrameDriver.Step();
+            world.Messenger.Broadcast(BattleWorldMsgID.GamePause);
+            var paused = bullet.position;
+            Assert.NotEqual(data.StartPos, paused);
+            FrameDriver.RunFor(0.3f);
+            Assert.Equal(paused, bullet.position);
+            world.Messenger.Broadcast(BattleWorldMsgID.GameUnpause);
+            Assert.True(FrameDriver.RunUntil(() => landed != null, 3), "the bullet never landed");
+            Assert.Same(bullet.gameObject, landed);
+            Assert.True((bullet.position - enemy.GetAttackedPos()).magnitude < 1, "landed at " + bullet.position);
+        }
+
+        [Fact]
+        public void ANightSceneShowsItsNightObjectsAndEffectsAndLoadsNoLight()
+        {
+            GameObject day = null, night = null;
+            var world = Start(terrain: t =>
+            {
+                t.LightType = Worlds.Battle.LightType.Night;
+                var lamps = new GameObject("Lamps");
+                lamps.transform.SetParent(t.transform, false);
+                day = new GameObject("Day");
+                night = new GameObject("Night");
+                day.transform.SetParent(lamps.transform, false);
+                night.transform.SetParent(lamps.transform, false);
+                var sw = lamps.AddComponent<DayNightSwitchActive>();
+                sw.DayObjs = new[] { day };
+                sw.NightObjs = new[] { night };
+            });
+            Assert.False(day.activeSelf);
+            Assert.True(night.activeSelf);
+            var effect = Addressables.InstantiateAsync("OrbitPart/ShouHuZhou.prefab", world.Terrain.transform).WaitForCompletion().GetComponent<BulletDayNight>();
+            effect.Init();
+            Assert.Same(effect.Night, effect.Current);
+            Assert.True(effect.Night.gameObject.activeSelf && !effect.Day.gameObject.activeSelf);
+            Assert.False(GameHost.Logged("灯光类型"));
+        }
+
+        [Fact]
+        public void TheScenesHintsGoOnceTheirStepIsDone()
+        {
+            Guide_FirstBuild build = null;
+            Guide_FirstDispatch dispatch = null;
+            Guide_NewSkill skill = null;
+            var world = Start(terrain: t =>
+            {
+                build = Hint<Guide_FirstBuild>(t);
+                build.Animator = build.gameObject.AddComponent<Animator>();
+                dispatch = Hint<Guide_FirstDispatch>(t);
+                skill = Hint<Guide_NewSkill>(t);
+                skill.Animator = skill.gameObject.AddComponent<Animator>();
+                skill.Skill = SkillNames.LeiPiJiNeng;
+                skill.CastHero = new GameObject("CastHero");
+                skill.CastHero.transform.SetParent(t.transform, false);
+                skill.CastHero.SetActive(false);
+            });
+            var castHero = skill.CastHero;
+            BattleTests.Operate(world.Terrain.TowerBases[0], 0);
+            Assert.True(build == null, "the build hint stayed");
+            Assert.True(dispatch != null);
+            var enemy = FirstEnemy(world);
+            Assert.True(dispatch == null, "the dispatch hint stayed");
+            Press(KeyCode.Q);
+            Assert.True(castHero.activeSelf);
+            ClickMap(enemy.transform.position + new Vector3(60, 0, 0));
+            Assert.True(skill == null && castHero == null, "the skill hint stayed");
+        }
+
+        /// <summary>
+        /// The level as raid scene 190101001, its power bar (the boss strip panel's ANBS) as its prefab
+        /// holds it: 80 souls fill it, souls fly at 2000, and what `ui` sets.
+        /// </summary>
+        private static BattleWorld Raid(Action<BossPowerUI> ui, Action<BattleSceneConfig> config)
+        {
+            return Start(c =>
+            {
+                c.SceneID = 190101001;
+                var power = Prefab("Worlds/Battle/BossBloodStrip/Panel").transform.Find("ANBS").GetComponent<BossPowerUI>();
+                typeof(BossPowerUI).GetField("PowerMax", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(power, 80);
+                power.SoulSpeed = 2000;
+                ui(power);
+                config(c);
+            });
+        }
+
+        [Fact]
+        public void ABossShowsOnTheBossStripWithItsHpAndLeavesItWhenItDies()
+        {
+            // The level's recruits made bosses (LifeLevel 10).
+            var world = Start(c => GlobalConfig.SoldierConfigs["玄武新兵"].LifeLevel = 10);
+            var item = GameObject.Find("BossBloodStripPanel").GetComponent<BossBloodStripComps>().Item;
+            var boss = FirstEnemy(world);
+            Assert.Same(boss, item.SoldierBase);
+            Assert.Equal((Vector3.one, MultiLanguage.ToCL(boss.Config.Name)), (item.transform.localScale, item.tName.text));
+            boss.HP = boss.MaxHP / 4;
+            FrameDriver.Step();
+            Assert.Equal(0.25f, item.HPImg.fillAmount);
+            boss.OnDeath(-1);
+            Assert.Equal(Vector3.zero, item.transform.localScale);
+        }
+
+        [Fact]
+        public void TheRaidBuffsTheTopTowerTypeFromItsCastTurnToItsEndTurnAndTheirKillsFillThePower()
+        {
+            // It casts on turn 1 and ends on turn 2; its buff 250 (a row the shipped buff table lacks) doubles attack power.
+            var world = Raid(ui => ui.BossSkillCastTurns = new List<int> { 1, 2 },
+                c => GlobalConfig.BuffIds[250] = new BuffId("250,4,ANBS,,,2,,0,0,1,0,ANBS,Attack power +100%."));
+            var part = world.Part<BossRaidANBSPart>();
+            var bar = GameObject.Find("BossBloodStripPanel/ANBS").transform.Find("Power").GetComponent<Image>();
+            var tower = world.Terrain.TowerBases[0];
+            BattleTests.Operate(tower, 0);
+            var enemy = FirstEnemy(world);
+            Time.timeScale = 4;
+            Assert.True(FrameDriver.RunUntil(() => tower.TopSoldiers.All(s => s.buffManager.HaveBuffId(250)), 1), "the archers were not buffed");
+            Assert.True(FrameDriver.RunUntil(() => part.Souls > 0, 6), "no soul reached the power bar");
+            Assert.Equal((enemy.Bounty, enemy.Bounty / 80f), (part.Souls, bar.fillAmount));
+            var builder = world.Part<SoldierBuilderManager>();
+            Assert.True(FrameDriver.RunUntil(() => builder.CanDispatch, 3), "turn 2 could not be called");
+            world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
+            Assert.True(FrameDriver.RunUntil(() => !tower.TopSoldiers.Any(s => s.buffManager.HaveBuffId(250)), 2), "the buff outlasted turn 2");
+            Assert.False(GameObject.Find("Canvas/terrain").transform.Find("ANBS_Spine").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void OnTurn15TheRaidsBossComesDownItsPathAndItsHeadReplacesThePowerBar()
+        {
+            // The boss, ANBS (a row the shipped soldier table lacks: the recruit's with LifeLevel 10), on path 0.
+            var world = Raid(ui => (ui.BossName, ui.PathLineBoss) = ("ANBS", 0), c =>
+            {
+                var rows = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Assets/Worlds/Battle/SoldierConfigs.csv"));
+                var boss = rows[4].Replace("玄武新兵,Xuanwu Recruit,1,2,64,2,1,", "ANBS,ANBS,1,2,64,2,10,");
+                GlobalConfig.SoldierConfigs.Add("ANBS", SoldierConfig.ToDict(string.Join("\n", rows.Take(4).Append(boss)))["ANBS"]);
+            });
+            // The raid scene's 15th turn: the level's first one numbered so.
+            var builder = world.Part<SoldierBuilderManager>();
+            builder.SoldierBuildConfigs.FindAll(r => r.TurnID == 1).ForEach(r => r.TurnID = 15);
+            FirstEnemy(world);
+            var boss = Enemies(world).Single(s => s.Config.SoldierType == "ANBS");
+            Assert.Same(builder.Paths[0], boss.TerrainPath);
+            var ui = GameObject.Find("BossBloodStripPanel/ANBS").transform;
+            Assert.Equal((Vector3.one, Vector3.zero), (ui.Find("BossHead").localScale, ui.Find("Powers").localScale));
+            Assert.Same(boss, GameObject.Find("BossBloodStripPanel").GetComponent<BossBloodStripComps>().Item.SoldierBase);
+            float x = boss.LocalPos.x;
+            Assert.True(FrameDriver.RunUntil(() => boss.LocalPos.x > x + 30, 3), "the boss did not walk its path");
+        }
+
+        private static T Hint<T>(TerrainComps terrain) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.SetParent(terrain.transform, false);
+            return go.AddComponent<T>();
         }
     }
 }

@@ -41,7 +41,8 @@ namespace Game.Tests
             login.Destroy();
             new BattleWorld().Create(config, record.CurrentHero, GameRecordDatas.RecordDatas.Records.Count - 1, false);
             var world = GameHost.WaitFor<BattleWorld>();
-            Assert.True(!ready || FrameDriver.RunUntil(() => !world.GamePause, 10), "the battle's world update never started");
+            // Its clock has run: a wave called at world time 0 never starts.
+            Assert.True(!ready || FrameDriver.RunUntil(() => world.WorldTime > 0, 10), "the battle's world update never started");
             return world;
         }
 
@@ -220,7 +221,12 @@ namespace Game.Tests
             comps.Flags = new GameObject[0];
             comps.HideRoads = new List<HideRoadComps>();
             comps.Landmines = new Landmine[0];
+            SceneSettings?.Invoke(comps);
+            SceneSettings = null;
         }
+
+        /// <summary>A test's own settings of the level's scene file, for the next scene set up.</summary>
+        internal static Action<TerrainComps> SceneSettings;
 
         private static GameObject Child(GameObject parent, string name, float x, float y)
         {

@@ -174,6 +174,8 @@ namespace UnityEngine
         public static void MouseButton(int button, bool down)
         {
             Input.Queue(KeyCode.Mouse0 + button, down);
+            // The scene's EventSystem (a UI scene holds one) takes the press in its Update.
+            _ = EventSystems.EventSystem.current;
         }
 
         /// <summary>Runs a at the start of the next frame.</summary>

@@ -7,12 +7,14 @@ namespace UnityEngine.EventSystems
 {
     /// <summary>
     /// The first enabled EventSystem is current; a scene without one gets one on first use, as
-    /// the scene would hold. Click is the stand-in's way for a host or test to click an object.
+    /// the scene would hold. Click is the stand-in's way for a host or test to click an object;
+    /// mouse presses (Input) reach objects through Update, as the scene's input module does.
     /// </summary>
     public class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> _systems = new List<EventSystem>();
         private GameObject _hovered;
+        private readonly PointerEventData[] _presses = new PointerEventData[3];
 
         public static EventSystem current
         {
@@ -121,19 +123,71 @@ namespace UnityEngine.EventSystems
                 pointerCurrentRaycast = new RaycastResult { gameObject = target, screenPosition = screen, worldPosition = world }
             };
             es.MoveTo(target, data);
+            Press(target, data);
+            Release(target, data);
+        }
+
+        /// <summary>
+        /// The input module's mouse part, run by the scene's EventSystem each frame as Unity's is:
+        /// a button going down presses the topmost raycast target under the mouse, going up
+        /// releases that press over what is under the mouse then (a click when it is the same
+        /// click handler).
+        /// </summary>
+        private void Update()
+        {
+            for (int b = 0; b < _presses.Length; b++)
+            {
+                if (Input.GetMouseButtonDown(b))
+                {
+                    var data = new PointerEventData(this) { button = (PointerEventData.InputButton)b, pointerId = -1 - b, position = Input.mousePosition };
+                    var target = Raycast(data);
+                    if (target != null) MoveTo(target, data);
+                    Press(target, data);
+                    _presses[b] = data;
+                }
+                if (Input.GetMouseButtonUp(b) && _presses[b] != null)
+                {
+                    var data = _presses[b];
+                    _presses[b] = null;
+                    data.position = Input.mousePosition;
+                    Release(Raycast(data), data);
+                }
+            }
+        }
+
+        /// <summary>The topmost raycast target at the pointer, kept as its current raycast.</summary>
+        private GameObject Raycast(PointerEventData data)
+        {
+            var results = new List<RaycastResult>();
+            RaycastAll(data, results);
+            data.pointerCurrentRaycast = results.Count > 0 ? results[0] : default(RaycastResult);
+            return data.pointerCurrentRaycast.gameObject;
+        }
+
+        /// <summary>Pointer down to the first object up from target that handles it; else its click handler is pressed.</summary>
+        private static void Press(GameObject target, PointerEventData data)
+        {
             data.eligibleForClick = true;
             data.clickCount = 1;
             data.clickTime = Time.unscaledTime;
             data.pointerPressRaycast = data.pointerCurrentRaycast;
             data.rawPointerPress = target;
-            var pressed = ExecuteHierarchy<IPointerDownHandler>(target, data, h => h.OnPointerDown(data));
-            if (pressed == null) pressed = GetEventHandler<IPointerClickHandler>(target);
+            var pressed = target != null ? ExecuteHierarchy<IPointerDownHandler>(target, data, h => h.OnPointerDown(data)) : null;
+            if (pressed == null && target != null) pressed = GetEventHandler<IPointerClickHandler>(target);
             data.pointerPress = pressed;
-            if (pressed == null) return;
-            Execute<IPointerUpHandler>(pressed, data, h => h.OnPointerUp(data));
-            if (pressed == GetEventHandler<IPointerClickHandler>(target) && data.eligibleForClick)
+        }
+
+        /// <summary>Pointer up to the pressed object, and a click when the release is over its click handler.</summary>
+        private static void Release(GameObject over, PointerEventData data)
+        {
+            var pressed = data.pointerPress;
+            if (pressed != null)
             {
-                Execute<IPointerClickHandler>(pressed, data, h => h.OnPointerClick(data));
+                Execute<IPointerUpHandler>(pressed, data, h => h.OnPointerUp(data));
+                if (over != null && pressed == GetEventHandler<IPointerClickHandler>(over) && data.eligibleForClick)
+                {
+                    Execute<IPointerClickHandler>(pressed, data, h => h.OnPointerClick(data));
+                }
             }
             data.eligibleForClick = false;
             data.pointerPress = null;
