@@ -28,7 +28,7 @@ namespace Game.Tests
         /// parts are made, the level's config can be changed (a mode flag, its HP), the scene file
         /// gets the test's settings and the skill prefab list gets the extra skills' prefabs.
         /// </summary>
-        internal static BattleWorld Start(Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null, bool ready = true)
+        internal static BattleWorld Start(Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null, bool ready = true, Action<GameRecordData> record = null)
         {
             UnityEngine.Events.UnityAction<Scene, LoadSceneMode> hook = null;
             hook = (scene, mode) =>
@@ -41,7 +41,7 @@ namespace Game.Tests
                 BattleTests.SceneSettings = terrain;
             };
             SceneManager.sceneLoaded += hook;
-            var w = BattleTests.StartBattle(ready);
+            var w = BattleTests.StartBattle(ready, record);
             SceneManager.sceneLoaded -= hook;
             return w;
         }
@@ -76,15 +76,16 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// What the missing art gives the jobs here: the skill prefabs of the player's lightning and
-        /// the hero's experience count, the hero's melee swing frames and the lightning's strike.
+        /// What the missing art gives the jobs here: the skill prefabs of the player's lightning,
+        /// the hero's experience count and the hero slot, the hero's melee swing frames and the
+        /// lightning's strike.
         /// </summary>
         private static void SetUpArt()
         {
             var skills = Addressables.LoadAssetAsync<SkillPrefabs>("Worlds/Battle/SkillPrefabs").WaitForCompletion();
             var field = typeof(SkillPrefabs).GetField("_skillPrefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             var list = ((SkillPrefab[])field.GetValue(skills)).ToList();
-            foreach (var id in new[] { SkillNames.LeiPiJiNeng, SkillNames.HeroExpStatistics })
+            foreach (var id in new[] { SkillNames.LeiPiJiNeng, SkillNames.HeroExpStatistics, SkillNames.HeroSkill })
             {
                 var prefab = Prefab("Worlds/Battle/Skills/" + id + ".prefab");
                 prefab.AddComponent(typeof(SkillComp).Assembly.GetType("Worlds.Battle." + id));
@@ -176,6 +177,27 @@ namespace Game.Tests
             Assert.Equal(Vector3.one, bar.transform.localScale);
             Assert.Equal(enemy.HP / enemy.MaxHP, bar.HPImg.fillAmount);
             Assert.NotNull(hero.skillManager.Get(SkillNames.HeroExpStatistics));
+        }
+
+        [Fact]
+        public void WithTalent5BoughtTheHeroSlotMakesTheHeroCastItsSkillWhereTheMapIsClicked()
+        {
+            var world = Start(record: r => r.GetHeroRecord(r.CurrentHero).TalentTree[4] = 1);
+            Assert.Equal(SkillNames.LeiPiJiNeng, world.HeroPlayerSKill);
+            var part = world.Part<PlayerSkillPart>();
+            var hero = world.Part<Hero>().Heros[0];
+            var lightning = hero.skillManager.Get(SkillNames.LeiPiJiNeng);
+            var enemy = FirstEnemy(world);
+            Assert.True(part.CanCast(SkillNames.HeroSkill));
+            FrameDriver.RunUntil(() => enemy.transform.position.x > -250, 5);
+            Press(KeyCode.E);
+            ClickMap(enemy.transform.position + new Vector3(60, 0, 0));
+            Assert.True(lightning.CdRemain > 0, "the hero did not cast");
+            var slot = part.Player.skillManager.Get(SkillNames.HeroSkill);
+            // The slot cools down for as long as the hero's skill does.
+            Assert.InRange(slot.CdRemain, lightning.Data.Cd - 0.5f, lightning.Data.Cd);
+            Assert.False(part.CanCast(SkillNames.HeroSkill));
+            Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 3), "the hero's lightning did not strike");
         }
 
         [Fact]

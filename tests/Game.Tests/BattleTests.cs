@@ -24,16 +24,18 @@ namespace Game.Tests
     public class BattleTests
     {
         /// <summary>
-        /// Starts the shipped level (SceneID 1001) the way the map's start does and, when ready,
-        /// runs until its world update has begun.
+        /// Starts the shipped level (SceneID 1001) the way the map's start does, with a record that
+        /// `change` may set as the map left it, and, when ready, runs until its world update has
+        /// begun.
         /// </summary>
-        internal static BattleWorld StartBattle(bool ready = true)
+        internal static BattleWorld StartBattle(bool ready = true, Action<GameRecordData> change = null)
         {
             var login = GameHost.Start<LoginWorld>();
             // A fresh record holding the hero record that the map's hero panel adds for the
             // current hero.
             var record = new GameRecordData { MapSceneDatas = new List<MapSceneData>() };
             record.GetHeroRecord(record.CurrentHero);
+            change?.Invoke(record);
             GameRecordDatas.RecordDatas.Records.Add(record);
             var config = Array.Find(GlobalConfig.BattleSceneConfigs, c => c.SceneID == 1001);
             SetUpPrefabs();
