@@ -310,6 +310,8 @@ namespace Game.Tests
             var saved = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].MapSceneDatas.Find(m => m.SceneID == 1001);
             Assert.Equal((8, 20, 3), (saved.HP, saved.MaxHP, saved.TurnIndex));
             Assert.Equal(1, GameRecordData.GetStar(GlobalConfig.BattleSceneConfigs, saved));
+            // A win checks the end-of-level achievements (rule 1|1: one star or more).
+            Assert.True(GameHost.Logged("解锁成就:Perfectionism"));
             EventSystem.Click(over.Def_Win_Quit.gameObject);
             GameHost.WaitFor<GameMapWorld>();
         }

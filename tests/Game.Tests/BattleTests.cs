@@ -331,6 +331,9 @@ namespace Game.Tests
             Operate(tower, 0);
             Assert.Equal((TowerType.Archer, 1, 330f), (tower.TowerType, tower.TowerLevel, data.Gold));
             Assert.Equal(2, tower.TopSoldiers.Count);
+            // The first tower earns its achievement (rule 5|*|*|1), kept in the record.
+            Assert.True(GameHost.Logged("解锁成就:NewArchitect"));
+            Assert.Contains((ScoreName)13, GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].UnlockScore);
             Operate(tower, 0);
             Assert.Equal((TowerType.Archer, 2, 220f), (tower.TowerType, tower.TowerLevel, data.Gold));
             Operate(tower, 4);
