@@ -59,18 +59,11 @@ namespace Game.Tests
         /// </summary>
         internal static SkeletonDataAsset Skeleton(string name, float feet, params (string anim, string evt)[] anims)
         {
-            var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
-            asset.name = name;
+            var asset = BattleTests.Skeleton(name, anims);
             var data = asset.GetSkeletonData(false);
             foreach (var (bone, x) in new[] { ("1", 30f), ("2", -30f), ("3", 30f) })
             {
                 data.Bones.Add(new BoneData(data.Bones.Count, bone, data.Bones.Items[0]) { X = x, Y = -feet });
-            }
-            foreach (var (anim, evt) in anims)
-            {
-                var timeline = new EventTimeline(1);
-                timeline.SetFrame(0, new Spine.Event(0.1f, new EventData(evt)));
-                data.Animations.Add(new Spine.Animation(anim, new ExposedList<Timeline> { timeline }, 0.3f));
             }
             return asset;
         }
@@ -403,15 +396,7 @@ namespace Game.Tests
             }, t =>
             {
                 // The scene's story chain: on game ready, a talker whose intro fires "Talk".
-                var root = new GameObject("StoryMode");
-                root.transform.SetParent(t.transform, false);
-                t.StoryModeRoot = root.transform;
-                var start = new GameObject("Start");
-                start.transform.SetParent(root.transform, false);
-                start.AddComponent<StoryModeStart_GameReady>();
-                var step = new GameObject("Talk");
-                step.SetActive(false);
-                step.transform.SetParent(start.transform, false);
+                var step = StoryStep(t, "Talk");
                 var talk = step.AddComponent<StoryModeTalkComp>();
                 talk.TalkId = 9001;
                 var spine = new GameObject("spine");
@@ -438,16 +423,7 @@ namespace Game.Tests
             }, t =>
             {
                 // The scene's story chain: on game ready, a step that shows the build guide.
-                var root = new GameObject("StoryMode");
-                root.transform.SetParent(t.transform, false);
-                t.StoryModeRoot = root.transform;
-                var start = new GameObject("Start");
-                start.transform.SetParent(root.transform, false);
-                start.AddComponent<StoryModeStart_GameReady>();
-                var step = new GameObject("Guide");
-                step.SetActive(false);
-                step.transform.SetParent(start.transform, false);
-                step.AddComponent<StoryModeGuideComp>().GuidePanel = "Guide_Build";
+                StoryStep(t, "Guide").AddComponent<StoryModeGuideComp>().GuidePanel = "Guide_Build";
             }, ready: false);
             Assert.True(FrameDriver.RunUntil(() => UnityEngine.Object.FindObjectOfType<Guide_Panel>() != null, 10), "no guide");
             FrameDriver.Step();
@@ -684,6 +660,24 @@ namespace Game.Tests
             Assert.Same(boss, GameObject.Find("BossBloodStripPanel").GetComponent<BossBloodStripComps>().Item.SoldierBase);
             float x = boss.LocalPos.x;
             Assert.True(FrameDriver.RunUntil(() => boss.LocalPos.x > x + 30, 3), "the boss did not walk its path");
+        }
+
+        /// <summary>
+        /// The scene's story chain: a start on game ready with one step under it, left inactive
+        /// for the chain to start.
+        /// </summary>
+        private static GameObject StoryStep(TerrainComps terrain, string name)
+        {
+            var root = new GameObject("StoryMode");
+            root.transform.SetParent(terrain.transform, false);
+            terrain.StoryModeRoot = root.transform;
+            var start = new GameObject("Start");
+            start.transform.SetParent(root.transform, false);
+            start.AddComponent<StoryModeStart_GameReady>();
+            var step = new GameObject(name);
+            step.SetActive(false);
+            step.transform.SetParent(start.transform, false);
+            return step;
         }
 
         private static T Hint<T>(TerrainComps terrain) where T : Component

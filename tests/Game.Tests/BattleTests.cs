@@ -137,7 +137,7 @@ namespace Game.Tests
         /// A skeleton whose named animations last 0.3 s and fire one event at 0.1 s; it answers
         /// other names with empty animations.
         /// </summary>
-        private static SkeletonDataAsset Skeleton(string name, params (string anim, string evt)[] anims)
+        internal static SkeletonDataAsset Skeleton(string name, params (string anim, string evt)[] anims)
         {
             var asset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
             asset.name = name;
