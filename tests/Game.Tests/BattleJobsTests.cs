@@ -286,6 +286,8 @@ namespace Game.Tests
             Assert.True(over.Lose_Panel.activeSelf && !over.Def_Win_Panel.activeSelf && world.GameOver);
             var saved = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].MapSceneDatas.Find(m => m.SceneID == 1001);
             Assert.Equal((0, 1), (saved.HP, saved.TurnIndex));
+            // A loss unlocks no level.
+            Assert.Single(GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].MapSceneDatas);
             Assert.Contains("\"SceneID\": 1001", System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "gamerecords.json")));
         }
 

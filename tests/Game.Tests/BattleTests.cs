@@ -53,7 +53,7 @@ namespace Game.Tests
         /// a UI object saved inactive with its collider and render order on the root (its other
         /// parts it adds itself).
         /// </summary>
-        private static void SetUpPrefabs()
+        internal static void SetUpPrefabs()
         {
             var soldier = Addressables.LoadAssetAsync<GameObject>("Worlds/Battle/SoldierConfigs/SoldierBase").WaitForCompletion();
             soldier.IsPlaceholder = false;

@@ -98,11 +98,12 @@ namespace Game.Tests
         public void HeroHallSelectsAnotherUnlockedHeroAndSavesIt()
         {
             var map = StartMap(SetUpHeroHallPanel);
+            WinFirstScene(map, 20);
             EventSystem.Click(Panel<MapMainPanelComps>("MainPanel").Hero.gameObject);
             var hall = Panel<HeroHallPanelPartComps>("HeroHallPartPanel");
             FrameDriver.Step();
             var rows = hall.HeroItemRows.GetComponentsInChildren<HeroHallPanelHeroItemComp>();
-            // The second row is the second hero, unlocked by the first scene a new record holds.
+            // The second row is the second hero, unlocked by the second scene a win adds to the record.
             EventSystem.Click(rows[1].gameObject);
             Assert.Equal(MultiLanguage.ToCL(GlobalConfig.SoldierConfigs["LinYue"].Name), hall.heroName.text);
             EventSystem.Click(hall.SelectHero.gameObject);
@@ -254,7 +255,7 @@ namespace Game.Tests
             Assert.Equal(3, record.Star);
             Assert.Equal(2, GameRecordData.GetStar(scenes, new MapSceneData { SceneID = 1001, HP = 10, MaxHP = 20, Mode = SceneMode.Default }));
             Assert.Equal(1, GameRecordData.GetStar(scenes, new MapSceneData { SceneID = 1001, HP = 1, Mode = SceneMode.Hero }));
-            Assert.Equal(3, record.GetMaxStar(scenes));
+            Assert.Equal(6, record.GetMaxStar(scenes));
         }
 
         [Fact]
@@ -275,7 +276,7 @@ namespace Game.Tests
             Assert.Equal(6 - map.Part<HeroHallPanelPart>()[Hero, 1, 1].Stars, map.Part<HeroHallPanelPart>().GetSurplusPoint());
         }
 
-        private static GameMapWorld StartMap(System.Action setUpPrefabs = null)
+        internal static GameMapWorld StartMap(System.Action setUpPrefabs = null)
         {
             var login = GameHost.Start<LoginWorld>();
             setUpPrefabs?.Invoke();
@@ -286,7 +287,7 @@ namespace Game.Tests
         }
 
         /// <summary>The root of a loaded panel (hidden roots too, as the placeholder scene keeps them).</summary>
-        private static T Panel<T>(string name) where T : Component
+        internal static T Panel<T>(string name) where T : Component
         {
             return GameObject.Find(name).GetComponent<T>();
         }
@@ -343,7 +344,7 @@ namespace Game.Tests
         /// (a toggle with its portrait as first child) for each hero in the data, the five
         /// talent rows and the text beside the select button.
         /// </summary>
-        private static void SetUpHeroHallPanel()
+        internal static void SetUpHeroHallPanel()
         {
             var panel = Prefab("Worlds/GameMap/HeroHallPart/Panel");
             panel.AddComponent<PanelEffect_1>();
@@ -386,7 +387,7 @@ namespace Game.Tests
             FrameDriver.Step();
         }
 
-        private static void NoErrors()
+        internal static void NoErrors()
         {
             Assert.DoesNotContain(GameHost.Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
         }

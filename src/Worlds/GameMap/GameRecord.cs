@@ -304,7 +304,8 @@ namespace Worlds.GameMap
                             });
                             NewUnlockSceneLevel = config2.SceneOrder;
                             // Hero and camp-map unlock keys are the scene ID offset by 10000000,
-                            // e.g. scene 1005 matches UnLock 10001005.
+                            // the next level's SceneID in the table's numbering: winning 1001
+                            // notes UnLock 10001001.
                             int tempSceneID = sceneID + 10000000;
                             if (GlobalConfig.HeroConfigs.Values.ToList().Exists(s => s.UnLock == tempSceneID))
                             {
