@@ -193,18 +193,7 @@ namespace Game.Tests
             coreCollider.isTrigger = true;
             comps.DefeniveCores = new[] { core.transform };
 
-            // The slot's rally point and base image are what the placeholder rule fills in.
-            var slot = Child(terrain, "TowerBase", -100, 120);
-            slot.SetActive(false);
-            slot.IsPlaceholder = true;
-            var tower = slot.AddComponent<TowerBase>();
-            Settle(slot);
-            slot.AddComponent<BattleRenderHeight>();
-            tower.GroupAlear.transform.localPosition = new Vector3(0, -120, 0);
-            tower.GroupAlear.gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
-            tower.Landform = Landform.ChangAn;
-            slot.SetActive(true);
-            comps.TowerBases = new[] { tower };
+            comps.TowerBases = new[] { Slot(terrain, -100, 120) };
 
             comps.HeroStartPoints = new[] { Child(terrain, "HeroStart", 700, 450).transform };
             var cart = Child(terrain, "Cart", 800, 450);
@@ -225,6 +214,22 @@ namespace Game.Tests
             comps.Landmines = new Landmine[0];
             SceneSettings?.Invoke(comps);
             SceneSettings = null;
+        }
+
+        /// <summary>A tower slot of the scene file; its rally point and base image are what the placeholder rule fills in.</summary>
+        internal static TowerBase Slot(GameObject terrain, float x, float y)
+        {
+            var slot = Child(terrain, "TowerBase", x, y);
+            slot.SetActive(false);
+            slot.IsPlaceholder = true;
+            var tower = slot.AddComponent<TowerBase>();
+            Settle(slot);
+            slot.AddComponent<BattleRenderHeight>();
+            tower.GroupAlear.transform.localPosition = new Vector3(0, -120, 0);
+            tower.GroupAlear.gameObject.AddComponent<PolygonCollider2D>().isTrigger = true;
+            tower.Landform = Landform.ChangAn;
+            slot.SetActive(true);
+            return tower;
         }
 
         /// <summary>A test's own settings of the level's scene file, for the next scene set up.</summary>
