@@ -63,5 +63,60 @@ namespace Game.Tests
             Assert.Equal(typeof(GeneralTowerBehaviour), plot.TowerBehaviour.GetType());
             Assert.Equal("弓箭手1", plot.TopSoldiers.Single().Config.SoldierType);
         }
+
+        /// <summary>The soldier of this tower standing at its rally point (with its place in the group).</summary>
+        private static bool AtRally(TowerBase tower, SoldierBase soldier)
+        {
+            var rally = tower.transform.localPosition + tower.GroupAlear.transform.localPosition + soldier.MoveEndOffset;
+            return (soldier.LocalPos - rally).magnitude < 2;
+        }
+
+        [Fact]
+        public void AMercenaryCampSendsTwoRandomHiresToItsRallyPointAndForgetsTheKilled()
+        {
+            var world = Start();
+            var camp = world.Terrain.TowerBases[0];
+            BattleTests.Operate(camp, 6);
+            Assert.Equal((TowerType.Mercenary, 300f), (camp.TowerType, world.Part<DataManager>().Gold));
+            Assert.IsType<MercenaryTowerBehaviour>(camp.TowerBehaviour);
+            // MercenaryCount (2) of the camp's two soldier types, laid out as a pair.
+            var hires = camp.BottomSoldiers.ToList();
+            Assert.Equal(new[] { "步兵1", "步兵2" }, hires.Select(s => s.Config.SoldierType).OrderBy(n => n));
+            Assert.Equal(MercenaryTowerBehaviour.GetMoveEndOffset(2, 1), hires[1].MoveEndOffset);
+            Assert.True(FrameDriver.RunUntil(() => hires.All(s => AtRally(camp, s)), 5), "the hires did not reach the rally point");
+            // A hire whose time ends keeps its place; a killed one leaves the camp.
+            hires[0].OnDeath(-1, DeathType.TimeEnd);
+            hires[1].OnDeath(-1);
+            Assert.Equal(new[] { hires[0] }, camp.BottomSoldiers);
+        }
+
+        [Fact]
+        public void TheDragonInnHiresUpToThreeSoldiersAtItsBeBornBoneForGold()
+        {
+            var world = Start();
+            var data = world.Part<DataManager>();
+            var inn = world.Terrain.TowerBases[0];
+            BattleTests.Operate(inn, 8);
+            Assert.Equal((TowerType.DragonInn, 280f), (inn.TowerType, data.Gold));
+            Assert.IsType<YongBingTowerBehaviour>(inn.TowerBehaviour);
+            var born = new System.Collections.Generic.List<Vector3>();
+            world.Messenger.Add(BattleWorldMsgID.Soldier_Create, s => born.Add(((SoldierBase)s).LocalPos));
+            BattleTests.Operate(inn, 0);
+            Assert.Equal(230f, data.Gold);
+            var first = inn.BottomSoldiers.Single();
+            Assert.Equal(("步兵1", inn.transform.position + new Vector3(0, -40, 0)), (first.Config.SoldierType, born.Single()));
+            Assert.True(FrameDriver.RunUntil(() => AtRally(inn, first), 5), "the hire did not go to the rally point");
+            BattleTests.Operate(inn, 0);
+            BattleTests.Operate(inn, 0);
+            // Three are laid out as a group of three; a fourth is refused.
+            Assert.Equal((3, 130f), (inn.BottomSoldiers.Count, data.Gold));
+            Assert.Equal(BarracksTowerBehaviour.GetMoveEndOffset(3, 0), first.MoveEndOffset);
+            BattleTests.Operate(inn, 0);
+            Assert.Equal((3, 130f), (inn.BottomSoldiers.Count, data.Gold));
+            // A killed hire leaves the group and can be hired again.
+            first.OnDeath(-1);
+            Assert.Equal(2, inn.BottomSoldiers.Count);
+            Assert.True(inn.TowerBehaviour.ItemActive(world.Part<BuildOperate>()[TowerType.DragonInn, 1][0]));
+        }
     }
 }
