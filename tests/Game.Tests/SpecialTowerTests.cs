@@ -118,5 +118,36 @@ namespace Game.Tests
             Assert.Equal(2, inn.BottomSoldiers.Count);
             Assert.True(inn.TowerBehaviour.ItemActive(world.Part<BuildOperate>()[TowerType.DragonInn, 1][0]));
         }
+
+        [Fact]
+        public void TheSkillTowerCastsOnTheRoadForGoldThenCoolsDownThatSkillAlone()
+        {
+            var world = Start();
+            var data = world.Part<DataManager>();
+            var tower = world.Terrain.TowerBases[0];
+            BattleTests.Operate(tower, 10);
+            Assert.Equal((TowerType.JiNeng, 250f), (tower.TowerType, data.Gold));
+            var items = world.Part<BuildOperate>()[TowerType.JiNeng, 1];
+            var enemy = BattleJobsTests.FirstEnemy(world);
+            FrameDriver.RunUntil(() => enemy.transform.position.x > -250, 5);
+            BattleTests.Operate(tower, 0);
+            // Off the road (the skill's ThrSkillTag) the click is refused and costs nothing; on it
+            // the cast costs 30 (what the tower took in counts it).
+            BattleJobsTests.ClickMap(enemy.transform.position + new Vector3(0, 300, 0));
+            Assert.Equal((250f, 150), (data.Gold, tower.Gold));
+            BattleJobsTests.ClickMap(enemy.transform.position);
+            float cast = world.WorldTime;
+            Assert.Equal(180, tower.Gold);
+            Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 2), "the fire did not strike");
+            // Cooling down (10 s of world time), it is refused; the tower's other skill is not.
+            Assert.False(tower.TowerBehaviour.ItemActive(items[0]));
+            Assert.True(tower.TowerBehaviour.ItemActive(items[1]));
+            BattleTests.Operate(tower, 0);
+            BattleJobsTests.ClickMap(world.Terrain.transform.Find("Road").position);
+            Assert.Equal(180, tower.Gold);
+            Time.timeScale = 8;
+            Assert.True(FrameDriver.RunUntil(() => tower.TowerBehaviour.ItemActive(items[0]), 3), "the cooldown did not end");
+            Assert.InRange(world.WorldTime - cast, 10, 10.5f);
+        }
     }
 }
