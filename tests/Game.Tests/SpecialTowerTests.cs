@@ -57,11 +57,21 @@ namespace Game.Tests
                 Assert.IsType<NPCTowerBehaviour>(npc.TowerBehaviour);
                 Assert.True(npc.TopSoldiers.Single().IsOnTower);
             }
-            var plot = world.Terrain.TowerBases[0];
-            BattleTests.Operate(plot, 7);
-            Assert.Equal((TowerType.BeanSoldier, 310f), (plot.TowerType, world.Part<DataManager>().Gold));
+            var plot = Build(world, 7, TowerType.BeanSoldier, 310);
             Assert.Equal(typeof(GeneralTowerBehaviour), plot.TowerBehaviour.GetType());
             Assert.Equal("弓箭手1", plot.TopSoldiers.Single().Config.SoldierType);
+        }
+
+        /// <summary>
+        /// Builds on the level's plot the tower of its menu item at this position and checks the
+        /// type built and the gold left.
+        /// </summary>
+        private static TowerBase Build(BattleWorld world, int position, TowerType type, float gold)
+        {
+            var tower = world.Terrain.TowerBases[0];
+            BattleTests.Operate(tower, position);
+            Assert.Equal((type, gold), (tower.TowerType, world.Part<DataManager>().Gold));
+            return tower;
         }
 
         /// <summary>The soldier of this tower standing at its rally point (with its place in the group).</summary>
@@ -75,9 +85,7 @@ namespace Game.Tests
         public void AMercenaryCampSendsTwoRandomHiresToItsRallyPointAndForgetsTheKilled()
         {
             var world = Start();
-            var camp = world.Terrain.TowerBases[0];
-            BattleTests.Operate(camp, 6);
-            Assert.Equal((TowerType.Mercenary, 300f), (camp.TowerType, world.Part<DataManager>().Gold));
+            var camp = Build(world, 6, TowerType.Mercenary, 300);
             Assert.IsType<MercenaryTowerBehaviour>(camp.TowerBehaviour);
             // MercenaryCount (2) of the camp's two soldier types, laid out as a pair.
             var hires = camp.BottomSoldiers.ToList();
@@ -91,13 +99,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDragonInnHiresUpToThreeSoldiersAtItsBeBornBoneForGold()
+        public void TheDragonInnHiresUpToThreeSoldiersAtItsBeBornBoneAndLetsThemGoWhenSold()
         {
             var world = Start();
             var data = world.Part<DataManager>();
-            var inn = world.Terrain.TowerBases[0];
-            BattleTests.Operate(inn, 8);
-            Assert.Equal((TowerType.DragonInn, 280f), (inn.TowerType, data.Gold));
+            var inn = Build(world, 8, TowerType.DragonInn, 280);
             Assert.IsType<YongBingTowerBehaviour>(inn.TowerBehaviour);
             var born = new System.Collections.Generic.List<Vector3>();
             world.Messenger.Add(BattleWorldMsgID.Soldier_Create, s => born.Add(((SoldierBase)s).LocalPos));
@@ -117,6 +123,11 @@ namespace Game.Tests
             first.OnDeath(-1);
             Assert.Equal(2, inn.BottomSoldiers.Count);
             Assert.True(inn.TowerBehaviour.ItemActive(world.Part<BuildOperate>()[TowerType.DragonInn, 1][0]));
+            // Sold, the inn lets its hires go and gives back all it took.
+            var hires = inn.BottomSoldiers.ToList();
+            BattleTests.Operate(inn, 4);
+            Assert.Equal((TowerType.Base, 400f), (inn.TowerType, data.Gold));
+            Assert.True(hires.All(s => s.IsDeath) && inn.BottomSoldiers.Count == 0);
         }
 
         [Fact]
@@ -124,9 +135,7 @@ namespace Game.Tests
         {
             var world = Start();
             var data = world.Part<DataManager>();
-            var tower = world.Terrain.TowerBases[0];
-            BattleTests.Operate(tower, 10);
-            Assert.Equal((TowerType.JiNeng, 250f), (tower.TowerType, data.Gold));
+            var tower = Build(world, 10, TowerType.JiNeng, 250);
             var items = world.Part<BuildOperate>()[TowerType.JiNeng, 1];
             var enemy = BattleJobsTests.FirstEnemy(world);
             FrameDriver.RunUntil(() => enemy.transform.position.x > -250, 5);
@@ -148,6 +157,65 @@ namespace Game.Tests
             Time.timeScale = 8;
             Assert.True(FrameDriver.RunUntil(() => tower.TowerBehaviour.ItemActive(items[0]), 3), "the cooldown did not end");
             Assert.InRange(world.WorldTime - cast, 10, 10.5f);
+        }
+
+        [Fact]
+        public void TheWaterBarracksLetsOutThreeSoldiersAndRalliesThemOnTheRoad()
+        {
+            var world = Start();
+            var barracks = Build(world, 9, TowerType.ShuiBing, 300);
+            Assert.IsType<BarracksTowerBehaviour>(barracks.TowerBehaviour);
+            Assert.True(FrameDriver.RunUntil(() => barracks.BottomSoldiers.All(s => s != null), 2), "no soldiers came out");
+            var soldiers = barracks.BottomSoldiers.ToList();
+            Assert.Equal(3, soldiers.Count);
+            var point = new Vector3(-200, 0, 0);
+            BattleTests.Operate(barracks, 5);
+            BattleJobsTests.ClickMap(point);
+            Assert.True((barracks.GroupAlear.transform.position - point).magnitude < 1, "the rally point did not move");
+            Assert.True(FrameDriver.RunUntil(() => soldiers.All(s => AtRally(barracks, s)), 5), "the soldiers did not rally");
+        }
+
+        [Fact]
+        public void TheWindTowersRingBuffsTheTowersAroundItForItsTimeAndHoldsBothSkillsInItsCooldown()
+        {
+            TowerBase near = null, far = null;
+            var world = Start(t =>
+            {
+                near = Slot(t, 0, 120);
+                far = Slot(t, 300, 120);
+            });
+            var data = world.Part<DataManager>();
+            BattleTests.Operate(far, 0);
+            var wind = Build(world, 11, TowerType.LuoMaYiFeng, 180);
+            BattleTests.Operate(wind, 0);
+            Assert.Equal(140f, data.Gold);
+            // A tower built inside the ring (150 round the wind tower) after the cast gets it too.
+            BattleTests.Operate(near, 0);
+            Assert.True(near.TopSoldiers.Count == 2 && near.TopSoldiers.All(s => s.buffManager.HaveBuffId(1019)));
+            Assert.DoesNotContain(far.TopSoldiers, s => s.buffManager.HaveBuffId(1019));
+            // The last cast's cooldown (20 s) holds the other skill too.
+            var items = world.Part<BuildOperate>()[TowerType.LuoMaYiFeng, 1];
+            Assert.False(wind.TowerBehaviour.ItemActive(items[1]));
+            BattleTests.Operate(wind, 1);
+            Assert.Equal(70f, data.Gold);
+            // The buff keeps 10 s of world time.
+            Time.timeScale = 8;
+            Assert.True(FrameDriver.RunUntil(() => !near.TopSoldiers.Any(s => s.buffManager.HaveBuffId(1019)), 3), "the ring outlasted its buff");
+        }
+
+        [Fact]
+        public void TheFlowerFairiesBuffEveryDefenderOffTheTowersAndCountAnEasterEgg()
+        {
+            TowerBase archers = null;
+            var world = Start(t => archers = Slot(t, 300, 120));
+            BattleTests.Operate(archers, 0);
+            var flowers = Build(world, 12, TowerType.FlowerGirls, 230);
+            BattleTests.Operate(flowers, 0);
+            Assert.Equal(180f, world.Part<DataManager>().Gold);
+            Assert.True(world.Part<Hero>().Heros[0].buffManager.HaveBuffId(1013));
+            Assert.DoesNotContain(archers.TopSoldiers, s => s.buffManager.HaveBuffId(1013));
+            var record = Worlds.GameMap.GameRecordDatas.RecordDatas.Records[world.RecordDataIndex];
+            Assert.Equal(1, record.ScoreRecord.EasterEggs.Single(e => e.EasterEggId == 20).Count);
         }
     }
 }

@@ -46,6 +46,10 @@ namespace Worlds.Battle
         protected void onSoldierDeath(object obj)
         {
             SoldierBase s = obj as SoldierBase;
+            // Deaths from selling the tower or from timing out leave the group alone: the seller
+            // walks the group while its soldiers die.
+            var deathInfo = s.GetComponent<SoldierDeathInfoComp>();
+            if (deathInfo.Type == DeathType.TowerSell || deathInfo.Type == DeathType.TimeEnd) return;
             if (_towerbase.BottomSoldiers != null)
             {
                 foreach (SoldierBase yb in _towerbase.BottomSoldiers)
