@@ -60,6 +60,8 @@ namespace Game.Tests
             var plot = Build(world, 7, TowerType.BeanSoldier, 310);
             Assert.Equal(typeof(GeneralTowerBehaviour), plot.TowerBehaviour.GetType());
             Assert.Equal("弓箭手1", plot.TopSoldiers.Single().Config.SoldierType);
+            var enemy = BattleJobsTests.FirstEnemy(world);
+            Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 6), "the bean soldier never hit");
         }
 
         /// <summary>
