@@ -34,12 +34,24 @@ namespace Game.Tests
             return BattleJobsTests.Prefab("Battle/Spine/" + tower + ".prefab").transform.GetChild(0).GetComponent<SkeletonGraphic>();
         }
 
-        /// <summary>A second tower slot of the scene, of this type and level.</summary>
+        /// <summary>One more tower slot of the scene, of this type and level.</summary>
         private static TowerBase Slot(TerrainComps terrain, float x, float y, TowerType type = TowerType.Base, int level = 0)
         {
             var tower = BattleTests.Slot(terrain.gameObject, x, y);
             (tower.TowerType, tower.TowerLevel) = (type, level);
             terrain.TowerBases = terrain.TowerBases.Append(tower).ToArray();
+            return tower;
+        }
+
+        /// <summary>
+        /// Builds on the level's plot the tower of its menu item at this position and checks the
+        /// type built and the gold left.
+        /// </summary>
+        private static TowerBase Build(BattleWorld world, int position, TowerType type, float gold)
+        {
+            var tower = world.Terrain.TowerBases[0];
+            BattleTests.Operate(tower, position);
+            Assert.Equal((type, gold), (tower.TowerType, world.Part<DataManager>().Gold));
             return tower;
         }
 
@@ -62,18 +74,6 @@ namespace Game.Tests
             Assert.Equal("弓箭手1", plot.TopSoldiers.Single().Config.SoldierType);
             var enemy = BattleJobsTests.FirstEnemy(world);
             Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 6), "the bean soldier never hit");
-        }
-
-        /// <summary>
-        /// Builds on the level's plot the tower of its menu item at this position and checks the
-        /// type built and the gold left.
-        /// </summary>
-        private static TowerBase Build(BattleWorld world, int position, TowerType type, float gold)
-        {
-            var tower = world.Terrain.TowerBases[0];
-            BattleTests.Operate(tower, position);
-            Assert.Equal((type, gold), (tower.TowerType, world.Part<DataManager>().Gold));
-            return tower;
         }
 
         /// <summary>The soldier of this tower standing at its rally point (with its place in the group).</summary>
