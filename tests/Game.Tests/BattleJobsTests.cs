@@ -68,17 +68,13 @@ namespace Game.Tests
             return asset;
         }
 
-        /// <summary>
-        /// What the missing art gives the jobs here: the skill prefabs of the player's lightning,
-        /// the hero's experience count and the hero slot, the hero's melee swing frames and the
-        /// lightning's strike.
-        /// </summary>
-        private static void SetUpArt()
+        /// <summary>Adds to the skill prefab list a prefab per skill, holding the skill class of its name.</summary>
+        internal static void AddSkillPrefabs(params SkillNames[] ids)
         {
             var skills = Addressables.LoadAssetAsync<SkillPrefabs>("Worlds/Battle/SkillPrefabs").WaitForCompletion();
             var field = typeof(SkillPrefabs).GetField("_skillPrefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             var list = ((SkillPrefab[])field.GetValue(skills)).ToList();
-            foreach (var id in new[] { SkillNames.LeiPiJiNeng, SkillNames.HeroExpStatistics, SkillNames.HeroSkill })
+            foreach (var id in ids)
             {
                 var prefab = Prefab("Worlds/Battle/Skills/" + id + ".prefab");
                 prefab.AddComponent(typeof(SkillComp).Assembly.GetType("Worlds.Battle." + id));
@@ -91,6 +87,16 @@ namespace Game.Tests
                 list.Add(new SkillPrefab { ID = id, Prefab = prefab });
             }
             field.SetValue(skills, list.ToArray());
+        }
+
+        /// <summary>
+        /// What the missing art gives the jobs here: the skill prefabs of the player's lightning,
+        /// the hero's experience count and the hero slot, the hero's melee swing frames and the
+        /// lightning's strike.
+        /// </summary>
+        private static void SetUpArt()
+        {
+            AddSkillPrefabs(SkillNames.LeiPiJiNeng, SkillNames.HeroExpStatistics, SkillNames.HeroSkill);
 
             var melee = from n in new[] { 1, 2 } from dir in new[] { "S", "SL", "SR", "FL", "FR", "BL", "BR" } select ($"General/AttackMelee{n}_{dir}", "Attack");
             // Their graphics stand 50 and 45 over the soldiers (GraphicOffset).

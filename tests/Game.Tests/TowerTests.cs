@@ -18,6 +18,12 @@ namespace Game.Tests
         {
             return BattleJobsTests.Start(config: c =>
             {
+                // The mage's summon throws its footmen's bullet on a parabola.
+                BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon);
+                var bullet = new GameObject("SummonBullet");
+                bullet.SetActive(false);
+                bullet.AddComponent<ParabolaMoveComp>();
+                BattleJobsTests.Prefab("Worlds/Battle/Skills/Caster_Summon.prefab").GetComponent<Caster_Summon>().BulltePrefab = bullet;
                 foreach (var spine in GlobalConfig.TowerConfigs.Where(t => t.Level > 0).SelectMany(t => t.Spines).Distinct())
                 {
                     var graphic = BattleJobsTests.Prefab("Battle/Spine/" + spine + ".prefab").transform.GetChild(0).GetComponent<SkeletonGraphic>();
@@ -57,6 +63,46 @@ namespace Game.Tests
                 Assert.Equal(TowerType.Base, tower.TowerType);
             }
             Assert.DoesNotContain(GameHost.Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+        }
+
+        /// <summary>Builds a tower from the menu's build position and upgrades it to this level.</summary>
+        private static TowerBase Build(BattleWorld world, int position, int level)
+        {
+            var tower = world.Terrain.TowerBases[0];
+            world.Part<DataManager>().GoldAddition(10000);
+            BattleTests.Operate(tower, position);
+            for (int i = 1; i < level; i++)
+            {
+                BattleTests.Operate(tower, 0);
+            }
+            return tower;
+        }
+
+        [Fact]
+        public void StrengtheningChargesThePriceOfEachLevelUpToTheCapAndNeedsTheGold()
+        {
+            var world = Start();
+            var data = world.Part<DataManager>();
+            var tower = Build(world, 1, 4);
+            data.GoldAddition(200 - data.Gold);
+            // Caster_Summon: 150, 200 and 250 for levels 1 to 3; the last price (300) is only the cap's.
+            BattleTests.Operate(tower, 1);
+            Assert.Equal((1, 50f), (tower.GetStrengthen(SkillNames.Caster_Summon), data.Gold));
+            Assert.Single(tower.BottomSoldiers);
+            BattleTests.Operate(tower, 1);
+            Assert.Equal((1, 50f), (tower.GetStrengthen(SkillNames.Caster_Summon), data.Gold));
+            data.GoldAddition(1000);
+            BattleTests.Operate(tower, 1);
+            BattleTests.Operate(tower, 1);
+            Assert.Equal((3, 600f), (tower.GetStrengthen(SkillNames.Caster_Summon), data.Gold));
+            Assert.Equal(3, tower.BottomSoldiers.Count);
+            BattleTests.Operate(tower, 1);
+            Assert.Equal((3, 600f), (tower.GetStrengthen(SkillNames.Caster_Summon), data.Gold));
+            // The mage has learnt the summon at the tower's level.
+            Assert.Equal(3, tower.TopSoldiers[0].skillManager.Get(SkillNames.Caster_Summon).Level);
+            // It throws them to the tower's rally point one after another.
+            Assert.True(FrameDriver.RunUntil(() => tower.BottomSoldiers.All(s => s != null), 10), "the mage summoned no footmen");
+            Assert.Equal("步兵1", tower.BottomSoldiers[0].Config.SoldierType);
         }
     }
 }
