@@ -78,7 +78,6 @@ namespace Game.Tests
                 spine.skeletonDataAsset = Skeleton(tower, ("Building", "BeBorn"));
             }
             // A soldier's spine prefab: its animator and graphic; the click outline comes later.
-            var shots = from n in new[] { 1, 2 } from dir in new[] { "S", "SL", "SR", "FL", "FR", "BL", "BR" } select ($"General/AttackThrow{n}_{dir}", "Attack");
             foreach (var config in GlobalConfig.SoldierConfigs.Values)
             {
                 var prefab = Prefab("Battle/Spine/" + config.SpineAnimAsset);
@@ -87,7 +86,7 @@ namespace Game.Tests
                 {
                     UnityEngine.Object.DestroyImmediate(spine.SpineAnimBound.gameObject);
                 }
-                spine.Graphic.skeletonDataAsset = Skeleton(config.SpineAnimAsset, config.SpineAnimAsset.StartsWith("User_TD_A_") ? shots.ToArray() : new (string, string)[0]);
+                spine.Graphic.skeletonDataAsset = Skeleton(config.SpineAnimAsset, config.SpineAnimAsset.StartsWith("User_TD_A_") ? Shots : new (string, string)[0]);
                 Settle(prefab);
             }
 
@@ -127,6 +126,9 @@ namespace Game.Tests
             }
             typeof(SkillPrefabs).GetField("_skillPrefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(skills, list.ToArray());
         }
+
+        /// <summary>A far attack's throw animations, in each direction, loosing the shot on their Attack frame.</summary>
+        internal static readonly (string, string)[] Shots = (from n in new[] { 1, 2 } from dir in new[] { "S", "SL", "SR", "FL", "FR", "BL", "BR" } select ($"General/AttackThrow{n}_{dir}", "Attack")).ToArray();
 
         private static GameObject Prefab(string key)
         {
@@ -242,7 +244,7 @@ namespace Game.Tests
         /// Leaves a filled placeholder prefab's data fields as filled and its object references
         /// unset (None), as a prefab file whose references were not assigned.
         /// </summary>
-        private static void Unset(GameObject prefab)
+        internal static void Unset(GameObject prefab)
         {
             foreach (Transform child in prefab.transform)
             {

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Spine.Unity;
+using EVLARO.Core.SpineAnimationCtrl;
+using Worlds.Battle.Bullet;
 using Worlds.Battle;
 using Xunit;
 
@@ -19,11 +22,23 @@ namespace Game.Tests
             return BattleJobsTests.Start(config: c =>
             {
                 // The mage's summon throws its footmen's bullet on a parabola.
-                BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon);
+                BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon, SkillNames.Caster1Attack, SkillNames.Artillery1Attack);
                 var bullet = new GameObject("SummonBullet");
                 bullet.SetActive(false);
                 bullet.AddComponent<ParabolaMoveComp>();
                 BattleJobsTests.Prefab("Worlds/Battle/Skills/Caster_Summon.prefab").GetComponent<Caster_Summon>().BulltePrefab = bullet;
+                // The mage and the bombardier loose their shots on the throw's Attack frame; the
+                // mage's bolt flies straight, the shell on a parabola.
+                foreach (var spine in new[] { "User_TD_M_1_01", "User_TD_P_1_01" })
+                {
+                    BattleJobsTests.Prefab("Battle/Spine/" + spine + ".prefab").transform.Find("spine").GetComponent<SpineAnimator>().Graphic.skeletonDataAsset = BattleTests.Skeleton(spine, BattleTests.Shots);
+                }
+                foreach (var (name, type, ballistic) in new[] { ("MagicBolt", typeof(Worlds.Battle.Bullet.Caster1Attack), BallisticType.Beline), ("Shell", typeof(Worlds.Battle.Bullet.Artillery1Attack), BallisticType.Parabola) })
+                {
+                    var prefab = BattleJobsTests.Prefab("OrbitPart/" + name + ".prefab");
+                    ((BulletBase)prefab.AddComponent(type)).BallisticType = ballistic;
+                    BattleTests.Unset(prefab);
+                }
                 foreach (var spine in GlobalConfig.TowerConfigs.Where(t => t.Level > 0).SelectMany(t => t.Spines).Distinct())
                 {
                     var graphic = BattleJobsTests.Prefab("Battle/Spine/" + spine + ".prefab").transform.GetChild(0).GetComponent<SkeletonGraphic>();
@@ -103,6 +118,26 @@ namespace Game.Tests
             // It throws them to the tower's rally point one after another.
             Assert.True(FrameDriver.RunUntil(() => tower.BottomSoldiers.All(s => s != null), 10), "the mage summoned no footmen");
             Assert.Equal("步兵1", tower.BottomSoldiers[0].Config.SoldierType);
+        }
+
+        [Fact]
+        public void TheMagesBoltAndTheArtillerysShellHitTheEnemies()
+        {
+            var world = Start();
+            var tower = world.Terrain.TowerBases[0];
+            BattleTests.Operate(tower, 1);
+            var enemy = BattleJobsTests.FirstEnemy(world);
+            Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 8), "the mage never hit");
+            BattleTests.Operate(tower, 4);
+            BattleTests.Operate(tower, 3);
+            Vector3? landed = null;
+            world.Messenger.Add(BattleWorldMsgID.ArtilleryTowerAttack, p => landed ??= (Vector3)p);
+            var hp = BattleJobsTests.Enemies(world).ToDictionary(e => e, e => e.HP);
+            Assert.True(FrameDriver.RunUntil(() => landed != null, 8), "no shell landed");
+            // It hurts the enemies within its 60 of where it lands.
+            var hit = BattleJobsTests.Enemies(world).Where(e => e.HP < hp.GetValueOrDefault(e, e.MaxHP)).ToList();
+            Assert.NotEmpty(hit);
+            Assert.All(hit, e => Assert.True((e.transform.position - landed.Value).magnitude < 60));
         }
     }
 }
