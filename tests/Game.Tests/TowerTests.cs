@@ -139,5 +139,30 @@ namespace Game.Tests
             Assert.NotEmpty(hit);
             Assert.All(hit, e => Assert.True((e.transform.position - landed.Value).magnitude < 60));
         }
+
+        [Fact]
+        public void RallyMovesTheBarracksSoldiersToAClickOnTheRoadInItsRange()
+        {
+            var world = Start();
+            var tower = world.Terrain.TowerBases[0];
+            BattleTests.Operate(tower, 2);
+            var soldiers = tower.BottomSoldiers;
+            Assert.True(FrameDriver.RunUntil(() => soldiers.All(s => s != null), 3), "no footmen came out");
+            var rally = tower.GroupAlear.transform;
+            var start = rally.position;
+            BattleTests.Operate(tower, 5);
+            Assert.Equal(PositionOperateId.SoldierGroupMove, world.Part<PositionOperate>().CurrentConfig.ID);
+            // Its range is an ellipse of 250 by 250 / 1.4 round the tower at (-100, 120), and the
+            // road runs along y = 0: past the range, or off the road, a click is refused.
+            foreach (var refused in new[] { new Vector3(150, 0, 0), new Vector3(-250, 100, 0) })
+            {
+                BattleJobsTests.ClickMap(refused);
+                Assert.Equal(start, rally.position);
+            }
+            var point = new Vector3(-250, 0, 0);
+            BattleJobsTests.ClickMap(point);
+            Assert.True((rally.position - point).magnitude < 0.01f, "the rally point did not move");
+            Assert.True(FrameDriver.RunUntil(() => soldiers.All(s => (s.transform.position - point).magnitude < 50), 5), "the footmen did not go to the rally point");
+        }
     }
 }
