@@ -71,13 +71,19 @@ namespace Game.Tests
         /// <summary>Adds to the skill prefab list a prefab per skill, holding the skill class of its name.</summary>
         internal static void AddSkillPrefabs(params SkillNames[] ids)
         {
+            AddSkillPrefabs(ids.Select(id => (id, typeof(SkillComp).Assembly.GetType("Worlds.Battle." + id))).ToArray());
+        }
+
+        /// <summary>Adds to the skill prefab list a prefab per skill, holding the skill class given.</summary>
+        internal static void AddSkillPrefabs(params (SkillNames id, Type type)[] ids)
+        {
             var skills = Addressables.LoadAssetAsync<SkillPrefabs>("Worlds/Battle/SkillPrefabs").WaitForCompletion();
             var field = typeof(SkillPrefabs).GetField("_skillPrefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
             var list = ((SkillPrefab[])field.GetValue(skills)).ToList();
-            foreach (var id in ids)
+            foreach (var (id, type) in ids)
             {
                 var prefab = Prefab("Worlds/Battle/Skills/" + id + ".prefab");
-                prefab.AddComponent(typeof(SkillComp).Assembly.GetType("Worlds.Battle." + id));
+                prefab.AddComponent(type);
                 // Its object references unset (None), as the prefab file leaves them.
                 foreach (Transform child in prefab.transform)
                 {

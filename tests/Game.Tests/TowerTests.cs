@@ -5,6 +5,7 @@ using UnityEngine;
 using Spine.Unity;
 using EVLARO.Core.SpineAnimationCtrl;
 using Worlds.Battle.Bullet;
+using Worlds.Battle.Soldier;
 using Worlds.Battle;
 using Xunit;
 
@@ -22,7 +23,9 @@ namespace Game.Tests
             return BattleJobsTests.Start(config: c =>
             {
                 // The mage's summon throws its footmen's bullet on a parabola.
-                BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon, SkillNames.Caster1Attack, SkillNames.Artillery1Attack);
+                BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon, SkillNames.Caster1Attack, SkillNames.Artillery1Attack, SkillNames.Archer_PrecisionShooting);
+                // The level-4 archers' attack is the archers' ArcherAttack.
+                BattleJobsTests.AddSkillPrefabs((SkillNames.Archer4Attack, typeof(Worlds.Battle.ArcherAttack)));
                 var bullet = new GameObject("SummonBullet");
                 bullet.SetActive(false);
                 bullet.AddComponent<ParabolaMoveComp>();
@@ -118,6 +121,22 @@ namespace Game.Tests
             // It throws them to the tower's rally point one after another.
             Assert.True(FrameDriver.RunUntil(() => tower.BottomSoldiers.All(s => s != null), 10), "the mage summoned no footmen");
             Assert.Equal("步兵1", tower.BottomSoldiers[0].Config.SoldierType);
+        }
+
+        [Fact]
+        public void TheLevel4ArchersPrecisionShootingWidensTheirAim()
+        {
+            var world = Start();
+            var data = world.Part<DataManager>();
+            var tower = Build(world, 0, 4);
+            var archers = tower.TopSoldiers;
+            float range = archers[0].FarAttackRange;
+            float gold = data.Gold;
+            BattleTests.Operate(tower, 1);
+            Assert.Equal((1, gold - 150), (tower.GetStrengthen(SkillNames.Archer_PrecisionShooting), data.Gold));
+            // Buff 104: +10%, on both archers and on the alert their attack looks through.
+            Assert.All(archers, a => Assert.Equal(range * 1.1f, a.FarAttackRange, 3));
+            Assert.Equal(range * 1.1f, tower.transform.Find("Alert_Archer4Attack").GetComponent<AlertComponent>().Range, 3);
         }
 
         [Fact]
