@@ -107,6 +107,10 @@ namespace Game.Tests
             BattleTests.Operate(tower, 1);
             Assert.Equal((1, 50f), (tower.GetStrengthen(SkillNames.Caster_Summon), data.Gold));
             Assert.Single(tower.BottomSoldiers);
+            // The tip names the skill by the key in Other and tells what the next level gives.
+            var comps = GameObject.Find("BuildOperatePanel").GetComponent<BuildOperateComps>();
+            var tip = new[] { comps.Tip_Top, comps.Tip_Bottom }.Single(t => t.Panel.activeSelf);
+            Assert.Equal(("Summon", "Summon two footmen."), (tip.Name.text, tip.Info.text));
             BattleTests.Operate(tower, 1);
             Assert.Equal((1, 50f), (tower.GetStrengthen(SkillNames.Caster_Summon), data.Gold));
             data.GoldAddition(1000);
