@@ -23,7 +23,7 @@ namespace Game.Tests
             return BattleJobsTests.Start(config: c =>
             {
                 // The mage's summon throws its footmen's bullet on a parabola.
-                BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon, SkillNames.Caster1Attack, SkillNames.Artillery1Attack, SkillNames.Archer_PrecisionShooting);
+                BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon, SkillNames.Caster1Attack, SkillNames.Artillery1Attack, SkillNames.Archer_PrecisionShooting, SkillNames.Barracks_Shield);
                 // The level-4 archers' attack is the archers' ArcherAttack.
                 BattleJobsTests.AddSkillPrefabs((SkillNames.Archer4Attack, typeof(Worlds.Battle.ArcherAttack)));
                 var bullet = new GameObject("SummonBullet");
@@ -141,6 +141,36 @@ namespace Game.Tests
             // Buff 104: +10%, on both archers and on the alert their attack looks through.
             Assert.All(archers, a => Assert.Equal(range * 1.1f, a.FarAttackRange, 3));
             Assert.Equal(range * 1.1f, tower.transform.Find("Alert_Archer4Attack").GetComponent<AlertComponent>().Range, 3);
+        }
+
+        [Fact]
+        public void TheBarracksShieldKeepsAStruckFootmanAliveOnceAndComesWithEachNewFootman()
+        {
+            var world = Start();
+            var tower = Build(world, 2, 4);
+            var footmen = tower.BottomSoldiers;
+            Assert.True(FrameDriver.RunUntil(() => footmen.All(s => s != null), 3), "no footmen came out");
+            BattleTests.Operate(tower, 1);
+            var footman = footmen[0];
+            Assert.NotNull(footman.skillManager.Get(SkillNames.Barracks_Shield));
+            var enemy = BattleJobsTests.FirstEnemy(world);
+            var strike = enemy.skillManager.Get(SkillNames.MeleeAttack_Offensive);
+            void Strike()
+            {
+                var hit = strike.CreateBulletAttackData(BallisticType.None, footman);
+                hit.PowerAddPercent = 1000;
+                hit.GeneralAttack();
+            }
+            Strike();
+            // The blow passes the guardsman's light armor (0.15) and leaves him 1 HP and the shield's
+            // armor (buff 105); within its 20 s cooldown the next blow kills.
+            Assert.Equal(1, footman.HP);
+            Assert.True(footman.buffManager.HaveBuffId(105));
+            Strike();
+            Assert.True(footman.IsDeath);
+            Time.timeScale = 4;
+            Assert.True(FrameDriver.RunUntil(() => footmen[0] != null && footmen[0] != footman, 5), "no new footman came out");
+            Assert.NotNull(footmen[0].skillManager.Get(SkillNames.Barracks_Shield));
         }
 
         [Fact]
