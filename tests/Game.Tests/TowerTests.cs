@@ -14,18 +14,18 @@ namespace Game.Tests
     public class TowerTests
     {
         /// <summary>
-        /// Starts the shipped level as BattleJobsTests does, with the towers' skeleton art: every
-        /// tower's build animation lets its soldiers out (BeBorn), and so does the barracks' door
-        /// (Open).
+        /// Starts the shipped level as BattleJobsTests does, with the towers' art: their soldiers'
+        /// skill prefabs and shots, and skeletons whose build animation lets the soldiers out
+        /// (BeBorn), as does the barracks' door (Open).
         /// </summary>
         private static BattleWorld Start()
         {
             return BattleJobsTests.Start(config: c =>
             {
-                // The mage's summon throws its footmen's bullet on a parabola.
                 BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon, SkillNames.Caster1Attack, SkillNames.Artillery1Attack, SkillNames.Archer_PrecisionShooting, SkillNames.Barracks_Shield);
                 // The level-4 archers' attack is the archers' ArcherAttack.
                 BattleJobsTests.AddSkillPrefabs((SkillNames.Archer4Attack, typeof(Worlds.Battle.ArcherAttack)));
+                // The mage's summon throws its footmen's bullet on a parabola.
                 var bullet = new GameObject("SummonBullet");
                 bullet.SetActive(false);
                 bullet.AddComponent<ParabolaMoveComp>();
