@@ -51,7 +51,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EachTypeIsUpgradedToLevel5ForItsPriceWithTheBehaviourOfEachLevel()
+        public void EachTypeIsUpgradedTo3ThenTo4Or5ForItsPriceWithTheBehaviourOfEachLevel()
         {
             var world = Start();
             var data = world.Part<DataManager>();
@@ -66,19 +66,23 @@ namespace Game.Tests
             };
             foreach (var (build, prices, behaviours) in chains)
             {
-                BattleTests.Operate(tower, build);
-                BattleTests.Operate(tower, 0);
-                for (int level = 3; level <= 5; level++)
+                // Level 3 branches: its menu's first item makes level 4, its second level 5.
+                foreach (int top in new[] { 4, 5 })
                 {
-                    float gold = data.Gold;
+                    BattleTests.Operate(tower, build);
                     BattleTests.Operate(tower, 0);
-                    Assert.Equal((level, gold - prices[level - 3]), (tower.TowerLevel, data.Gold));
-                    Assert.Equal(behaviours[level - 3], tower.TowerBehaviour.GetType());
-                    var soldiers = tower.TopSoldiers.Concat(tower.BottomSoldiers);
-                    Assert.True(FrameDriver.RunUntil(() => soldiers.Any() && soldiers.All(s => s != null && !s.IsDeath), 3), $"{tower.TowerType} {level} has no soldiers");
+                    foreach (int level in new[] { 3, top })
+                    {
+                        float gold = data.Gold;
+                        BattleTests.Operate(tower, level == 5 ? 1 : 0);
+                        Assert.Equal((level, gold - prices[level - 3]), (tower.TowerLevel, data.Gold));
+                        Assert.Equal(behaviours[level - 3], tower.TowerBehaviour.GetType());
+                        var soldiers = tower.TopSoldiers.Concat(tower.BottomSoldiers);
+                        Assert.True(FrameDriver.RunUntil(() => soldiers.Any() && soldiers.All(s => s != null && !s.IsDeath), 3), $"{tower.TowerType} {level} has no soldiers");
+                    }
+                    BattleTests.Operate(tower, 4);
+                    Assert.Equal(TowerType.Base, tower.TowerType);
                 }
-                BattleTests.Operate(tower, 4);
-                Assert.Equal(TowerType.Base, tower.TowerType);
             }
             Assert.DoesNotContain(GameHost.Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
         }
