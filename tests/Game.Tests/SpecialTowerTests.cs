@@ -29,7 +29,8 @@ namespace Game.Tests
             }, terrain);
         }
 
-        private static SkeletonGraphic Spine(string tower)
+        /// <summary>The skeleton graphic of this tower's spine prefab.</summary>
+        internal static SkeletonGraphic Spine(string tower)
         {
             return BattleJobsTests.Prefab("Battle/Spine/" + tower + ".prefab").transform.GetChild(0).GetComponent<SkeletonGraphic>();
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Spine.Unity;
 using EVLARO.Core.SpineAnimationCtrl;
 using Worlds.Battle.Bullet;
 using Worlds.Battle.Soldier;
@@ -44,8 +43,7 @@ namespace Game.Tests
                 }
                 foreach (var spine in GlobalConfig.TowerConfigs.Where(t => t.Level > 0).SelectMany(t => t.Spines).Distinct())
                 {
-                    var graphic = BattleJobsTests.Prefab("Battle/Spine/" + spine + ".prefab").transform.GetChild(0).GetComponent<SkeletonGraphic>();
-                    graphic.skeletonDataAsset = BattleTests.Skeleton(spine, ("Building", "BeBorn"), ("Open", "BeBorn"));
+                    SpecialTowerTests.Spine(spine).skeletonDataAsset = BattleTests.Skeleton(spine, ("Building", "BeBorn"), ("Open", "BeBorn"));
                 }
             });
         }
