@@ -68,33 +68,6 @@ namespace Game.Tests
             return asset;
         }
 
-        /// <summary>Adds to the skill prefab list a prefab per skill, holding the skill class of its name.</summary>
-        internal static void AddSkillPrefabs(params SkillNames[] ids)
-        {
-            AddSkillPrefabs(ids.Select(id => (id, typeof(SkillComp).Assembly.GetType("Worlds.Battle." + id))).ToArray());
-        }
-
-        /// <summary>Adds to the skill prefab list a prefab per skill, holding the skill class given.</summary>
-        internal static void AddSkillPrefabs(params (SkillNames id, Type type)[] ids)
-        {
-            var skills = Addressables.LoadAssetAsync<SkillPrefabs>("Worlds/Battle/SkillPrefabs").WaitForCompletion();
-            var field = typeof(SkillPrefabs).GetField("_skillPrefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            var list = ((SkillPrefab[])field.GetValue(skills)).ToList();
-            foreach (var (id, type) in ids)
-            {
-                var prefab = Prefab("Worlds/Battle/Skills/" + id + ".prefab");
-                prefab.AddComponent(type);
-                // Its object references unset (None), as the prefab file leaves them.
-                foreach (Transform child in prefab.transform)
-                {
-                    UnityEngine.Object.DestroyImmediate(child.gameObject);
-                }
-                prefab.IsPlaceholder = false;
-                list.Add(new SkillPrefab { ID = id, Prefab = prefab });
-            }
-            field.SetValue(skills, list.ToArray());
-        }
-
         /// <summary>
         /// What the missing art gives the jobs here: the skill prefabs of the player's lightning,
         /// the hero's experience count and the hero slot, the hero's melee swing frames and the
@@ -102,7 +75,7 @@ namespace Game.Tests
         /// </summary>
         private static void SetUpArt()
         {
-            AddSkillPrefabs(SkillNames.LeiPiJiNeng, SkillNames.HeroExpStatistics, SkillNames.HeroSkill);
+            BattleTests.AddSkillPrefabs(SkillNames.LeiPiJiNeng, SkillNames.HeroExpStatistics, SkillNames.HeroSkill);
 
             var melee = from n in new[] { 1, 2 } from dir in new[] { "S", "SL", "SR", "FL", "FR", "BL", "BR" } select ($"General/AttackMelee{n}_{dir}", "Attack");
             // Their graphics stand 50 and 45 over the soldiers (GraphicOffset).

@@ -74,8 +74,7 @@ namespace Game.Tests
             // archers' shots leave the bow on the Attack frame.
             foreach (string tower in new[] { "Tower_Archer1", "Tower_Archer2" })
             {
-                var spine = Prefab("Battle/Spine/" + tower).transform.GetChild(0).GetComponent<SkeletonGraphic>();
-                spine.skeletonDataAsset = Skeleton(tower, ("Building", "BeBorn"));
+                TowerSpine(tower).skeletonDataAsset = Skeleton(tower, ("Building", "BeBorn"));
             }
             // A soldier's spine prefab: its animator and graphic; the click outline comes later.
             foreach (var config in GlobalConfig.SoldierConfigs.Values)
@@ -115,16 +114,37 @@ namespace Game.Tests
             Unset(arrow);
 
             // The skill prefab list: each skill is a prefab holding the skill class of its name.
+            SkillPrefabList.SetValue(Addressables.LoadAssetAsync<SkillPrefabs>("Worlds/Battle/SkillPrefabs").WaitForCompletion(), new SkillPrefab[0]);
+            AddSkillPrefabs(SkillNames.MeleeAttack_Defender, SkillNames.MeleeAttack_Offensive, SkillNames.ArcherAttack, SkillNames.AttackedChar_1);
+        }
+
+        private static readonly System.Reflection.FieldInfo SkillPrefabList = typeof(SkillPrefabs).GetField("_skillPrefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+        /// <summary>Adds to the skill prefab list a prefab per skill, holding the skill class of its name.</summary>
+        internal static void AddSkillPrefabs(params SkillNames[] ids)
+        {
+            AddSkillPrefabs(ids.Select(id => (id, typeof(SkillComp).Assembly.GetType("Worlds.Battle." + id))).ToArray());
+        }
+
+        /// <summary>Adds to the skill prefab list a prefab per skill, holding the skill class given.</summary>
+        internal static void AddSkillPrefabs(params (SkillNames id, Type type)[] ids)
+        {
             var skills = Addressables.LoadAssetAsync<SkillPrefabs>("Worlds/Battle/SkillPrefabs").WaitForCompletion();
-            var list = new List<SkillPrefab>();
-            foreach (var id in new[] { SkillNames.MeleeAttack_Defender, SkillNames.MeleeAttack_Offensive, SkillNames.ArcherAttack, SkillNames.AttackedChar_1 })
+            var list = ((SkillPrefab[])SkillPrefabList.GetValue(skills)).ToList();
+            foreach (var (id, type) in ids)
             {
                 var prefab = Prefab("Worlds/Battle/Skills/" + id);
-                prefab.AddComponent(typeof(SkillComp).Assembly.GetType("Worlds.Battle." + id));
+                prefab.AddComponent(type);
                 Unset(prefab);
                 list.Add(new SkillPrefab { ID = id, Prefab = prefab });
             }
-            typeof(SkillPrefabs).GetField("_skillPrefabs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(skills, list.ToArray());
+            SkillPrefabList.SetValue(skills, list.ToArray());
+        }
+
+        /// <summary>The skeleton graphic of this tower's spine prefab.</summary>
+        internal static SkeletonGraphic TowerSpine(string tower)
+        {
+            return Prefab("Battle/Spine/" + tower).transform.GetChild(0).GetComponent<SkeletonGraphic>();
         }
 
         /// <summary>A far attack's throw animations, in each direction, loosing the shot on their Attack frame.</summary>

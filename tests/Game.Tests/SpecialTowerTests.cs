@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Spine;
-using Spine.Unity;
 using UnityEngine;
 using Worlds.Battle;
 using Xunit;
@@ -20,19 +19,13 @@ namespace Game.Tests
         {
             return BattleJobsTests.Start(c =>
             {
-                Spine("Tower_BeanSoldier1").skeletonDataAsset = BattleTests.Skeleton("Tower_BeanSoldier1", ("Building", "BeBorn"));
-                Spine("Tower_ShuiBing1").skeletonDataAsset = BattleTests.Skeleton("Tower_ShuiBing1", ("Open", "BeBorn"));
+                BattleTests.TowerSpine("Tower_BeanSoldier1").skeletonDataAsset = BattleTests.Skeleton("Tower_BeanSoldier1", ("Building", "BeBorn"));
+                BattleTests.TowerSpine("Tower_ShuiBing1").skeletonDataAsset = BattleTests.Skeleton("Tower_ShuiBing1", ("Open", "BeBorn"));
                 var inn = BattleTests.Skeleton("Tower_DragonInn1");
                 var data = inn.GetSkeletonData(false);
                 data.Bones.Add(new BoneData(data.Bones.Count, "BeBorn", data.Bones.Items[0]) { Y = -40 });
-                Spine("Tower_DragonInn1").skeletonDataAsset = inn;
+                BattleTests.TowerSpine("Tower_DragonInn1").skeletonDataAsset = inn;
             }, terrain);
-        }
-
-        /// <summary>The skeleton graphic of this tower's spine prefab.</summary>
-        internal static SkeletonGraphic Spine(string tower)
-        {
-            return BattleJobsTests.Prefab("Battle/Spine/" + tower + ".prefab").transform.GetChild(0).GetComponent<SkeletonGraphic>();
         }
 
         /// <summary>One more tower slot of the scene, of this type and level.</summary>

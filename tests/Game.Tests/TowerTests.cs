@@ -21,9 +21,9 @@ namespace Game.Tests
         {
             return BattleJobsTests.Start(config: c =>
             {
-                BattleJobsTests.AddSkillPrefabs(SkillNames.Caster_Summon, SkillNames.Caster1Attack, SkillNames.Artillery1Attack, SkillNames.Archer_PrecisionShooting, SkillNames.Barracks_Shield);
+                BattleTests.AddSkillPrefabs(SkillNames.Caster_Summon, SkillNames.Caster1Attack, SkillNames.Artillery1Attack, SkillNames.Archer_PrecisionShooting, SkillNames.Barracks_Shield);
                 // The level-4 archers' attack is the archers' ArcherAttack.
-                BattleJobsTests.AddSkillPrefabs((SkillNames.Archer4Attack, typeof(Worlds.Battle.ArcherAttack)));
+                BattleTests.AddSkillPrefabs((SkillNames.Archer4Attack, typeof(Worlds.Battle.ArcherAttack)));
                 // The mage's summon throws its footmen's bullet on a parabola.
                 var bullet = new GameObject("SummonBullet");
                 bullet.SetActive(false);
@@ -43,7 +43,7 @@ namespace Game.Tests
                 }
                 foreach (var spine in GlobalConfig.TowerConfigs.Where(t => t.Level > 0).SelectMany(t => t.Spines).Distinct())
                 {
-                    SpecialTowerTests.Spine(spine).skeletonDataAsset = BattleTests.Skeleton(spine, ("Building", "BeBorn"), ("Open", "BeBorn"));
+                    BattleTests.TowerSpine(spine).skeletonDataAsset = BattleTests.Skeleton(spine, ("Building", "BeBorn"), ("Open", "BeBorn"));
                 }
             });
         }
