@@ -30,6 +30,58 @@ namespace Game.Tests
         /// </summary>
         internal static BattleWorld Start(Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null, bool ready = true, Action<GameRecordData> record = null)
         {
+            var hook = Hook(config, terrain);
+            var w = BattleTests.StartBattle(ready, record);
+            SceneManager.sceneLoaded -= hook;
+            return w;
+        }
+
+        /// <summary>
+        /// Starts the level of this order from the map as a player does: a new record, in which the
+        /// levels of `won` are won first (the map opened again on it, as after those battles), the
+        /// level's flag clicked and its battle joined, with what Start gives the battle.
+        /// </summary>
+        internal static BattleWorld StartFromMap(int order = 0, Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null, params int[] won)
+        {
+            SceneManager.sceneLoaded += LevelUnlockTests.Flags;
+            try
+            {
+                var map = GameMapTests.StartMap(BattleTests.SetUpPrefabs);
+                foreach (int scene in won)
+                {
+                    var level = Array.Find(GlobalConfig.BattleSceneConfigs, c => c.SceneID == scene);
+                    map.MapData.SceneOver(scene, level.HP, level.HP, 0, 3, 0, SceneMode.Default, level.SceneOrder, GlobalConfig.BattleSceneConfigs, GlobalConfig.GameMapGlobalConfigs);
+                }
+                if (won.Length > 0)
+                {
+                    map.Destroy();
+                    new GameMapWorld().Create(map.RecordDataIndex);
+                    map = GameHost.WaitFor<GameMapWorld>();
+                }
+                // A level just unlocked shows when the map's unlock animation is over.
+                var flag = GameMapTests.Panel<MapPanelComps>("MapPanel").MapsNode.GetChild(order).gameObject;
+                Assert.True(FrameDriver.RunUntil(() => flag.activeInHierarchy && map.MapData.NewUnlockSceneLevel == 0, 5), "the level's flag is not on the map");
+                EventSystem.Click(flag);
+                var hook = Hook(config, terrain);
+                SceneManager.sceneLoaded += BattleTests.SetUpScene;
+                map.Messenger.Broadcast(GameMapWorldMsgID.GameModeSelect_Join, null);
+                var world = GameHost.WaitFor<BattleWorld>();
+                SceneManager.sceneLoaded -= hook;
+                Assert.True(FrameDriver.RunUntil(() => world.WorldTime > 0, 10), "the battle's world update never started");
+                return world;
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= LevelUnlockTests.Flags;
+            }
+        }
+
+        /// <summary>
+        /// Hooked to the battle scene's load, before the parts are made: the art, the test's change
+        /// of the level's config and its settings of the scene file.
+        /// </summary>
+        private static UnityEngine.Events.UnityAction<Scene, LoadSceneMode> Hook(Action<BattleSceneConfig> config, Action<TerrainComps> terrain)
+        {
             UnityEngine.Events.UnityAction<Scene, LoadSceneMode> hook = null;
             hook = (scene, mode) =>
             {
@@ -41,9 +93,7 @@ namespace Game.Tests
                 BattleTests.SceneSettings = terrain;
             };
             SceneManager.sceneLoaded += hook;
-            var w = BattleTests.StartBattle(ready, record);
-            SceneManager.sceneLoaded -= hook;
-            return w;
+            return hook;
         }
 
         /// <summary>The placeholder prefab under this key (the one the game loads).</summary>
@@ -69,13 +119,13 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// What the missing art gives the jobs here: the skill prefabs of the player's lightning,
+        /// What the missing art gives the jobs here: the skill prefabs of the player's lightning and mercenaries,
         /// the hero's experience count and the hero slot, the hero's melee swing frames and the
         /// lightning's strike.
         /// </summary>
         private static void SetUpArt()
         {
-            BattleTests.AddSkillPrefabs(SkillNames.LeiPiJiNeng, SkillNames.HeroExpStatistics, SkillNames.HeroSkill);
+            BattleTests.AddSkillPrefabs(SkillNames.LeiPiJiNeng, SkillNames.ZhaoHuanYongBing, SkillNames.HeroExpStatistics, SkillNames.HeroSkill);
 
             var melee = from n in new[] { 1, 2 } from dir in new[] { "S", "SL", "SR", "FL", "FR", "BL", "BR" } select ($"General/AttackMelee{n}_{dir}", "Attack");
             // Their graphics stand 50 and 45 over the soldiers (GraphicOffset).
@@ -200,7 +250,7 @@ namespace Game.Tests
         {
             var world = Start();
             var part = world.Part<PlayerSkillPart>();
-            Assert.Equal(new[] { SkillNames.LeiPiJiNeng, SkillNames.HeroSkill }, part.Items.Keys.ToArray());
+            Assert.Equal(new[] { SkillNames.LeiPiJiNeng, SkillNames.HeroSkill, SkillNames.ZhaoHuanYongBing }, part.Items.Keys.ToArray());
             var enemy = FirstEnemy(world);
             Assert.True(part.CanCast(SkillNames.LeiPiJiNeng));
             FrameDriver.RunUntil(() => enemy.transform.position.x > -250, 5);
@@ -214,6 +264,67 @@ namespace Game.Tests
             Assert.True(PlayerSkillPart.IsLocking(world, SkillNames.LeiPiJiNeng));
             world.Messenger.Broadcast(BattleWorldMsgID.StoryMode_UnlockSkill, SkillNames.LeiPiJiNeng);
             Assert.False(PlayerSkillPart.IsLocking(world, SkillNames.LeiPiJiNeng));
+        }
+
+        [Fact]
+        public void TheMercenarySkillSetsUpACampOnTheRoadWhoseHiresFightUntilItsTimeEnds()
+        {
+            // The second level, opened by a won first one.
+            var world = StartFromMap(1, won: 1001);
+            // The camp's prefab (art): an object holding a TowerBase and its render order.
+            var prefab = Prefab("Worlds/Battle/PlayerSkillPart/mercenaryTower");
+            prefab.AddComponent<TowerBase>();
+            BattleTests.Settle(prefab);
+            prefab.AddComponent<BattleRenderHeight>();
+            var part = world.Part<PlayerSkillPart>();
+            var skill = part.Player.skillManager.Get(SkillNames.ZhaoHuanYongBing);
+            var enemy = FirstEnemy(world);
+            Assert.True(part.CanCast(SkillNames.ZhaoHuanYongBing));
+            // Off the road the click is refused; on it the camp stands at the click.
+            Press(KeyCode.R);
+            ClickMap(new Vector3(0, 300, 0));
+            Assert.True(skill.CdRemain <= 0, "cast off the road");
+            ClickMap(Vector3.zero);
+            Assert.True(skill.CdRemain > 0, "not cast");
+            Assert.False(part.CanCast(SkillNames.ZhaoHuanYongBing));
+            FrameDriver.RunFor(0.5f);
+            var camp = world.Terrain.GetComponentsInChildren<TowerBase>().Single(t => t.TowerType == TowerType.Mercenary);
+            Assert.True(camp.transform.position.magnitude < 1);
+            // MercenaryCount (2) of the camp's two soldier types fight the enemy on the road.
+            var hires = camp.BottomSoldiers.ToList();
+            Assert.Equal(new[] { "步兵1", "步兵2" }, hires.Select(s => s.Config.SoldierType).OrderBy(n => n));
+            Assert.True(FrameDriver.RunUntil(() => hires.Contains(enemy.enemyComponent.NearAttackEnemy), 8), "no hire fought the enemy");
+            // Calling a wave early takes Downcount x 0.5 off the wait.
+            var builder = world.Part<SoldierBuilderManager>();
+            Assert.True(FrameDriver.RunUntil(() => builder.CanDispatch, 8), "no wave could be called early");
+            float wait = skill.CdRemain;
+            float off = builder.Downcount * 0.5f;
+            world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
+            Assert.InRange(skill.CdRemain, wait - off - 0.1f, wait - off);
+            // Its 20 s of world time over, the camp and its hires are gone.
+            Time.timeScale = 8;
+            Assert.True(FrameDriver.RunUntil(() => camp == null, 4), "the camp outlived its time");
+            Assert.True(hires.All(h => h == null || h.IsDeath));
+        }
+
+        [Fact]
+        public void TheMercenarySkillIsLockedOutsideTheSecondLevelUntilThatLevelIsWon()
+        {
+            var world = StartFromMap();
+            var part = world.Part<PlayerSkillPart>();
+            var item = (PlayerSkillItemComp)part.Items[SkillNames.ZhaoHuanYongBing];
+            FirstEnemy(world);
+            Assert.True(item.Lock.activeSelf);
+            Assert.False(part.CanCast(SkillNames.ZhaoHuanYongBing));
+            // A win of the first level adds the second, not yet won: still locked.
+            var record = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex];
+            record.SceneOver(1001, 20, 20, 0, 3, 0, SceneMode.Default, 0, GlobalConfig.BattleSceneConfigs, GlobalConfig.GameMapGlobalConfigs);
+            Assert.True(PlayerSkillPart.IsLocking(world, SkillNames.ZhaoHuanYongBing));
+            record.SceneOver(10001001, 20, 20, 0, 3, 0, SceneMode.Default, 1, GlobalConfig.BattleSceneConfigs, GlobalConfig.GameMapGlobalConfigs);
+            Assert.True(part.CanCast(SkillNames.ZhaoHuanYongBing));
+            // A lock of the level's story locks it again.
+            world.Messenger.Broadcast(BattleWorldMsgID.StoryMode_LockSkill, SkillNames.ZhaoHuanYongBing);
+            Assert.False(part.CanCast(SkillNames.ZhaoHuanYongBing));
         }
 
         [Fact]

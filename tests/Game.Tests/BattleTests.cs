@@ -279,7 +279,7 @@ namespace Game.Tests
         }
 
         /// <summary>Makes a placeholder and its children plain objects, as a finished scene holds them.</summary>
-        private static void Settle(GameObject go)
+        internal static void Settle(GameObject go)
         {
             go.IsPlaceholder = false;
             foreach (Transform child in go.transform)

@@ -99,7 +99,7 @@ namespace Game.Tests
         }
 
         /// <summary>The map scene's level flags, one per shipped level, as the scene holds them.</summary>
-        private static void Flags(Scene scene, LoadSceneMode mode)
+        internal static void Flags(Scene scene, LoadSceneMode mode)
         {
             if (scene.name == "GameMap")
             {

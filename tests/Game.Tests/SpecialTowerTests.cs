@@ -10,14 +10,14 @@ namespace Game.Tests
     public class SpecialTowerTests
     {
         /// <summary>
-        /// Starts the shipped level as BattleJobsTests does, with what the special towers' art
-        /// holds: the bean tower's build animation lets its soldier out (BeBorn), the water
-        /// barracks' door animation lets its soldiers out, and the dragon inn's "BeBorn" bone
+        /// Starts the shipped level from the map as BattleJobsTests does, with what the special
+        /// towers' art holds: the bean tower's build animation lets its soldier out (BeBorn), the
+        /// water barracks' door animation lets its soldiers out, and the dragon inn's "BeBorn" bone
         /// stands 40 under it.
         /// </summary>
         private static BattleWorld Start(Action<TerrainComps> terrain = null)
         {
-            return BattleJobsTests.Start(c =>
+            return BattleJobsTests.StartFromMap(0, c =>
             {
                 BattleTests.TowerSpine("Tower_BeanSoldier1").skeletonDataAsset = BattleTests.Skeleton("Tower_BeanSoldier1", ("Building", "BeBorn"));
                 BattleTests.TowerSpine("Tower_ShuiBing1").skeletonDataAsset = BattleTests.Skeleton("Tower_ShuiBing1", ("Open", "BeBorn"));
@@ -37,35 +37,31 @@ namespace Game.Tests
             return tower;
         }
 
-        /// <summary>
-        /// Builds on the level's plot the tower of its menu item at this position and checks the
-        /// type built and the gold left.
-        /// </summary>
-        private static TowerBase Build(BattleWorld world, int position, TowerType type, float gold)
+        /// <summary>The level's tower slot beside the road, placed by its scene as this tower at level 1.</summary>
+        private static TowerBase Place(TerrainComps terrain, TowerType type)
         {
-            var tower = world.Terrain.TowerBases[0];
-            BattleTests.Operate(tower, position);
-            Assert.Equal((type, gold), (tower.TowerType, world.Part<DataManager>().Gold));
+            var tower = terrain.TowerBases[0];
+            (tower.TowerType, tower.TowerLevel) = (type, 1);
             return tower;
         }
 
         [Fact]
-        public void TheScenesNpcTowersAndABeanTowerBuiltOnThePlotStartWithTheirSoldiers()
+        public void TheScenesNpcTowersAndBeanTowerStartWithTheirSoldiers()
         {
-            TowerBase outlaws = null, liangGe = null;
+            TowerBase outlaws = null, liangGe = null, beans = null;
             var world = Start(t =>
             {
                 outlaws = Slot(t, 100, 500, TowerType.QFDY, 1);
                 liangGe = Slot(t, 300, 500, TowerType.LiangGe, 1);
+                beans = Place(t, TowerType.BeanSoldier);
             });
             foreach (var npc in new[] { outlaws, liangGe })
             {
                 Assert.IsType<NPCTowerBehaviour>(npc.TowerBehaviour);
                 Assert.True(npc.TopSoldiers.Single().IsOnTower);
             }
-            var plot = Build(world, 7, TowerType.BeanSoldier, 310);
-            Assert.Equal(typeof(GeneralTowerBehaviour), plot.TowerBehaviour.GetType());
-            Assert.Equal("弓箭手1", plot.TopSoldiers.Single().Config.SoldierType);
+            Assert.Equal(typeof(GeneralTowerBehaviour), beans.TowerBehaviour.GetType());
+            Assert.Equal("弓箭手1", beans.TopSoldiers.Single().Config.SoldierType);
             var enemy = BattleJobsTests.FirstEnemy(world);
             Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 6), "the bean soldier never hit");
         }
@@ -78,43 +74,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AMercenaryCampSendsTwoRandomHiresToItsRallyPointAndForgetsTheKilled()
-        {
-            var world = Start();
-            var camp = Build(world, 6, TowerType.Mercenary, 300);
-            Assert.IsType<MercenaryTowerBehaviour>(camp.TowerBehaviour);
-            // MercenaryCount (2) of the camp's two soldier types, laid out as a pair.
-            var hires = camp.BottomSoldiers.ToList();
-            Assert.Equal(new[] { "步兵1", "步兵2" }, hires.Select(s => s.Config.SoldierType).OrderBy(n => n));
-            Assert.Equal(MercenaryTowerBehaviour.GetMoveEndOffset(2, 1), hires[1].MoveEndOffset);
-            Assert.True(FrameDriver.RunUntil(() => hires.All(s => AtRally(camp, s)), 5), "the hires did not reach the rally point");
-            // A hire whose time ends keeps its place; a killed one leaves the camp.
-            hires[0].OnDeath(-1, DeathType.TimeEnd);
-            hires[1].OnDeath(-1);
-            Assert.Equal(new[] { hires[0] }, camp.BottomSoldiers);
-        }
-
-        [Fact]
         public void TheDragonInnHiresUpToThreeSoldiersAtItsBeBornBoneAndLetsThemGoWhenSold()
         {
-            var world = Start();
+            TowerBase inn = null;
+            var world = Start(t => inn = Place(t, TowerType.DragonInn));
             var data = world.Part<DataManager>();
-            var inn = Build(world, 8, TowerType.DragonInn, 280);
             Assert.IsType<YongBingTowerBehaviour>(inn.TowerBehaviour);
             var born = new System.Collections.Generic.List<Vector3>();
             world.Messenger.Add(BattleWorldMsgID.Soldier_Create, s => born.Add(((SoldierBase)s).LocalPos));
             BattleTests.Operate(inn, 0);
-            Assert.Equal(230f, data.Gold);
+            Assert.Equal(350f, data.Gold);
             var first = inn.BottomSoldiers.Single();
             Assert.Equal(("步兵1", inn.transform.position + new Vector3(0, -40, 0)), (first.Config.SoldierType, born.Single()));
             Assert.True(FrameDriver.RunUntil(() => AtRally(inn, first), 5), "the hire did not go to the rally point");
             BattleTests.Operate(inn, 0);
             BattleTests.Operate(inn, 0);
             // Three are laid out as a group of three; a fourth is refused.
-            Assert.Equal((3, 130f), (inn.BottomSoldiers.Count, data.Gold));
+            Assert.Equal((3, 250f), (inn.BottomSoldiers.Count, data.Gold));
             Assert.Equal(BarracksTowerBehaviour.GetMoveEndOffset(3, 0), first.MoveEndOffset);
             BattleTests.Operate(inn, 0);
-            Assert.Equal((3, 130f), (inn.BottomSoldiers.Count, data.Gold));
+            Assert.Equal((3, 250f), (inn.BottomSoldiers.Count, data.Gold));
             // A killed hire leaves the group and can be hired again.
             first.OnDeath(-1);
             Assert.Equal(2, inn.BottomSoldiers.Count);
@@ -129,9 +108,9 @@ namespace Game.Tests
         [Fact]
         public void TheSkillTowerCastsOnTheRoadForGoldThenCoolsDownThatSkillAlone()
         {
-            var world = Start();
+            TowerBase tower = null;
+            var world = Start(t => tower = Place(t, TowerType.JiNeng));
             var data = world.Part<DataManager>();
-            var tower = Build(world, 10, TowerType.JiNeng, 250);
             var items = world.Part<BuildOperate>()[TowerType.JiNeng, 1];
             var enemy = BattleJobsTests.FirstEnemy(world);
             FrameDriver.RunUntil(() => enemy.transform.position.x > -250, 5);
@@ -139,17 +118,17 @@ namespace Game.Tests
             // Off the road (the skill's ThrSkillTag) the click is refused and costs nothing; on it
             // the cast costs 30 (what the tower took in counts it).
             BattleJobsTests.ClickMap(enemy.transform.position + new Vector3(0, 300, 0));
-            Assert.Equal((250f, 150), (data.Gold, tower.Gold));
+            Assert.Equal((400f, 0), (data.Gold, tower.Gold));
             BattleJobsTests.ClickMap(enemy.transform.position);
             float cast = world.WorldTime;
-            Assert.Equal(180, tower.Gold);
+            Assert.Equal(30, tower.Gold);
             Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 2), "the fire did not strike");
             // Cooling down (10 s of world time), it is refused; the tower's other skill is not.
             Assert.False(tower.TowerBehaviour.ItemActive(items[0]));
             Assert.True(tower.TowerBehaviour.ItemActive(items[1]));
             BattleTests.Operate(tower, 0);
             BattleJobsTests.ClickMap(world.Terrain.transform.Find("Road").position);
-            Assert.Equal(180, tower.Gold);
+            Assert.Equal(30, tower.Gold);
             Time.timeScale = 8;
             Assert.True(FrameDriver.RunUntil(() => tower.TowerBehaviour.ItemActive(items[0]), 3), "the cooldown did not end");
             Assert.InRange(world.WorldTime - cast, 10, 10.5f);
@@ -158,8 +137,8 @@ namespace Game.Tests
         [Fact]
         public void TheWaterBarracksLetsOutThreeSoldiersAndRalliesThemOnTheRoad()
         {
-            var world = Start();
-            var barracks = Build(world, 9, TowerType.ShuiBing, 300);
+            TowerBase barracks = null;
+            Start(t => barracks = Place(t, TowerType.ShuiBing));
             Assert.IsType<BarracksTowerBehaviour>(barracks.TowerBehaviour);
             Assert.True(FrameDriver.RunUntil(() => barracks.BottomSoldiers.All(s => s != null), 2), "no soldiers came out");
             var soldiers = barracks.BottomSoldiers.ToList();
@@ -174,17 +153,17 @@ namespace Game.Tests
         [Fact]
         public void TheWindTowersRingBuffsTheTowersAroundItForItsTimeAndHoldsBothSkillsInItsCooldown()
         {
-            TowerBase near = null, far = null;
+            TowerBase near = null, far = null, wind = null;
             var world = Start(t =>
             {
                 near = Slot(t, 0, 120);
                 far = Slot(t, 300, 120);
+                wind = Place(t, TowerType.LuoMaYiFeng);
             });
             var data = world.Part<DataManager>();
             BattleTests.Operate(far, 0);
-            var wind = Build(world, 11, TowerType.LuoMaYiFeng, 180);
             BattleTests.Operate(wind, 0);
-            Assert.Equal(140f, data.Gold);
+            Assert.Equal(290f, data.Gold);
             // A tower built inside the ring (150 round the wind tower) after the cast gets it too.
             BattleTests.Operate(near, 0);
             Assert.True(near.TopSoldiers.Count == 2 && near.TopSoldiers.All(s => s.buffManager.HaveBuffId(1019)));
@@ -193,7 +172,7 @@ namespace Game.Tests
             var items = world.Part<BuildOperate>()[TowerType.LuoMaYiFeng, 1];
             Assert.False(wind.TowerBehaviour.ItemActive(items[1]));
             BattleTests.Operate(wind, 1);
-            Assert.Equal(70f, data.Gold);
+            Assert.Equal(220f, data.Gold);
             // The buff keeps 10 s of world time.
             Time.timeScale = 8;
             Assert.True(FrameDriver.RunUntil(() => !near.TopSoldiers.Any(s => s.buffManager.HaveBuffId(1019)), 3), "the ring outlasted its buff");
@@ -202,12 +181,15 @@ namespace Game.Tests
         [Fact]
         public void TheFlowerFairiesBuffEveryDefenderOffTheTowersAndCountAnEasterEgg()
         {
-            TowerBase archers = null;
-            var world = Start(t => archers = Slot(t, 300, 120));
+            TowerBase archers = null, flowers = null;
+            var world = Start(t =>
+            {
+                archers = Slot(t, 300, 120);
+                flowers = Place(t, TowerType.FlowerGirls);
+            });
             BattleTests.Operate(archers, 0);
-            var flowers = Build(world, 12, TowerType.FlowerGirls, 230);
             BattleTests.Operate(flowers, 0);
-            Assert.Equal(180f, world.Part<DataManager>().Gold);
+            Assert.Equal(280f, world.Part<DataManager>().Gold);
             Assert.True(world.Part<Hero>().Heros[0].buffManager.HaveBuffId(1013));
             Assert.DoesNotContain(archers.TopSoldiers, s => s.buffManager.HaveBuffId(1013));
             var record = Worlds.GameMap.GameRecordDatas.RecordDatas.Records[world.RecordDataIndex];

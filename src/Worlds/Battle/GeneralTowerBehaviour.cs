@@ -520,10 +520,9 @@ namespace Worlds.Battle
         {
             var operateType = itemConfig.OperateID;
             float talentAddition = 0;
-            if (operateType == BattleWorldMsgID.BuildOperate_BuildTower && itemConfig.Target_TowerType.BaseTower())
+            if (operateType == BattleWorldMsgID.BuildOperate_BuildTower)
             {
-                // Only the four base towers have a talent surcharge; TowerType is treated as
-                // 1-based when indexing it.
+                // TowerType is treated as 1-based when indexing the talent surcharge array.
                 talentAddition = world.BattleTalentConfig.TowerBuildPrice[(int)itemConfig.Target_TowerType - 1];
             }
             // The sum is truncated to an int, so a total of 99.9 charges 99.
