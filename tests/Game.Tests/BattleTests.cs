@@ -370,6 +370,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSellTipShowsTheRefund()
+        {
+            var world = StartBattle();
+            var tower = world.Terrain.TowerBases[0];
+            Operate(tower, 0);
+            EventSystem.Click(tower.gameObject);
+            // What the sell item sends when the pointer comes onto it (a click on it would sell).
+            var sell = Array.Find(world.Part<BuildOperate>()[TowerType.Archer, 1], c => c.OperateID == BattleWorldMsgID.BuildOperate_BuilderSell);
+            world.Messenger.Broadcast(BattleWorldMsgID.BuildOperate_EnterItem, sell);
+            var comps = GameObject.Find("BuildOperatePanel").GetComponent<BuildOperateComps>();
+            var tip = new[] { comps.Tip_Top, comps.Tip_Bottom }.Single(t => t.Panel.activeSelf);
+            // Before the first wave the sale gives back the whole 70 spent.
+            Assert.Equal(("出售", "出售获得70金币"), (tip.Name.text, tip.Info.text));
+        }
+
+        [Fact]
         public void ATowerShootsAnEnemyDeadAndEarnsItsBounty()
         {
             var world = StartBattle();

@@ -75,6 +75,8 @@ namespace Game.Tests
             RecordItemComp[] slots = Slots(login);
             Assert.Equal(3, slots.Length);
             Assert.True(slots[0].RecordView.activeSelf && slots[1].RecordView.activeSelf && slots[2].NewView.activeSelf);
+            // Key 40's text and the slot's number, in the records' language (English).
+            Assert.Equal(new[] { "Save 1", "Save 2" }, slots.Take(2).Select(s => s.Title.text));
 
             slots[0].OnClick_Destroy();
             var prompt = Find<PromptBoxPanelComps>();
