@@ -330,6 +330,8 @@ namespace Game.Tests
             ClickMap(enemy.SpineController.SpineAnimBound.transform.position);
             Assert.Equal(EVLARO.Core.MultiLanguage.ToCL(enemy.Config.Name), panel.Name.text);
             Assert.True(panel.PanelEffect.gameObject.activeSelf && panel.CoreAttack.activeSelf && !panel.CD.activeSelf);
+            // The battle's preload holds the selection ring, so the first selection shows it.
+            Assert.False(GameHost.Logged("[Show]光圈加载失败"));
             // A click elsewhere on the map closes it.
             ClickMap(enemy.transform.position + new Vector3(0, 300, 0));
             Assert.False(panel.PanelEffect.gameObject.activeSelf);

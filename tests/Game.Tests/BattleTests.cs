@@ -108,6 +108,17 @@ namespace Game.Tests
             bound.GetComponent<SpineAnimBound>();
             Settle(bound);
 
+            // A soldier's selection ring: each side's ring in its three sizes.
+            var ring = Prefab("Battle/Comp/SelectAperture");
+            foreach (string side in new[] { "Defender", "Offensive" })
+            {
+                foreach (string size in new[] { "1", "2", "3" })
+                {
+                    ring.transform.Find(side + "/" + size);
+                }
+            }
+            Settle(ring);
+
             // The archers' arrow flies on a parabola.
             var arrow = Prefab("OrbitPart/Arrow");
             arrow.AddComponent<BulletBase>().BallisticType = BallisticType.Parabola;

@@ -1,6 +1,5 @@
 // Stand-in for Unity: Addressables (UnityEngine.AddressableAssets) over the data files under Assets/ and blank placeholders.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine.ResourceManagement.AsyncOperations;
@@ -16,20 +15,12 @@ namespace UnityEngine.AddressableAssets
             return Start(() => (TObject)(object)AssetStore.Load(typeof(TObject), KeyOf(key)));
         }
 
-        /// <summary>Loads every asset under the key(s); a label names shipped files only, so art labels give an empty list.</summary>
+        /// <summary>Loads every asset of the type that carries the label: those the store holds under the label's folder.</summary>
         public static AsyncOperationHandle<IList<TObject>> LoadAssetsAsync<TObject>(object key, Action<TObject> callback)
         {
             return Start<IList<TObject>>(() =>
             {
-                var keys = key is IEnumerable many && !(key is string) ? many : new object[] { key };
-                var result = new List<TObject>();
-                foreach (object k in keys)
-                {
-                    if (typeof(TObject) == typeof(TextAsset) && AssetStore.FindFile(KeyOf(k)) != null)
-                    {
-                        result.Add((TObject)(object)AssetStore.Load(typeof(TObject), KeyOf(k)));
-                    }
-                }
+                var result = AssetStore.Labelled<TObject>(KeyOf(key));
                 foreach (TObject t in result)
                 {
                     callback?.Invoke(t);
@@ -133,6 +124,25 @@ namespace UnityEngine.AddressableAssets
                 }
             }
             return null;
+        }
+
+        /// <summary>
+        /// The loaded assets of type T that carry the label: a label names the folder of their keys,
+        /// its dots as slashes ("Battle.Comp" holds "Battle/Comp/X.prefab").
+        /// </summary>
+        internal static List<T> Labelled<T>(string label)
+        {
+            string folder = label.Replace('.', '/') + "/";
+            var result = new List<T>();
+            foreach (var pair in s_loaded)
+            {
+                string key = pair.Key.Item2;
+                if (pair.Value != null && pair.Value is T asset && key.StartsWith(folder) && key.IndexOf('/', folder.Length) < 0)
+                {
+                    result.Add(asset);
+                }
+            }
+            return result;
         }
 
         /// <summary>The asset for a key: a TextAsset from its file (missing file: InvalidKeyException), else a cached blank.</summary>
