@@ -279,16 +279,17 @@ namespace Game.Tests
         [Fact]
         public void EndingTheLastWaveWinsWithStarsForTheHpLeftAndQuitsToTheMap()
         {
-            var world = Start();
+            // More HP than the 12 soldiers take (3 each): they all get through and the level is won.
+            var world = Start(c => c.HP = 40);
             Time.timeScale = 8;
             FirstEnemy(world);
             var over = GameObject.Find("GameOverPanel").GetComponent<GameOverComps>();
             Assert.True(FrameDriver.RunUntil(() => over.Panel.activeSelf, 20), "no game-over panel");
-            // All 12 soldiers reached the core: 8 of 20 HP left, 12 lost gives one star.
+            // All 12 soldiers reached the core: 4 of 40 HP left, 36 lost gives one star.
             Assert.True(over.Def_Win_Panel.activeSelf && !over.Lose_Panel.activeSelf);
             Assert.Equal(new[] { true, false, false }, Enumerable.Range(0, 3).Select(i => over.Stars.GetChild(i).gameObject.activeSelf).ToArray());
             var saved = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].MapSceneDatas.Find(m => m.SceneID == 1001);
-            Assert.Equal((8, 20, 3), (saved.HP, saved.MaxHP, saved.TurnIndex));
+            Assert.Equal((4, 40, 3), (saved.HP, saved.MaxHP, saved.TurnIndex));
             Assert.Equal(1, GameRecordData.GetStar(GlobalConfig.BattleSceneConfigs, saved));
             // A win checks the end-of-level achievements (rule 1|1: one star or more).
             Assert.True(GameHost.Logged("解锁成就:Perfectionism"));

@@ -356,7 +356,7 @@ namespace Game.Tests
             Assert.True(first.LocalPos.x > x + 60, "the first soldier did not walk the road");
             Time.timeScale = 4;
             Assert.True(FrameDriver.RunUntil(() => data.HP < 20, 5), "no soldier reached the core");
-            Assert.Equal(19, data.HP);
+            Assert.Equal(17, data.HP);
             Assert.True(first.IsDeath && !data.Soldiers.ContainsKey(first.SoldierIndex));
         }
 

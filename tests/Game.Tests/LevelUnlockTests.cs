@@ -32,14 +32,9 @@ namespace Game.Tests
                 Assert.False(hall.SelectHero.gameObject.activeSelf);
                 EventSystem.Click(hall.Complete.gameObject);
 
-                EventSystem.Click(flags.GetChild(0).gameObject);
-                SceneManager.sceneLoaded += BattleTests.SetUpScene;
-                map.Messenger.Broadcast(GameMapWorldMsgID.GameModeSelect_Join, null);
-                var battle = GameHost.WaitFor<BattleWorld>();
-                Time.timeScale = 8;
-                BattleJobsTests.FirstEnemy(battle);
-                var over = GameObject.Find("GameOverPanel").GetComponent<GameOverComps>();
-                Assert.True(FrameDriver.RunUntil(() => over.Panel.activeSelf, 20), "no game-over panel");
+                // More HP than the 12 soldiers take (3 each): they all get through and the level is won.
+                GlobalConfig.BattleSceneConfigs[0].HP = 40;
+                var over = LetEveryEnemyThrough(map);
                 Assert.True(over.Def_Win_Panel.activeSelf);
                 Assert.Contains("\"SceneID\": 10001001", File.ReadAllText(GameRecordDatas.Path));
                 EventSystem.Click(over.Def_Win_Quit.gameObject);
@@ -58,7 +53,7 @@ namespace Game.Tests
                 EventSystem.Click(flags.GetChild(1).gameObject);
                 Assert.Equal("Gate Road", GameMapTests.Panel<GameModeSelectPanelComps>("GameModeSelectPartPanel").Default.Name.text);
                 map.Messenger.Broadcast(GameMapWorldMsgID.GameModeSelect_Join, null);
-                battle = GameHost.WaitFor<BattleWorld>();
+                var battle = GameHost.WaitFor<BattleWorld>();
                 Assert.Equal((10001001, "LinYue"), (battle.SceneConfig.SceneID, battle.MainHero));
                 var builder = battle.Part<SoldierBuilderManager>();
                 Assert.True(FrameDriver.RunUntil(() => builder.SoldierBuildConfigs != null, 5));
@@ -70,6 +65,28 @@ namespace Game.Tests
                 SceneManager.sceneLoaded -= Flags;
                 // The hall's last viewed hero is static: the next test's game opens as a new run.
                 HeroHallPanelPart.SoldierType = null;
+            }
+        }
+
+        [Fact]
+        public void LettingEveryEnemyThroughLosesTheFirstLevelAndUnlocksNothing()
+        {
+            SceneManager.sceneLoaded += Flags;
+            try
+            {
+                var over = LetEveryEnemyThrough(GameMapTests.StartMap(BattleTests.SetUpPrefabs));
+                Assert.True(over.Lose_Panel.activeSelf && !over.Def_Win_Panel.activeSelf);
+                // The loss earns no star over the new record's entry: that keeps its HP and takes
+                // the turn reached; no next level, no hero noted.
+                var record = GameRecordDatas.Decode(File.ReadAllText(GameRecordDatas.Path)).Records[0];
+                var lost = Assert.Single(record.MapSceneDatas);
+                Assert.Equal((1001, 0, 0, 3), (lost.SceneID, lost.HP, lost.MaxHP, lost.TurnIndex));
+                Assert.Equal(0, record.NewUnlockSceneLevel);
+                Assert.Empty(record.NewUnlockHero);
+            }
+            finally
+            {
+                SceneManager.sceneLoaded -= Flags;
             }
         }
 
@@ -96,6 +113,25 @@ namespace Game.Tests
             Assert.Equal(2, record.MapSceneDatas.Count);
             Assert.Equal(0, record.NewUnlockSceneLevel);
             Assert.Empty(record.NewUnlockHero);
+        }
+
+        /// <summary>
+        /// Starts the first level from its flag on the map, calls its first wave and lets every
+        /// enemy through until the game-over panel shows.
+        /// </summary>
+        private static GameOverComps LetEveryEnemyThrough(GameMapWorld map)
+        {
+            EventSystem.Click(GameMapTests.Panel<MapPanelComps>("MapPanel").MapsNode.GetChild(0).gameObject);
+            SceneManager.sceneLoaded += BattleTests.SetUpScene;
+            map.Messenger.Broadcast(GameMapWorldMsgID.GameModeSelect_Join, null);
+            var battle = GameHost.WaitFor<BattleWorld>();
+            // Its clock has run: a wave called at world time 0 never starts.
+            Assert.True(FrameDriver.RunUntil(() => battle.WorldTime > 0, 10), "the battle's world update never started");
+            Time.timeScale = 8;
+            BattleJobsTests.FirstEnemy(battle);
+            var over = GameObject.Find("GameOverPanel").GetComponent<GameOverComps>();
+            Assert.True(FrameDriver.RunUntil(() => over.Panel.activeSelf, 20), "no game-over panel");
+            return over;
         }
 
         /// <summary>The map scene's level flags, one per shipped level, as the scene holds them.</summary>
