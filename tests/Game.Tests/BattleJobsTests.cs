@@ -38,8 +38,8 @@ namespace Game.Tests
 
         /// <summary>
         /// Starts the level of this order from the map as a player does: a new record, in which the
-        /// levels of `won` are won first (the map opened again on it, as after those battles), the
-        /// level's flag clicked and its battle joined, with what Start gives the battle.
+        /// levels of `won` are won first (the map opened again on it, as after those battles), then
+        /// joined as Join does.
         /// </summary>
         internal static BattleWorld StartFromMap(int order = 0, Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null, params int[] won)
         {
@@ -58,22 +58,31 @@ namespace Game.Tests
                     new GameMapWorld().Create(map.RecordDataIndex);
                     map = GameHost.WaitFor<GameMapWorld>();
                 }
-                // A level just unlocked shows when the map's unlock animation is over.
-                var flag = GameMapTests.Panel<MapPanelComps>("MapPanel").MapsNode.GetChild(order).gameObject;
-                Assert.True(FrameDriver.RunUntil(() => flag.activeInHierarchy && map.MapData.NewUnlockSceneLevel == 0, 5), "the level's flag is not on the map");
-                EventSystem.Click(flag);
-                var hook = Hook(config, terrain);
-                SceneManager.sceneLoaded += BattleTests.SetUpScene;
-                map.Messenger.Broadcast(GameMapWorldMsgID.GameModeSelect_Join, null);
-                var world = GameHost.WaitFor<BattleWorld>();
-                SceneManager.sceneLoaded -= hook;
-                Assert.True(FrameDriver.RunUntil(() => world.WorldTime > 0, 10), "the battle's world update never started");
-                return world;
+                return Join(map, order, config, terrain);
             }
             finally
             {
                 SceneManager.sceneLoaded -= LevelUnlockTests.Flags;
             }
+        }
+
+        /// <summary>
+        /// Clicks the flag of the level of this order on the map and joins its battle, with what
+        /// Start gives the battle, and runs until its world update has begun.
+        /// </summary>
+        internal static BattleWorld Join(GameMapWorld map, int order = 0, Action<BattleSceneConfig> config = null, Action<TerrainComps> terrain = null)
+        {
+            // A level just unlocked shows when the map's unlock animation is over.
+            var flag = GameMapTests.Panel<MapPanelComps>("MapPanel").MapsNode.GetChild(order).gameObject;
+            Assert.True(FrameDriver.RunUntil(() => flag.activeInHierarchy && map.MapData.NewUnlockSceneLevel == 0, 5), "the level's flag is not on the map");
+            EventSystem.Click(flag);
+            var hook = Hook(config, terrain);
+            SceneManager.sceneLoaded += BattleTests.SetUpScene;
+            map.Messenger.Broadcast(GameMapWorldMsgID.GameModeSelect_Join, null);
+            var world = GameHost.WaitFor<BattleWorld>();
+            SceneManager.sceneLoaded -= hook;
+            Assert.True(FrameDriver.RunUntil(() => world.WorldTime > 0, 10), "the battle's world update never started");
+            return world;
         }
 
         /// <summary>
@@ -390,16 +399,17 @@ namespace Game.Tests
         [Fact]
         public void EndingTheLastWaveWinsWithStarsForTheHpLeftAndQuitsToTheMap()
         {
-            var world = Start();
+            // More HP than the 12 soldiers take (3 each): they all get through and the level is won.
+            var world = Start(c => c.HP = 40);
             Time.timeScale = 8;
             FirstEnemy(world);
             var over = GameObject.Find("GameOverPanel").GetComponent<GameOverComps>();
             Assert.True(FrameDriver.RunUntil(() => over.Panel.activeSelf, 20), "no game-over panel");
-            // All 12 soldiers reached the core: 8 of 20 HP left, 12 lost gives one star.
+            // All 12 soldiers reached the core: 4 of 40 HP left, 36 lost gives one star.
             Assert.True(over.Def_Win_Panel.activeSelf && !over.Lose_Panel.activeSelf);
             Assert.Equal(new[] { true, false, false }, Enumerable.Range(0, 3).Select(i => over.Stars.GetChild(i).gameObject.activeSelf).ToArray());
             var saved = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].MapSceneDatas.Find(m => m.SceneID == 1001);
-            Assert.Equal((8, 20, 3), (saved.HP, saved.MaxHP, saved.TurnIndex));
+            Assert.Equal((4, 40, 3), (saved.HP, saved.MaxHP, saved.TurnIndex));
             Assert.Equal(1, GameRecordData.GetStar(GlobalConfig.BattleSceneConfigs, saved));
             // A win checks the end-of-level achievements (rule 1|1: one star or more).
             Assert.True(GameHost.Logged("解锁成就:Perfectionism"));
@@ -441,6 +451,8 @@ namespace Game.Tests
             ClickMap(enemy.SpineController.SpineAnimBound.transform.position);
             Assert.Equal(EVLARO.Core.MultiLanguage.ToCL(enemy.Config.Name), panel.Name.text);
             Assert.True(panel.PanelEffect.gameObject.activeSelf && panel.CoreAttack.activeSelf && !panel.CD.activeSelf);
+            // The battle's preload holds the selection ring, so the first selection shows it.
+            Assert.False(GameHost.Logged("[Show]光圈加载失败"));
             // A click elsewhere on the map closes it.
             ClickMap(enemy.transform.position + new Vector3(0, 300, 0));
             Assert.False(panel.PanelEffect.gameObject.activeSelf);

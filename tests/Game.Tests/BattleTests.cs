@@ -108,6 +108,17 @@ namespace Game.Tests
             bound.GetComponent<SpineAnimBound>();
             Settle(bound);
 
+            // A soldier's selection ring: each side's ring in its three sizes.
+            var ring = Prefab("Battle/Comp/SelectAperture");
+            foreach (string side in new[] { "Defender", "Offensive" })
+            {
+                foreach (string size in new[] { "1", "2", "3" })
+                {
+                    ring.transform.Find(side + "/" + size);
+                }
+            }
+            Settle(ring);
+
             // The archers' arrow flies on a parabola.
             var arrow = Prefab("OrbitPart/Arrow");
             arrow.AddComponent<BulletBase>().BallisticType = BallisticType.Parabola;
@@ -345,7 +356,7 @@ namespace Game.Tests
             Assert.True(first.LocalPos.x > x + 60, "the first soldier did not walk the road");
             Time.timeScale = 4;
             Assert.True(FrameDriver.RunUntil(() => data.HP < 20, 5), "no soldier reached the core");
-            Assert.Equal(19, data.HP);
+            Assert.Equal(17, data.HP);
             Assert.True(first.IsDeath && !data.Soldiers.ContainsKey(first.SoldierIndex));
         }
 
