@@ -309,7 +309,7 @@ namespace Game.Tests
             float wait = skill.CdRemain;
             float off = builder.Downcount * 0.5f;
             world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
-            Assert.InRange(skill.CdRemain, wait - off - 0.1f, wait - off);
+            Assert.Equal(wait - off, skill.CdRemain, 0.01f);
             // Its 20 s of world time over, the camp and its hires are gone.
             Time.timeScale = 8;
             Assert.True(FrameDriver.RunUntil(() => camp == null, 4), "the camp outlived its time");
