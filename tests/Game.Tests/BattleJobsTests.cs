@@ -308,6 +308,7 @@ namespace Game.Tests
             Assert.True(FrameDriver.RunUntil(() => builder.CanDispatch, 8), "no wave could be called early");
             float wait = skill.CdRemain;
             float off = builder.Downcount * 0.5f;
+            Assert.True(off > 0);
             world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
             Assert.Equal(wait - off, skill.CdRemain, 0.01f);
             // Its 20 s of world time over, the camp and its hires are gone.
