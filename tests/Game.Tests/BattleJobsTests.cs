@@ -49,8 +49,7 @@ namespace Game.Tests
                 var map = GameMapTests.StartMap(BattleTests.SetUpPrefabs);
                 foreach (int scene in won)
                 {
-                    var level = Array.Find(GlobalConfig.BattleSceneConfigs, c => c.SceneID == scene);
-                    map.MapData.SceneOver(scene, level.HP, level.HP, 0, 3, 0, SceneMode.Default, level.SceneOrder, GlobalConfig.BattleSceneConfigs, GlobalConfig.GameMapGlobalConfigs);
+                    Win(map.MapData, scene);
                 }
                 if (won.Length > 0)
                 {
@@ -64,6 +63,13 @@ namespace Game.Tests
             {
                 SceneManager.sceneLoaded -= LevelUnlockTests.Flags;
             }
+        }
+
+        /// <summary>Keeps in the record a win of this level with all its HP left.</summary>
+        internal static void Win(GameRecordData record, int scene)
+        {
+            var level = Array.Find(GlobalConfig.BattleSceneConfigs, c => c.SceneID == scene);
+            record.SceneOver(scene, level.HP, level.HP, 0, 3, 0, SceneMode.Default, level.SceneOrder, GlobalConfig.BattleSceneConfigs, GlobalConfig.GameMapGlobalConfigs);
         }
 
         /// <summary>
@@ -328,9 +334,9 @@ namespace Game.Tests
             Assert.False(part.CanCast(SkillNames.ZhaoHuanYongBing));
             // A win of the first level adds the second, not yet won: still locked.
             var record = GameRecordDatas.RecordDatas.Records[world.RecordDataIndex];
-            record.SceneOver(1001, 20, 20, 0, 3, 0, SceneMode.Default, 0, GlobalConfig.BattleSceneConfigs, GlobalConfig.GameMapGlobalConfigs);
+            Win(record, 1001);
             Assert.True(PlayerSkillPart.IsLocking(world, SkillNames.ZhaoHuanYongBing));
-            record.SceneOver(10001001, 20, 20, 0, 3, 0, SceneMode.Default, 1, GlobalConfig.BattleSceneConfigs, GlobalConfig.GameMapGlobalConfigs);
+            Win(record, 10001001);
             Assert.True(part.CanCast(SkillNames.ZhaoHuanYongBing));
             // A lock of the level's story locks it again.
             world.Messenger.Broadcast(BattleWorldMsgID.StoryMode_LockSkill, SkillNames.ZhaoHuanYongBing);

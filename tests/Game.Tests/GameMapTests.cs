@@ -336,7 +336,7 @@ namespace Game.Tests
                 slot.AddComponent<Button>();
                 slot.AddComponent<EquipmentPartReadyItemComp>().index = i;
             }
-            Settle(panel);
+            BattleTests.Settle(panel);
         }
 
         /// <summary>
@@ -361,22 +361,12 @@ namespace Game.Tests
             {
                 comps.HeroPointRows.GetChild(i).GetComponent<HeroHallItemComp>();
             }
-            Settle(panel);
+            BattleTests.Settle(panel);
         }
 
         private static GameObject Prefab(string key)
         {
             return Addressables.LoadAssetAsync<GameObject>(key).WaitForCompletion();
-        }
-
-        /// <summary>Makes a placeholder and its children plain objects, as a finished prefab holds them.</summary>
-        private static void Settle(GameObject go)
-        {
-            go.IsPlaceholder = false;
-            foreach (Transform child in go.transform)
-            {
-                Settle(child.gameObject);
-            }
         }
 
         private static void Escape()
