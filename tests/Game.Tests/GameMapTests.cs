@@ -209,6 +209,9 @@ namespace Game.Tests
             Assert.True(book.PanelEffect.gameObject.activeSelf);
             map.Messenger.Broadcast(GameMapWorldMsgID.Book_ShowSoldierPanel, null);
             Assert.False(book.SwitchList.GetChild(1).GetComponent<Toggle>().interactable);
+            // The mage's page states its soldier's power and the words of its speed and range bands.
+            map.Messenger.Broadcast(GameMapWorldMsgID.Book_SelectTower, System.Array.Find(GlobalConfig.TowerConfigs, c => c.TowerType == TowerType.Caster && c.Level == 1));
+            Assert.Equal(new[] { "9-15", "慢", "近" }, new[] { "magic", "speed", "range" }.Select(f => book.TowerPanel.Fields.Find(f).GetChild(1).GetComponent<Text>().text));
             NoErrors();
         }
 

@@ -77,6 +77,10 @@ namespace Game.Tests
                         Assert.Equal(behaviours[level - 3], tower.TowerBehaviour.GetType());
                         var soldiers = tower.TopSoldiers.Concat(tower.BottomSoldiers);
                         Assert.True(FrameDriver.RunUntil(() => soldiers.Any() && soldiers.All(s => s != null && !s.IsDeath), 3), $"{tower.TowerType} {level} has no soldiers");
+                        // Its soldiers hit harder than those of the level below, as its tip and row say.
+                        var below = GlobalConfig.TowerConfigs.Single(c => c.TowerType == tower.TowerType && c.Level == level - 1);
+                        var belowRow = GlobalConfig.SoldierConfigs[(below.TopSoldiers ?? below.BottomSoldiers)[0]];
+                        Assert.True(soldiers.Max(s => (s.Config.NearPower + s.Config.FarPower).y) > (belowRow.NearPower + belowRow.FarPower).y, $"{tower.TowerType} {level} hits no harder");
                     }
                     BattleTests.Operate(tower, 4);
                     Assert.Equal(TowerType.Base, tower.TowerType);

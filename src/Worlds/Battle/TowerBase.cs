@@ -640,9 +640,10 @@ namespace Worlds.Battle
         {
             float s = GlobalConfig.SoldierConfigs[soldierType].FarAttackSpeed;
             var value = GetTowerTalentValue(towerType, towerLevel, talentConfig, BuffType.AttackSpeed);
-            // The talent multiplier is clamped to the range 0.5 to 5; for example, s=1 with a
-            // value of 0.25 gives 1/1.25/1 = 0.8.
-            return 1 / Mathf.Clamp(1 + value.x, 0.5f, 5f) / s;
+            // The time between attacks, as SoldierBase.FarAttackSpeed gives it. The talent
+            // multiplier is clamped to the range 0.5 to 5; for example, s=1 with a value of 0.25
+            // gives 1/1.25 = 0.8.
+            return s / Mathf.Clamp(1 + value.x, 0.5f, 5f);
         }
         public static float PredictArmor(string soldierType, BattleTalentConfig talentConfig, TowerType towerType, int towerLevel)
         {

@@ -181,7 +181,7 @@ namespace Worlds.GameMap
             // Cycles difficulty 0, 1, 2, then back to 0; e.g. 2 becomes (2+1)%3 = 0.
             _world.MapData.Difficulty = (_world.MapData.Difficulty + 1) % 3;
             // The language text id is difficulty + 7, so difficulties 0..2 map to ids 7..9.
-            _comps.Default.DifTip_Text.text = 5.ToCL() + "£º" + (_world.MapData.Difficulty + 7).GetLanguageText();
+            _comps.Default.DifTip_Text.text = 5.ToCL() + "：" + (_world.MapData.Difficulty + 7).GetLanguageText();
             // Saves first, then broadcasts, so listeners see the difficulty that is already
             // stored.
             GameRecordDatas.Save();
