@@ -13,6 +13,7 @@ public class AnimState : Action
     private bool IsComplete;
     public override void OnStart()
     {
+        IsComplete = false;
         Animation.AnimationState.Complete += Play_Event;
     }
     public void Play_Event(TrackEntry trackEntry)
