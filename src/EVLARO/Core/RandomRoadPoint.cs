@@ -65,8 +65,9 @@ namespace EVLARO.Core
             //计算包围盒
             Vector2 rangeX = Vector2.zero;
             Vector2 rangeY = Vector2.zero;
-            foreach (var v in pointSource)
+            foreach (var s in pointSource)
             {
+                Vector2 v = RangeCollider.transform.TransformPoint(s + RangeCollider.offset) - transform.position;
                 rangeX.x = Mathf.Min(rangeX.x, v.x);
                 rangeX.y = Mathf.Max(rangeX.y, v.x);
 
