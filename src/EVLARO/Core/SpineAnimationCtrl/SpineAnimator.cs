@@ -361,9 +361,10 @@ namespace EVLARO.Core.SpineAnimationCtrl
             var animName = "";
             Vector2 animRotateRange;
             var fix = SpineAnimUtil.GetAnimName(ref animName, out animRotateRange, Graphic.AnimationState.Data.SkeletonData.Animations, _animNameRedirects, _originSoldier, animState, roate, skillId, level);
-            // The start time resets only when the state changes. A facing change within the same
-            // state keeps the elapsed time, so the new clip continues from the same point.
-            if (CurrentAnimState != animState)
+            // The start time resets when the state changes or a finished one-shot clip plays again.
+            // A facing change within the same state keeps the elapsed time, so the new clip
+            // continues from the same point.
+            if (CurrentAnimState != animState || (!loop && _world.WorldTime >= CurrentAnimEndTime))
             {
                 CurrentAnimStartTime = _world.WorldTime;
             }
@@ -376,6 +377,10 @@ namespace EVLARO.Core.SpineAnimationCtrl
             // Current state fields are written only after a successful play, so a failed lookup
             // leaves the previous state in place.
             var track = PlayAnimator(animName, ac, loop, fix, maxAnimTime);
+            if (track == null)
+            {
+                return null;
+            }
             CurrentRotateRange = animRotateRange;
             CurrentSkillId = skillId;
             CurrentAnimState = animState;
