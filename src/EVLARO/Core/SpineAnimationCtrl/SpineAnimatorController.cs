@@ -44,11 +44,22 @@ namespace EVLARO.Core.SpineAnimationCtrl
             Nodes.RemoveAt(index);
             NodePos.RemoveAt(index);
             var length = Nodes.Count;
-            // Indices are renumbered to list positions, but connections' NextIndex values are not
+            // Indices are renumbered to list positions, and connections' NextIndex values are
             // updated to match.
             for (int i = 0; i < length; i++)
             {
                 Nodes[i].Index = i;
+                var connections = Nodes[i].Connections;
+                connections.RemoveAll(c => c.NextIndex == index);
+                for (int j = 0; j < connections.Count; j++)
+                {
+                    var connection = connections[j];
+                    if (connection.NextIndex > index)
+                    {
+                        connection.NextIndex--;
+                        connections[j] = connection;
+                    }
+                }
             }
 
             return true;
