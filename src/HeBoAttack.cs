@@ -117,6 +117,7 @@ public class HeBoAttack : MonoBehaviour
             if ((endPoint - hero.transform.position).sqrMagnitude < 2f)
             {
                 yield return StartCoroutine(waitAnima(hero));
+                yield break;
             }
             yield return null;
         }
