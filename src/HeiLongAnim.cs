@@ -22,6 +22,7 @@ public class HeiLongAnim : PlayAnimaBase
     {
         if (IsComplete)
         {
+            IsComplete = false;
             return TaskStatus.Success;
         }
         else

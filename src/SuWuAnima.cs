@@ -28,6 +28,7 @@ public class SuWuAnima : PlayAnimaBase
     {
         if (ToNextAnima)
         {
+            ToNextAnima = false;
             return TaskStatus.Success;
         }
         return TaskStatus.Running;
