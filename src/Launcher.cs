@@ -19,6 +19,8 @@ public class Launcher : MonoBehaviour
 {
     public VideoPlayer logoVideoPlayer;
     private bool isPlayEnd = false;
+    private bool isConfigLoaded = false;
+    private bool isEndPending = false;
     private void Awake()
     {
         checkResolution();
@@ -31,8 +33,13 @@ public class Launcher : MonoBehaviour
             logoVideoPlayer.errorReceived += errorReceived;
             logoVideoPlayer.loopPointReached += playEnd;
             logoVideoPlayer.gameObject.SetActive(true);
-            // Without a callback, login waits for the video's end or error or the 10 second timer.
-            checkConfig();
+            // Login waits for the video's end or error or the 10 second timer, and for the settings.
+            checkConfig(()=>{
+                if (isEndPending)
+                {
+                    playEnd(null);
+                }
+            });
         }
         else
         {
@@ -80,6 +87,11 @@ public class Launcher : MonoBehaviour
     void playEnd(VideoPlayer source)
     {
         isPlayEnd = true;
+        if (!isConfigLoaded)
+        {
+            isEndPending = true;
+            return;
+        }
         logoVideoPlayer.loopPointReached -= playEnd;
         logoVideoPlayer.errorReceived -= errorReceived;
         new LoginWorld().Create();
@@ -91,6 +103,7 @@ public class Launcher : MonoBehaviour
         GameRecordDatas.LoadLocalData();
         await GlobalConfig.LoadConfig();
         MultiLanguage.SetLanguage(GameRecordDatas.RecordDatas.LanguageIndex);
+        isConfigLoaded = true;
         ac?.Invoke();
     }
 
