@@ -16,6 +16,7 @@ public class LoadAnima : Action
     bool IsComplete;
     public override void OnStart()
     {
+        IsComplete = false;
         AnimLoad(LoadName);
     }
 
