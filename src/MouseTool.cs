@@ -60,7 +60,7 @@ public class MouseTool : MonoBehaviour
          设置后，图片会偏移一定位置，例如鼠标是一个指着的形状，那么在设置过后，图片中心会变为指针位置
          在Vector2()里面设置X，Y坐标即可
          */
-        hotSpot = new Vector2(-m_cursorTex[(int)mouseMode].width / 2, m_cursorTex[(int)mouseMode].height / 2);
+        hotSpot = new Vector2(m_cursorTex[(int)mouseMode].width / 2, m_cursorTex[(int)mouseMode].height / 2);
         // The index is the enum's integer value, so m_cursorTex must hold one texture per
         // MouseMode entry in enum order or this throws.
         Cursor.SetCursor(m_cursorTex[(int)mouseMode], hotSpot, cursorMode);
