@@ -58,8 +58,9 @@ public class MyPlayAnimaCondition : Action
         }
 
         TrackEntry te = Graphic[0].AnimationState.SetAnimation(0, animaxi, false);
-        // These handlers are added on every start and never removed. Restarts therefore stack
-        // them, and the bonus could be added more than once.
+        // These handlers are removed before being added on every start, so restarts do not stack
+        // them and the bonus is added once per event.
+        Graphic[0].AnimationState.Event -= AnimationState_XiMen;
         Graphic[0].AnimationState.Event += AnimationState_XiMen;
         te.MixBlend = MixBlend.First;
         // Only the first skeleton's clip is timed, and the second may still be playing when the
@@ -68,6 +69,7 @@ public class MyPlayAnimaCondition : Action
         startTime = Time.time;
 
         TrackEntry te1 = Graphic[1].AnimationState.SetAnimation(0, animapan, false);
+        Graphic[1].AnimationState.Event -= AnimationState_Pan;
         Graphic[1].AnimationState.Event += AnimationState_Pan;
         te1.MixBlend = MixBlend.First;
     }
