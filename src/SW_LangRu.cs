@@ -34,6 +34,7 @@ public class SW_LangRu : PlayAnimaBase
         }
         if (startTime + waitDuration + waitTime < Time.time)
         {
+            StartLang2 = false;
             return TaskStatus.Success;
         }
         else
