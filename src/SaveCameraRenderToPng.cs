@@ -42,7 +42,10 @@ public class SaveCameraRenderToPng : MonoBehaviour
         screenShot.Apply();
 
         // 重置相关参数，以使用camera继续在屏幕上显示
-        yield return new WaitForEndOfFrame();
+        if (Application.isPlaying)
+        {
+            yield return new WaitForEndOfFrame();
+        }
         camera.targetTexture = null;
         RenderTexture.active = currentActiveRT;
 
