@@ -21,6 +21,8 @@ public class WeatherSystem : MonoBehaviour
     private List<Weather> EnableWeathers = new List<Weather>();
 
     private int randomWD;
+    private readonly Dictionary<WeatherName, int> loadingWeathers = new Dictionary<WeatherName, int>();
+    private int loadToken;
     [Header("风向")]
     [SerializeField]
     private WindDirection wind;
@@ -83,12 +85,14 @@ public class WeatherSystem : MonoBehaviour
         if (wn == WeatherName.Default) return;
 
         var weather = EnableWeathers.Find(w => w.WeatherName == wn);
-        if (weather != null)
+        if (weather != null || loadingWeathers.ContainsKey(wn))
         {
             Debug.LogWarning($"[Weather]已经存在此天气, {wn}");
             return;
         }
         
+        var token = ++loadToken;
+        loadingWeathers[wn] = token;
         GameObject obj = null;
         try
         {
@@ -101,6 +105,15 @@ public class WeatherSystem : MonoBehaviour
         catch
         {
             Debug.LogWarning($"[Weather]天气实例化失败, {wn}");
+        }
+
+        // Drop the result when Remove ran, or a newer Show started, during the load.
+        var current = loadingWeathers.TryGetValue(wn, out var t) && t == token;
+        if (current) loadingWeathers.Remove(wn);
+        if (!current)
+        {
+            if (obj != null) Object.Destroy(obj);
+            return;
         }
 
         // A failed load reaches this point too, because the catch only logs. A prefab without a
@@ -122,6 +135,7 @@ public class WeatherSystem : MonoBehaviour
     /// <param name="wn"></param>
     public void Remove(WeatherName wn)
     {
+        loadingWeathers.Remove(wn);
         // FindAll returns a separate list, so removing from EnableWeathers inside this loop is
         // allowed.
         EnableWeathers.FindAll(w => w.WeatherName == wn).ForEach(w =>
