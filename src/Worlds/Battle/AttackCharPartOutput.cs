@@ -214,8 +214,8 @@ namespace Worlds.Battle
             {
                 yield return null;
             }
-            // Destroy removes the object but does not release the Addressables handle.
-            GameObject.Destroy(loader.Result);
+            // Releasing the instance destroys the object and releases the Addressables handle.
+            Addressables.ReleaseInstance(loader.Result);
         }
     }
 }
