@@ -77,8 +77,12 @@ namespace Worlds.Battle
 				return;
 			}
 
-			// CanRun only lets this run while at least one base tower is tracked, so index 0
-			// exists here.
+			// A tracked tower may have left the range or been sold during the Ready or Charge
+			// animation, so the list can be empty here.
+			if (_towers.Count == 0)
+			{
+				return;
+			}
 			var tower = _towers[0];
 			_attackData.TargetTower = tower;
 			_attackData.CreateBullet();
