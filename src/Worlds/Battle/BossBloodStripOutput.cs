@@ -38,6 +38,7 @@ namespace Worlds.Battle
         public void OnEnable()
         {
             addListener();
+            _bbsComps.gameObject.SetActive(true);
         }
 
         public void OnDisable()
