@@ -22,6 +22,7 @@ namespace Worlds.Battle
         TowerType CurTowerType;
         bool IsExecuting;
         bool IsAnimaState;
+        bool IsBossCreated;
         /// <summary>
         /// Weighted tower choice list. It is seeded once and keeps its weights across re-enables.
         /// </summary>
@@ -126,10 +127,11 @@ namespace Worlds.Battle
                     BossPowerUI.BossSkillCastTurns.RemoveAt(0);
                 }
             }
-            // On turn 15 the boss spawns and updates stop for good, because IsAnimaState is never
-            // cleared here. This branch runs on the same update as any cast check above it.
-            if (_world.Part<SoldierBuilderManager>().CurrentTurn == 15)
+            // On turn 15 the boss spawns once; IsAnimaState is not cleared here. This branch runs
+            // on the same update as any cast check above it.
+            if (!IsBossCreated && _world.Part<SoldierBuilderManager>().CurrentTurn == 15)
             {
+                IsBossCreated = true;
                 IsAnimaState = true;
                 BossPowerUI.PowerClose();
                 createSoldier(BossPowerUI.BossName, BossPowerUI.PathLineBoss);
