@@ -6,8 +6,8 @@ using UnityEngine.AddressableAssets;
 namespace Worlds.Battle
 {
 	/// <summary>
-	/// Boss health bar part; its halves are built in Preload, so calling Dispose or OnDisable
-	/// before Preload throws.
+	/// Boss health bar part; its halves are built in Preload, so calling Dispose before Preload
+	/// throws.
 	/// </summary>
 	public class BossBloodStrip : Part<BattleWorld>
 	{
@@ -31,8 +31,8 @@ namespace Worlds.Battle
         public override void OnDisable()
         {
             base.OnDisable();
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             removeListener();
         }
 

@@ -10,8 +10,8 @@ using System.Linq;
 namespace Worlds.Battle
 {
     /// <summary>
-    /// Build menu part. Its input and output only exist after Preload, which is why enable and
-    /// update use null checks.
+    /// Build menu part. Its input and output only exist after Preload, which is why enable, disable
+    /// and update use null checks.
     /// </summary>
     public class BuildOperate : Part<BattleWorld>
     {
@@ -60,8 +60,8 @@ namespace Worlds.Battle
         {
             base.OnDisable();
 
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             
             removeListener();
         }

@@ -10,7 +10,7 @@ namespace Worlds.Battle
 {
     /// <summary>
     /// Part that owns the soldier info input and output. Both are created only in Preload, so
-    /// Preload must finish before Dispose, OnDisable or LogicUpdate run.
+    /// Preload must finish before Dispose or LogicUpdate run.
     /// </summary>
     public class SoldierInfoPart : Part<BattleWorld>
     {
@@ -50,8 +50,8 @@ namespace Worlds.Battle
         {
             base.OnDisable();
 
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
 
             removeListener();
         }
