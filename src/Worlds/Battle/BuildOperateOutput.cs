@@ -334,9 +334,9 @@ namespace Worlds.Battle
                                 break;
                             //描述
                             case 5:
-                                // Unlike the other fields, the summary is never activated here; it
-                                // keeps its current active state.
+                                // Like the other fields, the summary is activated when listed.
                                 tips.Fields.Find("summary").GetComponent<Text>().text = itemConfig.Tip_Summary.ToCL();
+                                tips.Fields.Find("summary").gameObject.SetActive(true);
                                 break;
                         }
                     }
