@@ -39,9 +39,9 @@ namespace Worlds.Battle.Bullet
 
             var SkillConfig = AttackData.SkillConfig;
             float _boomRadius = SkillConfig.DamageRange;
-            // The box side is DamageRange, not 2×range, so it reaches only half a range from the
+            // The box side is 2×range, so it reaches a full range from the
             // centre.
-            var collider = Physics2D.OverlapBoxAll(bulltePos, new Vector2(_boomRadius, _boomRadius), 0);
+            var collider = Physics2D.OverlapBoxAll(bulltePos, new Vector2(_boomRadius * 2f, _boomRadius * 2f), 0);
             foreach (var collider2D in collider)
             {
                 var soldier = collider2D.GetComponent<SoldierBase>();
