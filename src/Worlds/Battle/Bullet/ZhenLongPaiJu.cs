@@ -35,10 +35,7 @@ namespace Worlds.Battle.Bullet
                                 && Array.Exists(AlertFactions, (f) => f == soldier.Faction)
                                 && Array.Exists(AlertMovingState, (a) => a == soldier.MovingType))
             {
-                foreach (int b in AttackData.SkillConfig.BuffId)
-                {
-                    AddBuffFromBullet(soldier);
-                }
+                AddBuffFromBullet(soldier);
             }
         }
 
