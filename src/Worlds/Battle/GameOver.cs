@@ -21,9 +21,9 @@ namespace Worlds.Battle
 
         public override void Dispose()
         {
-            // Throws if disposed before loadPanel finishes, because the parts are still null.
-            _partInput.Dispose();
-            _partOutput.Dispose();
+            // The parts are still null if disposed before loadPanel finishes.
+            _partInput?.Dispose();
+            _partOutput?.Dispose();
         }
 
         public override void OnEnable()
@@ -37,9 +37,9 @@ namespace Worlds.Battle
         public override void OnDisable()
         {
             base.OnDisable();
-            // Not null-checked here, unlike OnEnable, so disabling before the panel loads throws.
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            // Null-checked like OnEnable, since disabling may happen before the panel loads.
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             removeListener();
         }
 

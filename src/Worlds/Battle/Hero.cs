@@ -55,7 +55,7 @@ namespace Worlds.Battle
         private TerrainType[] _movingArea = new TerrainType[] { TerrainType.道路 };
 		/// <summary>
 		/// The panel loads asynchronously, so _partInput and _partOutput stay null until it
-		/// finishes; OnEnable and LogicUpdate use null checks for that window.
+		/// finishes; every method here uses null checks for that window.
 		/// </summary>
 		public Hero(WorldBase worldBase) : base(worldBase)
 		{
@@ -66,8 +66,8 @@ namespace Worlds.Battle
 		public override void Dispose()
 		{
 			_world.Messenger.Remove(BattleWorldMsgID.StoryModeCreateHero, onStoryModeCreateHero);
-			_partInput.Dispose();
-			_partOutput.Dispose();
+			_partInput?.Dispose();
+			_partOutput?.Dispose();
             Heros = null;
         }
 
@@ -82,8 +82,8 @@ namespace Worlds.Battle
         public override void OnDisable()
 		{
 			base.OnDisable();
-			_partInput.OnDisable();
-			_partOutput.OnDisable();
+			_partInput?.OnDisable();
+			_partOutput?.OnDisable();
 			removeListener();
 		}
 

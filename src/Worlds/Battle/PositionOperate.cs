@@ -22,9 +22,9 @@ namespace Worlds.Battle
 
 		public override void Dispose()
 		{
-			// These fields stay null until loadPanel finishes, so disposing earlier would throw.
-			_partInput.Dispose();
-			_partOutput.Dispose();
+			// These fields stay null until loadPanel finishes.
+			_partInput?.Dispose();
+			_partOutput?.Dispose();
 		}
 
 		public override void OnEnable()
