@@ -58,6 +58,7 @@ namespace Worlds.Battle
         /// </summary>
         IEnumerator RangeSoldier()
         {
+            useOver.Clear();
             SoldierBase startSoldier = Target;
             SoldierBase endSoldier = null;
             for (int i = 0; i < SkillConfig.ProNum; i++)
