@@ -86,6 +86,8 @@ namespace Worlds.Battle
 
         void idleMove() 
         {
+            if (!moveDict.ContainsKey(_towerIndex))
+                moveDict.Add(_towerIndex, 0);
             if (_index == 0)
             {
                 moveDict[_towerIndex] += _world.WorldDeltaTime;
