@@ -51,7 +51,7 @@ namespace Worlds.Battle
         public override bool CanRun()
         {
             // A tower whose behaviour is not CasterTower4Behaviour can never cast this spell.
-            var tower = _body.TowerBase.TowerBehaviour as CasterTower4Behaviour;
+            var tower = _body.TowerBase?.TowerBehaviour as CasterTower4Behaviour;
             if (tower == null)
             {
                 return false;
