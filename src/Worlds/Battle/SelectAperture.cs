@@ -17,6 +17,8 @@ namespace Worlds.Battle
         private int size = 1;
         [SerializeField]
         private float width;
+        private bool loading;
+        private bool pendingShow;
         private float Width
         {
             get
@@ -37,9 +39,18 @@ namespace Worlds.Battle
         /// </summary>
         private async void Create()
         {
-            if (null != aperture)
+            if (null != aperture || loading)
                 return;
-            GameObject prefab = await soldier.World.Part<DataManager>().GetPrefab(PrefabType.SelectAperture);
+            loading = true;
+            GameObject prefab;
+            try
+            {
+                prefab = await soldier.World.Part<DataManager>().GetPrefab(PrefabType.SelectAperture);
+            }
+            finally
+            {
+                loading = false;
+            }
             if (null == prefab)
             {
                 return;
@@ -49,6 +60,8 @@ namespace Worlds.Battle
             aperture = obj.transform;
             aperture.localPosition = Vector3.zero;
             obj.SetActive(false);
+            if (pendingShow)
+                Show(soldier);
         }
 
         private void ComputeSize()
@@ -77,14 +90,17 @@ namespace Worlds.Battle
         {
             soldier = s;
 
-            // Create is not awaited, so on the first Show the ring may still be null and this call
-            // logs an error and shows nothing.
+            // Create is not awaited, so on the first Show the ring may still be null; it is then
+            // shown once the prefab has loaded.
             Create();
             if (null == aperture)
             {
-                UnityEngine.Debug.LogError("[Show]光圈加载失败");
+                pendingShow = loading;
+                if (!loading)
+                    UnityEngine.Debug.LogError("[Show]光圈加载失败");
                 return;
             }
+            pendingShow = false;
             Transform rightAperture = null;
             Transform faultAperture = null;
 
@@ -130,6 +146,7 @@ namespace Worlds.Battle
 
         public void Hide()
         {
+            pendingShow = false;
             if(null == aperture)
             {
                 return;
