@@ -197,7 +197,7 @@ namespace Worlds.Battle
             Graphic[] gs = base.GetComponentsInChildren<Graphic>();
             for (int i = 0; i < gs.Length; ++i)
             {
-                if (gs[i].gameObject != base.gameObject)
+                if (gs[i].gameObject != base.gameObject && !(gs[i] == skeletonGraphicTM && PathTip != null && !PathTip.IsShowSoldier))
                 {
                     Color c = gs[i].color;
                     c.a = 1;
@@ -215,7 +215,7 @@ namespace Worlds.Battle
             Graphic[] gs = base.GetComponentsInChildren<Graphic>();
             for (int i = 0; i < gs.Length; ++i)
             {
-                if (gs[i].gameObject != base.gameObject)
+                if (gs[i].gameObject != base.gameObject && !(gs[i] == skeletonGraphicTM && PathTip != null && !PathTip.IsShowSoldier))
                 {
                     Color c = gs[i].color;
                     c.a = 0.5f;
