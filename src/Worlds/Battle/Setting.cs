@@ -14,18 +14,20 @@ namespace Worlds.Battle
     {
         private SettingInput _partInput;
         private SettingOutput _partOutput;
+        private bool _disposed;
 
         public Setting(WorldBase worldBase) : base(worldBase)
         {
             // Loads without awaiting, so _partInput and _partOutput stay null until the panel
-            // arrives; LogicUpdate and OnEnable null-check them, but Dispose and OnDisable do not.
+            // arrives; every method here null-checks them.
             loadPanel();
         }
 
         public override void Dispose()
         {
-            _partInput.Dispose();
-            _partOutput.Dispose();
+            _disposed = true;
+            _partInput?.Dispose();
+            _partOutput?.Dispose();
         }
 
         public override void OnEnable()
@@ -39,8 +41,8 @@ namespace Worlds.Battle
         public override void OnDisable()
         {
             base.OnDisable();
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             removeListener();
         }
 
@@ -65,6 +67,11 @@ namespace Worlds.Battle
         {
             Task<GameObject> _task = Addressables.InstantiateAsync("Worlds/Battle/Setting/Panel", null, false, true).Task;
             GameObject asset = await _task;
+            if (_disposed)
+            {
+                Addressables.ReleaseInstance(asset);
+                return;
+            }
 
             asset.name = "SettingPanel";
             asset.SetActive(true);
