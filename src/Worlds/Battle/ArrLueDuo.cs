@@ -83,7 +83,7 @@ namespace Worlds.Battle
         IEnumerator deleteAnim(GameObject go)
         {
             yield return new WaitForSeconds(1);
-            Destroy(go);
+            Addressables.ReleaseInstance(go);
         }
     }
 }

@@ -64,7 +64,7 @@ namespace Worlds.Battle
         IEnumerator deleteAnim(GameObject go)
         {
             yield return new WaitForSeconds(1);
-            GameObject.Destroy(go);
+            UnityEngine.AddressableAssets.Addressables.ReleaseInstance(go);
         }
     }
 }

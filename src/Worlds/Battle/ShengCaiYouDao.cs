@@ -96,7 +96,10 @@ namespace Worlds.Battle
         {
             // Each coin is destroyed 1s after it spawns.
             yield return new WaitForSeconds(1f);
-            Object.Destroy(go);
+            if (!Addressables.ReleaseInstance(go))
+            {
+                Object.Destroy(go);
+            }
         }
     }
 }
