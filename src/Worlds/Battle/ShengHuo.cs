@@ -44,6 +44,7 @@ namespace Worlds.Battle
         public override void LogicRun()
         {
             base.LogicRun();
+            PlayAnima(SoldierAnimState.DirectedSkill_Ready, Charge);
         }
 
         /// <summary>
