@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using EVLARO.Core;
 using UnityEngine;
 using Worlds.Battle;
@@ -7,6 +8,7 @@ namespace Worlds.Battle
 {
     public class SilenceArea : MonoBehaviour
     {
+        private static readonly Dictionary<SoldierBase, int> silenceCounts = new Dictionary<SoldierBase, int>();
         void Awake()
         {
             gameObject.layer = 19;
@@ -33,14 +35,23 @@ namespace Worlds.Battle
 
         void onEnter(SoldierBase soldierBase)
         {
+            int count;
+            silenceCounts.TryGetValue(soldierBase, out count);
+            silenceCounts[soldierBase] = count + 1;
             soldierBase.IsSilence = true;
         }
 
 
         void onExit(SoldierBase soldierBase)
         {
-            // Leaving clears silence outright, even if the soldier is still inside another silence
-            // area.
+            // Silence is cleared only once the soldier has left every silence area.
+            int count;
+            if (silenceCounts.TryGetValue(soldierBase, out count) && count > 1)
+            {
+                silenceCounts[soldierBase] = count - 1;
+                return;
+            }
+            silenceCounts.Remove(soldierBase);
             soldierBase.IsSilence = false;
         }
     }
