@@ -89,9 +89,7 @@ namespace Worlds.Battle
                     distance = (friend.LocalPos - enemy.LocalPos).magnitude //取得距离值并插入列表
                 });
             }
-            // The difference is cast to int, so distances less than 1 apart compare as equal. For
-            // example, 2.3 and 2.9 tie, and the order between them is not fixed.
-            distanceSoldier.Sort((a, b) => { return (int)(a.distance - b.distance); }); //【工作中排序是双向的，有升序】 
+            distanceSoldier.Sort((a, b) => { return a.distance.CompareTo(b.distance); }); //【工作中排序是双向的，有升序】 
             SetAlertTarget(distanceSoldier[0].soldier, enemy);
         }
 
@@ -192,7 +190,7 @@ namespace Worlds.Battle
                 if (distanceSoldier.Count == 0)
                     break;
 
-                distanceSoldier.Sort((a, b) => { return (int)(a.distance - b.distance); }); //【工作中排序是双向的，有升序】 
+                distanceSoldier.Sort((a, b) => { return a.distance.CompareTo(b.distance); }); //【工作中排序是双向的，有升序】 
                 var enemy1 = distanceSoldier[0].soldier;
                 // An enemy is removed once it is taken, so two idle soldiers in one pass never
                 // pick the same enemy. An emptied bucket is dropped.
@@ -267,7 +265,7 @@ namespace Worlds.Battle
                     distance = (free.LocalPos - sourceSoldier.LocalPos).magnitude
                 });
             }
-            distanceSoldier.Sort((a, b) => { return (int)(a.distance - b.distance); }); //【工作中排序是双向的，有升序】 
+            distanceSoldier.Sort((a, b) => { return a.distance.CompareTo(b.distance); }); //【工作中排序是双向的，有升序】 
             var nearest = distanceSoldier[0].soldier;
             SetAlertTarget(sourceSoldier, nearest);
 

@@ -387,12 +387,12 @@ namespace Worlds.Battle
                 if (sortType == SoldierSortType.SelfDistance)
                 {
                     // Sorts nearest first.
-                    sr.Sort((a, b) => (int)(a.distance - b.distance));
+                    sr.Sort((a, b) => a.distance.CompareTo(b.distance));
                 }
                 else if (sortType == SoldierSortType.EndPoint)
                 {
                     // Sorts by the remaining distance to the path end, smallest first.
-                    sr.Sort((a, b) => (int)(a.soldier.PathLineEndSpace - b.soldier.PathLineEndSpace));
+                    sr.Sort((a, b) => a.soldier.PathLineEndSpace.CompareTo(b.soldier.PathLineEndSpace));
                 }
             }
 
