@@ -215,15 +215,18 @@ namespace Worlds.Battle.Soldier
                 return;
             }
 
-            // Heroes return early on exit, so a hero that became a target is never removed from
-            // Targets.
+            // Heroes that are not targets return early on exit; a hero that became a target is
+            // removed from Targets below.
             if (GlobalConfig.HeroConfigs.ContainsKey(soldier.Config.SoldierType))
             {
                 // A single flag, so any hero leaving clears it even if another hero is still
                 // inside.
                 HasHero = false;
                 OnHeroExit?.Invoke();
-                return;
+                if (!targets.Contains(soldier.SoldierIndex))
+                {
+                    return;
+                }
             }
 
             if (soldier.Config.SoldierType == "夜战怪")
