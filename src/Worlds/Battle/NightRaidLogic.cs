@@ -329,7 +329,7 @@ namespace Worlds.Battle
             var moveComponent = _body.moveComponent;
             // Continues from the path point nearest the current position instead of restarting at
             // the first one.
-            pathIdx = SoldierBase.FindPathIndex(_body.TerrainPath, _body.transform.position, 0);
+            pathIdx = SoldierBase.FindPathIndex(_body.TerrainPath, _body.LocalPos, 0);
 
             moveComponent.CurPathIdx = pathIdx;
             moveComponent.IsReverse = isReverse;

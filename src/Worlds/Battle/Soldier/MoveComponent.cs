@@ -293,12 +293,20 @@ namespace Worlds.Battle.Soldier
             UpdateMovingType();
             SwitchAnim(this._animState, true);
             // Only advance to the next point once this one is reached; at the last point
-            // OnMoveToEnd stops the unit instead.
+            // OnMoveToEnd stops the unit instead, and a skill move stops at its own target.
             if (VectorHelper.Approximately (Soldier.LocalPos , targetPos))
             {
                 if (!OnMoveToEnd())
                 {
-                    CurPathIdx++;
+                    if (State == MovingState.Skill)
+                    {
+                        IsMoveToEnd = true;
+                        Stop("移动到终点");
+                    }
+                    else
+                    {
+                        CurPathIdx++;
+                    }
                 }
             }
         }
@@ -339,7 +347,7 @@ namespace Worlds.Battle.Soldier
                 // On a night raid, a reversed unit that ends back at its start point is removed as
                 // having reached the end.
                 if (this.Soldier.World.SceneConfig.SceneMode == SceneMode.NightRaid
-                    && VectorHelper.Approximately(this.Soldier.transform.position, this.StartPos)
+                    && VectorHelper.Approximately(this.Soldier.LocalPos, this.StartPos)
                     && IsReverse)
                 {
                     this.Soldier.OnDeath(0, DeathType.ToEnd);
@@ -453,16 +461,16 @@ namespace Worlds.Battle.Soldier
             for (int i = CurPathIdx; i < Path.Count; i++)
             {
                 Vector3 Pos = Path[i];
+                PassDis += (CurrentPos - Pos).magnitude;
                 if (PassDis >= dis)
                 {
                     // The direction points from the path point back toward the previous one, and
-                    // dis - PassDis is zero or negative here.
+                    // PassDis - dis is zero or positive here.
                     Vector3 pos = (CurrentPos - Pos).normalized;
-                    Soldier.LocalPos = CurrentPos + pos * (dis - PassDis);
+                    Soldier.LocalPos = Pos + pos * (PassDis - dis);
                     CurPathIdx = i;
                     return;
                 }
-                PassDis += (CurrentPos - Pos).magnitude;
                 CurrentPos = Pos;
             }
         }
