@@ -50,7 +50,7 @@ namespace Worlds.Battle.Soldier
             World = soldier.World;
 
             // Indices are collected first and removed in reverse, so earlier removals do not shift
-            // later ones. This lookup assumes Skill_IDs is not null.
+            // later ones. A null Skill_IDs removes every skill.
             Span<int> removeTmp = stackalloc int[_skillComps.Count];
             int removeTmpIdx = 0;
             //删除未在技能列表里的技能
@@ -58,7 +58,7 @@ namespace Worlds.Battle.Soldier
             {
                 SkillComp skillComp = _skillComps[i];
 
-                if (Array.IndexOf(soldier.Config.Skill_IDs, skillComp.ID) == -1)
+                if (soldier.Config.Skill_IDs == null || Array.IndexOf(soldier.Config.Skill_IDs, skillComp.ID) == -1)
                 {
                     removeTmp[removeTmpIdx++] = i;
                 }
