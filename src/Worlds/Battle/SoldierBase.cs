@@ -438,7 +438,7 @@ namespace Worlds.Battle
         /// <summary>
         /// Remaining distance to the path end: the distance from the current position to the
         /// current waypoint, plus every leg after it. A PathLineIndex of -1 starts the sum at
-        /// waypoint 0. Because i starts at 0, the i-1 branch is never reached there.
+        /// waypoint 0, measured from the current position like the current waypoint.
         /// </summary>
         public float PathLineEndSpace
         {
@@ -447,7 +447,7 @@ namespace Worlds.Battle
                 float space = 0;
                 for (int i = PathLineIndex == -1 ? 0 : PathLineIndex; i < TerrainPath.Count; i++)
                 {
-                    if (i == PathLineIndex)
+                    if (i == PathLineIndex || i == 0)
                     {
                         space += (transform.position - TerrainPath[i]).magnitude;
                         continue;
