@@ -44,15 +44,15 @@ namespace Worlds.Battle
         /// </summary>
         public bool BuildEnd { get { return SoldierCreateIdx >= SoldierBuildConfigs.Count; } }
         /// <summary>
-        /// A wave can be called early only while running, before the first wave, or once the next
-        /// spawn belongs to a wave that has not begun.
+        /// A wave can be called early only while running, before the first wave is called, or once
+        /// the next spawn belongs to a wave that has not begun.
         /// </summary>
         public bool CanDispatch
         {
             get
             {
                 if (!Enabled) { return false; }
-                if (CurrentTurn == 0) { return true; }
+                if (CurrentTurn == 0) { return FristCreateTime == 0; }
                 if (SoldierCreateIdx >= SoldierBuildConfigs.Count) { return false; }
                 if (CurrentTurn == SoldierBuildConfigs[SoldierCreateIdx].TurnID) { return false; }
                 // Compares the next spawn time with elapsed battle time, so it also stays true
