@@ -116,8 +116,8 @@ namespace Worlds.Battle
             showTowerInfo(_comps, tower);
         }
         /// <summary>
-        /// Both branches can run in one tick if both flags are set; showing one kind does not clear
-        /// the other flag.
+        /// Both branches can run in one tick if both flags are set; showing a tower does not clear
+        /// the soldier flag.
         /// </summary>
         public void LogicUpdate()
         {
@@ -207,6 +207,8 @@ namespace Worlds.Battle
             // over.
             updateSoldierInfo(comps, soldier);
             
+            _updateTowerInfo = false;
+            _tower = null;
             _updateSoldierInfo = true;
             _soldierInfo = soldier;
             comps.PanelEffect.Show();
@@ -382,9 +384,8 @@ namespace Worlds.Battle
                 comps.MoveRange_RT.gameObject.SetActive(false);
             }
             
-            // Relies on showTowerInfo having activated the debug box only when a top soldier
-            // exists.
-            if ( comps.DebugText.transform.parent.gameObject.activeSelf)
+            // Debug text is refreshed only while the box is shown and a top soldier still exists.
+            if ( comps.DebugText.transform.parent.gameObject.activeSelf && tower.TopSoldiers.Count > 0)
             {
 
                 SoldierBase soldier = tower.TopSoldiers[0];
