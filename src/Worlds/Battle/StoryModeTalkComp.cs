@@ -76,7 +76,7 @@ namespace Worlds.Battle
             {
                 onTalk();
 
-                trackEntry.Event -= onBuildingEvent;
+                SpineAnim.AnimationState.Event -= onBuildingEvent;
             }
         }
         private void onTalk()
