@@ -88,7 +88,7 @@ namespace Worlds.Battle
                     {
                         if (_effect.ContainsKey(tower.TowerIndex))
                         {
-                            foreach (var item in _effect[tower.TowerIndex])
+                            foreach (var item in _effect[tower.TowerIndex] ?? new List<GameObject>())
                             {
                                 GameObject.Destroy(item);
                             }
@@ -137,6 +137,11 @@ namespace Worlds.Battle
             _effect.Add(tower.TowerIndex, null);
 
             GameObject effect = await Addressables.InstantiateAsync("Battle/FX/Buff/" + prefab + ".prefab", tower.transform, false).Task;
+            if (!_effect.ContainsKey(tower.TowerIndex) || _effect[tower.TowerIndex] != null)
+            {
+                GameObject.Destroy(effect);
+                return;
+            }
 
             List<GameObject> items = new();
             var back = effect.transform.GetChild(0).gameObject;
