@@ -54,6 +54,11 @@ namespace Worlds.Battle
             if (!TowerTypeHelper.AcceptableTowerBuff(tower.TowerType)) return;
 
             towers.Remove(tower);
+            if (tower == currTower && !towers.Contains(tower))
+            {
+                RemoveBuff(tower);
+                currTower = null;
+            }
         }
 
         private void OnDisable()
@@ -109,6 +114,11 @@ namespace Worlds.Battle
             // asset loads.
             _effect.Add(tower.TowerIndex, null);
             var sculpture = await Addressables.InstantiateAsync("Battle/FX/Buff/" + prefab + ".prefab", tower.transform).Task;
+            if (!_effect.TryGetValue(tower.TowerIndex, out var pending) || pending != null)
+            {
+                Destroy(sculpture);
+                return;
+            }
             List<GameObject> effects = new List<GameObject>();
             // The prefab must have at least two children, which are used as the two buff effects.
             var eff1 = sculpture.transform.GetChild(0).gameObject;
@@ -122,15 +132,17 @@ namespace Worlds.Battle
 
         private void AddBuff(TowerBase tower)
         {
+            bool hasEntry = _effect.ContainsKey(tower.TowerIndex);
             foreach (var id in SkillConfig.BuffId)
             {
                 var buffConfig = GlobalConfig.BuffIds[id];
 
                 // The effect and buffs are skipped for any tower that already has an entry, so
                 // re-adding the current tower does nothing.
-                if (!_effect.ContainsKey(tower.TowerIndex))
+                if (!hasEntry)
                 {
-                    addBuffEffect(tower, buffConfig.Node, buffConfig.TowerPrefab);
+                    if (!_effect.ContainsKey(tower.TowerIndex))
+                        addBuffEffect(tower, buffConfig.Node, buffConfig.TowerPrefab);
 
                     foreach (var mTSoldier in tower.TopSoldiers)
                     {
@@ -148,8 +160,9 @@ namespace Worlds.Battle
 
                 if (_effect.ContainsKey(tower.TowerIndex))
                 {
-                    foreach (var eff in _effect[tower.TowerIndex])
-                        Destroy(eff);
+                    if (_effect[tower.TowerIndex] != null)
+                        foreach (var eff in _effect[tower.TowerIndex])
+                            Destroy(eff);
 
                     _effect.Remove(tower.TowerIndex);
                 }
