@@ -53,6 +53,10 @@ namespace Worlds.GameMap
         /// </summary>
         private void onValueChanged(bool arg0)
         {
+            if (_config == null)
+            {
+                return;
+            }
             if (arg0)
             {
                 
