@@ -318,6 +318,10 @@ namespace Worlds.GameMap
         /// </summary>
         private void OnBtnEquipRemove(object obj)
         {
+            if (EquipmentPart.currWareType == null) // 没有选中物品不可以卸载
+            {
+                return;
+            }
             EquipmentPart.equipFlag = 2;
             foreach (var item in _comps.ReadyEquip.GetComponentsInChildren<EquipmentPartReadyItemComp>())
             {
