@@ -48,8 +48,8 @@ namespace Worlds.GameMap
         }
         public override void Dispose()
         {
-            _partInput.Dispose();
-            _partOutput.Dispose();
+            _partInput?.Dispose();
+            _partOutput?.Dispose();
         }
         public override void OnEnable()
         {
@@ -62,8 +62,8 @@ namespace Worlds.GameMap
         public override void OnDisable()
         {
             base.OnDisable();
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             removeListener();
         }
 

@@ -19,8 +19,8 @@ namespace Worlds.GameMap
 
         public override void Dispose()
         {
-            _partInput.Dispose();
-            _partOutput.Dispose();
+            _partInput?.Dispose();
+            _partOutput?.Dispose();
         }
 
         public override void OnEnable()
@@ -34,10 +34,10 @@ namespace Worlds.GameMap
         public override void OnDisable()
         {
             base.OnDisable();
-            // Unlike OnEnable these calls have no null checks and throw if disabled before the
+            // Like OnEnable these calls use null checks, since the part may be disabled before the
             // panel has loaded.
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             removeListener();
         }
         private void addListener()
