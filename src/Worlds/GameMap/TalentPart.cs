@@ -21,7 +21,7 @@ namespace Worlds.GameMap
         public TalentPart(EVLARO.Play.WorldBase worldBase) : base(worldBase)
         {
             // The panel loads asynchronously, so input and output stay null until it finishes;
-            // OnEnable tolerates that, while OnDisable and Dispose do not.
+            // OnEnable, OnDisable and Dispose tolerate that.
             loadPanel();
         }
         public bool Changed { get { return _oldTree != null; } }
@@ -36,8 +36,8 @@ namespace Worlds.GameMap
 
         public override void Dispose()
         {
-            _partInput.Dispose();
-            _partOutput.Dispose();
+            _partInput?.Dispose();
+            _partOutput?.Dispose();
         }
 
         public override void OnEnable()
@@ -50,8 +50,8 @@ namespace Worlds.GameMap
         public override void OnDisable()
         {
             base.OnDisable();
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             removeListener();
         }
 
