@@ -19,7 +19,7 @@ namespace Worlds.Login
 
         public override void Dispose()
         {
-            _partInput.Dispose();
+            _partInput?.Dispose();
 
 
         }
@@ -35,7 +35,7 @@ namespace Worlds.Login
         public override void OnDisable()
         {
             base.OnDisable();
-            _partInput.OnDisable();
+            _partInput?.OnDisable();
             removeListener();
         }
 
