@@ -14,8 +14,8 @@ namespace Worlds.Login
         }
         public override void Dispose()
         {
-            _partInput.Dispose();
-            _partOutput.Dispose();
+            _partInput?.Dispose();
+            _partOutput?.Dispose();
         }
 
         public override void OnEnable()
@@ -30,8 +30,8 @@ namespace Worlds.Login
         public override void OnDisable()
         {
             base.OnDisable();
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             removeListener();
         }
 
