@@ -20,8 +20,8 @@ namespace Worlds.Login
 
         public override void Dispose()
         {
-            _partInput.Dispose();
-            _partOutput.Dispose();
+            _partInput?.Dispose();
+            _partOutput?.Dispose();
         }
 
         #region 对象池
@@ -39,8 +39,8 @@ namespace Worlds.Login
         {
             base.OnDisable();
 
-            _partInput.OnDisable();
-            _partOutput.OnDisable();
+            _partInput?.OnDisable();
+            _partOutput?.OnDisable();
             removeListener();
         }
         #endregion
