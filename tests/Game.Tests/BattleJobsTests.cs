@@ -223,6 +223,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASkillMoveThatEndsMidPathArrivesAndKeepsItsPathIndex()
+        {
+            var world = Start();
+            var mc = world.Part<Hero>().Heros[0].moveComponent;
+            var hero = world.Part<Hero>().Heros[0];
+            var p = hero.LocalPos;
+            hero.TerrainPath = new List<Vector3> { p, p + new Vector3(100, 0, 0), p + new Vector3(200, 0, 0) };
+            mc.CurPathIdx = 0;
+            mc.SkillMove(world.Terrain.transform.position + p + new Vector3(0, 20, 0));
+            Assert.True(FrameDriver.RunUntil(() => mc.IsMoveToEnd, 3), "the skill move never arrived");
+            Assert.Equal(0, mc.CurPathIdx);
+        }
+
+        [Fact]
         public void WithTalent5BoughtTheHeroSlotMakesTheHeroCastItsSkillWhereTheMapIsClicked()
         {
             var world = Start(record: r => r.GetHeroRecord(r.CurrentHero).TalentTree[4] = 1);
@@ -448,6 +462,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWeatherRemovedWhileItLoadsIsNotShown()
+        {
+            var world = Start(terrain: t =>
+            {
+                var sand = Prefab("Weather/Prefab/SandStorm.prefab").GetComponent<Weather>();
+                (sand.WeatherName, sand.WeatherType) = (WeatherName.SandStorm, WeatherType.Storm);
+            });
+            var weather = world.Terrain.WeatherSystem;
+            // Shown, as a click on PointZZB does, and taken back, as WeatherSet does, before it has loaded.
+            weather.Show(WeatherName.SandStorm);
+            weather.Remove(WeatherName.SandStorm);
+            FrameDriver.RunFor(1);
+            Assert.False(weather.Contains(WeatherType.Storm), "the removed sandstorm came back");
+        }
+
+        [Fact]
         public void ClickingASoldierOnTheMapShowsItsInfo()
         {
             var world = Start();
@@ -463,6 +493,23 @@ namespace Game.Tests
             // A click elsewhere on the map closes it.
             ClickMap(enemy.transform.position + new Vector3(0, 300, 0));
             Assert.False(panel.PanelEffect.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheHeroKeyAfterATowerShowsOnlyTheHerosInfo()
+        {
+            var world = Start();
+            var tower = world.Terrain.TowerBases[0];
+            BattleTests.Operate(tower, 0);
+            var panel = GameObject.Find("SoldierInfoPartPanel").GetComponent<SoldierInfoPartPanelComps>();
+            EventSystem.Click(tower.gameObject);
+            FrameDriver.Step();
+            Assert.True(panel.Range_RT.gameObject.activeSelf);
+            // The hero key shows the hero instead: the tower's range goes and stays gone.
+            Press(KeyCode.H);
+            FrameDriver.RunFor(0.2f);
+            Assert.Equal(MultiLanguage.ToCL(world.Part<Hero>().Heros[0].Config.Name), panel.Name.text);
+            Assert.False(panel.Range_RT.gameObject.activeSelf);
         }
 
         [Fact]
@@ -502,13 +549,16 @@ namespace Game.Tests
             Assert.True(FrameDriver.RunUntil(() => Pop() == null, 3), "the pop-up stayed");
         }
 
-        [Fact]
-        public void AStoryTalkShowsItsLineWithTheOperationsOffUntilItEnds()
+        [Theory]
+        [InlineData("")]
+        [InlineData("Anim02")]
+        public void AStoryTalkShowsItsLineWithTheOperationsOffUntilItEnds(string lineAnim)
         {
-            // The shipped talk table has no rows: one two-second line for the scene's talk.
+            // The shipped talk table has no rows: one two-second line for the scene's talk, with
+            // or without an animation of its own, which fires "Talk" too.
             var world = Start(c =>
             {
-                var line = new GlobalStoryModeTalkConfig($"9001,{GameRecordDatas.RecordDatas.LanguageIndex},Hold#the road,2,1,,");
+                var line = new GlobalStoryModeTalkConfig($"9001,{GameRecordDatas.RecordDatas.LanguageIndex},Hold#the road,2,1,{lineAnim},");
                 GlobalConfig.StoryModeTalkConfigs = GlobalConfig.StoryModeTalkConfigs.Append(line).ToArray();
             }, t =>
             {
@@ -519,7 +569,7 @@ namespace Game.Tests
                 var spine = new GameObject("spine");
                 spine.transform.SetParent(step.transform, false);
                 talk.SpineAnim = spine.AddComponent<SkeletonGraphic>();
-                talk.SpineAnim.skeletonDataAsset = Skeleton("Talker", 0, ("Anim01", "Talk"));
+                talk.SpineAnim.skeletonDataAsset = Skeleton("Talker", 0, ("Anim01", "Talk"), ("Anim02", "Talk"));
             });
             var bubble = world.Part<StoryModePart>().Comps.TaskComp;
             Assert.True(FrameDriver.RunUntil(() => bubble.Task_Text.text == "Hold\nthe road", 2), "the talk did not show");
@@ -528,6 +578,7 @@ namespace Game.Tests
             Assert.True(FrameDriver.RunUntil(() => world.Part<BuildOperate>().Enabled, 4), "the operations were not given back");
             Assert.False(bubble.gameObject.activeSelf);
             Assert.True(world.Part<PositionOperate>().Enabled);
+            Assert.True(UnityEngine.Object.FindObjectOfType<BossBloodStripComps>().gameObject.activeSelf, "the boss strip stayed hidden");
         }
 
         [Fact]

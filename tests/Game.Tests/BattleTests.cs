@@ -467,5 +467,35 @@ namespace Game.Tests
             Operate(tower, 4);
             Assert.True(data.Gold >= gold + 108, "sold for " + (data.Gold - gold));
         }
+
+        [Fact]
+        public void AFirstWaveCalledBeforeItsFirstSpawnCannotBeCalledAgain()
+        {
+            var world = StartBattle();
+            var builder = world.Part<SoldierBuilderManager>();
+            builder.SoldierBuildConfigs.ForEach(r => r.StartTime += 10);
+            Assert.True(builder.CanDispatch);
+            world.Messenger.Broadcast(BattleWorldMsgID.SoldierBuilder_Start, Vector3.zero);
+            FrameDriver.RunFor(0.5f);
+            Assert.Equal(0, builder.CurrentTurn);
+            Assert.False(builder.CanDispatch);
+        }
+
+        [Fact]
+        public void AnAttackPlayedAgainAfterItEndedStartsFromItsFirstFrame()
+        {
+            var world = StartBattle();
+            var spine = BuildArchers(world).TopSoldiers[0].SpineController;
+            // The archers' shot clips last 0.3 s.
+            Assert.NotNull(spine.Play(SoldierAnimState.AttackThrow, SkillNames.ArcherAttack, 1, null, false));
+            FrameDriver.RunFor(0.5f);
+            var again = spine.Play(SoldierAnimState.AttackThrow, SkillNames.ArcherAttack, 1, null, false);
+            Assert.Equal(0f, again.TrackTime, 3);
+            // A play refused while the appear clip runs keeps the appear state.
+            spine.Graphic.AnimationState.Data.SkeletonData.FindAnimation("General/Appear_S").Duration = 1;
+            Assert.NotNull(spine.PlayAriseAnima(SoldierAnimState.Appear));
+            Assert.Null(spine.Play(SoldierAnimState.AttackThrow, SkillNames.ArcherAttack, 1, null, false));
+            Assert.Equal((SoldierAnimState.Appear, SkillNames.None), (spine.CurrentAnimState, spine.CurrentSkillId));
+        }
     }
 }

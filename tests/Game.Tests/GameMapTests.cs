@@ -154,6 +154,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARemovedWareCannotBeRemovedAgainWhileAnotherIsEquipped()
+        {
+            var map = StartMap(SetUpEquipmentPanel);
+            map.MapData.Equipment = new[] { 1, 0, 2 };
+            EventSystem.Click(Panel<MapMainPanelComps>("MainPanel").Equip.gameObject);
+            var panel = Panel<EquipmentPartComps>("EquipmentPartPanel");
+            FrameDriver.Step();
+            var items = panel.ItemRowsContent.GetChild(0).GetComponentsInChildren<EquipmentPartItemComp>();
+            EventSystem.Click(items[0].gameObject);
+            EventSystem.Click(items[0].gameObject);
+            EventSystem.Click(panel.btnRemove.gameObject);
+            // The remove button is still shown; a second press removes nothing.
+            EventSystem.Click(panel.btnRemove.gameObject);
+            Assert.Equal(new[] { 0, 0, 2 }, GameRecordDatas.Decode(File.ReadAllText(GameRecordDatas.Path)).Records[0].Equipment);
+            NoErrors();
+        }
+
+        [Fact]
         public void TalentTreeBuysWithStarsFromTheCampBuildingAndResets()
         {
             var map = StartMap();
