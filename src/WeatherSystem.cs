@@ -36,7 +36,7 @@ public class WeatherSystem : MonoBehaviour
         // Picks one configured wind direction at random. The WindDirection array needs at least
         // one entry.
         randomWD = Random.Range(0, world.SceneConfig.WindDirection.Length);
-        wind = (WindDirection)world.SceneConfig.WindDirection[randomWD];
+        wind = world.SceneConfig.WindDirection[randomWD];
         
         // The flags read wind, so this call has to follow the pick above.
         FlagShow();

@@ -51,7 +51,7 @@ namespace Worlds.Battle
             }
             // Sound id 202 is fixed, not taken from this skill's ID.
             StartCoroutine(CreateBullet(attackNum));
-            MonoSingleton<AudioManagerSource>.I.PlayAsync(string.Format("SFX_Skill{0}_01",(int)202));
+            MonoSingleton<AudioManagerSource>.I.PlayAsync(string.Format("SFX_Skill{0}_01",202));
         }
 
         IEnumerator CreateBullet(int atkNum)

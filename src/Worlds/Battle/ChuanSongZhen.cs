@@ -111,7 +111,7 @@ namespace Worlds.Battle
             {
                 GameObject cszbuff2 = Instantiate(cszPrefab_buff2, item.transform);
                 bool have = false;
-                var buffPos = item.GetBoneNodePos("Buff2", ref have) - (Vector3)item.LocalPos;
+                var buffPos = item.GetBoneNodePos("Buff2", ref have) - item.LocalPos;
                 cszbuff2.transform.localPosition = have ? buffPos : item.transform.localPosition;
                 cszbuff2.GetComponent<Worlds.Battle.Bullet.BulletDayNight>().Init();
                 cszbuff2.GetComponent<Worlds.Battle.Bullet.BulletDayNight>().Current.GetComponent<FX>().PlayEndAction = () =>

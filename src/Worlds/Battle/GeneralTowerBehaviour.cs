@@ -358,7 +358,7 @@ namespace Worlds.Battle
             var soldierTypes = _towerbase.Config.TopSoldiers;
             var soliderCount = soldierTypes == null ? 0 : soldierTypes.Length;
             var soldiers = _towerbase.TopSoldiers;
-            var config = _towerbase.Config as TowerConfig;
+            var config = _towerbase.Config;
             for (int i = 0; i < soliderCount; i++)
             {
                 // Existing slots are reconfigured in place, and only indices past the current
@@ -468,7 +468,7 @@ namespace Worlds.Battle
 
         private void PlayTowerAudio()
         {
-            TowerConfig config = _towerbase.Config as TowerConfig;
+            TowerConfig config = _towerbase.Config;
             switch (config.TowerType)
             {
                 case TowerType.Archer:

@@ -221,7 +221,7 @@ namespace Worlds.Battle
             // Default clip for Idle and for any state not listed below. rotateRange stays (0, 0)
             // from its initialisation.
             animName = GeneralAnimName(SpineAnimNames.Stand_S);
-            switch ((SoldierAnimState)state)
+            switch (state)
             {
                 // Single-direction clips face one way. The left half, [180, 360), is mirrored.
                 case SoldierAnimState.Create: animName = GeneralAnimName(SpineAnimNames.Arise_S); rotateRange = new Vector2(0, 0); flip = inRange(rotate, 180, 0); break;

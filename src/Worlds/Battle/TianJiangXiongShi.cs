@@ -40,7 +40,7 @@ namespace Worlds.Battle
         {
             // Moves LastRunAt back by the countdown times the weight; a countdown of 10 with a
             // weight of 0.5 brings the skill 5 seconds closer to ready.
-            LastRunAt -= _world.Part<SoldierBuilderManager>().Downcount * (float)BattleWorld.GlobalConfig[BattleGlobalConfigKeys.PlayerSkill_Meteorite_CD_Weight].Single;
+            LastRunAt -= _world.Part<SoldierBuilderManager>().Downcount * BattleWorld.GlobalConfig[BattleGlobalConfigKeys.PlayerSkill_Meteorite_CD_Weight].Single;
         }
 
         private void OnDestroy()
