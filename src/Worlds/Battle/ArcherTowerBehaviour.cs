@@ -303,8 +303,7 @@ namespace Worlds.Battle
                 soldierIndex %= _towerbase.TopSoldiers.Count;
             }
 
-            SoldierBase soldier = _towerbase.TopSoldiers[soldierIndex];
-            return soldier;
+            return _towerbase.TopSoldiers[soldierIndex];
         }
 
         public override float ItemRange(BuildOperateConfig itemConfig)

@@ -147,8 +147,7 @@ namespace Worlds.Battle
                     curPaths.Add(temp);
                 }
             }
-            CurvyPath curvyPath = curPaths.Random().GetComponent<CurvyPath>();
-            return curvyPath;
+            return curPaths.Random().GetComponent<CurvyPath>();
         }
 
     }

@@ -1052,7 +1052,7 @@ namespace Worlds.Battle
                     return null;
                 }
             }
-            var data = new BulletAttackData()
+            return new BulletAttackData()
             {
                 SkillComp = this,
                 Origin = LogicDataSoldier,
@@ -1060,7 +1060,6 @@ namespace Worlds.Battle
                 BallisticType = ballisticType,
                 Power = atkPower == 0 ? Power : new Vector2(atkPower, atkPower),
             };
-            return data;
         }
 
         public bool InRange(SoldierBase target)

@@ -380,8 +380,7 @@ namespace Worlds.Battle
         {
             GameObject prefab = (WorldBase.Current as BattleWorld).Part<SoldierBuilderManager>().SoldierBasePrefab;
             GameObject gameObj = Instantiate(prefab, parent);
-            var comp = gameObj.GetComponent<SoldierBase>();
-            return comp;
+            return gameObj.GetComponent<SoldierBase>();
         }
 
 

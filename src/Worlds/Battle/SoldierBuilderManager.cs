@@ -83,8 +83,7 @@ namespace Worlds.Battle
                 if (SoldierCreateIdx == 0) { return SoldierBuildConfigs[SoldierCreateIdx].StartTime; }
                 else if (SoldierCreateIdx < SoldierBuildConfigs.Count)
                 {
-                    float delta = SoldierBuildConfigs[SoldierCreateIdx].StartTime - SoldierBuildConfigs[SoldierCreateIdx - 1].StartTime;
-                    return delta;
+                    return SoldierBuildConfigs[SoldierCreateIdx].StartTime - SoldierBuildConfigs[SoldierCreateIdx - 1].StartTime;
                 }
                 else return 0;
             }

@@ -138,8 +138,7 @@ namespace Worlds.Battle
                 }
             }
             Transform line = roads.Random();
-            CurvyPath path = line.GetComponent<CurvyPath>();
-            return path;
+            return line.GetComponent<CurvyPath>();
         }
 
     }
