@@ -17,7 +17,7 @@ namespace Worlds.Battle
         private void Awake()
         {
             // Layer 19 is set on wake, so a layer set in the scene is replaced.
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
         }
         private void OnTriggerEnter2D(Collider2D other)
         {

@@ -18,7 +18,7 @@ namespace Worlds.Battle
         public SkillNames FromSoldierSkill;
         private void Awake()
         {
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
         }
         private void OnTriggerEnter2D(Collider2D other)
         {

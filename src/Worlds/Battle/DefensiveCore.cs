@@ -11,7 +11,7 @@ namespace Worlds.Battle
         {
             // Layer 19 is set in code so the trigger collides with soldiers whatever layer the
             // prefab was saved with.
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
         }
 
         private void OnTriggerEnter2D(Collider2D other)

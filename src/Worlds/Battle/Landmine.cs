@@ -25,7 +25,7 @@ namespace Worlds.Battle
 
         void Start()
         {
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
         }
 
         public void Init()

@@ -11,7 +11,7 @@ namespace Worlds.Battle
         private static readonly Dictionary<SoldierBase, int> silenceCounts = new Dictionary<SoldierBase, int>();
         void Awake()
         {
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
         }
 
         private void OnTriggerEnter2D(Collider2D other)

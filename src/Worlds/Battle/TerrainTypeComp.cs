@@ -15,7 +15,7 @@ namespace Worlds.Battle
 
         void Awake()
         {
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace Worlds.Battle
 
         void Awake()
         {
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
         }
         /// <summary>
         /// Uses Stay, not Enter, so a soldier that was already inside still gets moved once its

@@ -20,7 +20,7 @@ namespace Worlds.Battle
         void Awake()
         {
             _world = WorldBase.Current as BattleWorld;
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
             // Animation stays frozen at time scale 0 until a soldier passes through.
             Graphic.AnimationState.TimeScale = 0;
         }

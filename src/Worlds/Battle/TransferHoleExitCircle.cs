@@ -19,7 +19,7 @@ namespace Worlds.Battle
         {
             _world = WorldBase.Current as BattleWorld;
             Graphic.AnimationState.TimeScale = 0;
-            gameObject.layer = 19;
+            gameObject.layer = Layers.Terrain;
         }
         /// <summary>
         /// The collider is not used; any call restarts or extends the exit animation.
