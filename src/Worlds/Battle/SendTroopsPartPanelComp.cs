@@ -92,8 +92,8 @@ namespace Worlds.Battle
             {
                 offsetPosScale = PathTip.TanMaShowPos;
             }
-            var offset = 1 * offsetPosScale;
-            var pos = SoldierBase.GetPredictPos(offset, 150, startPos, index, path);
+            var offset = SoldierBuilderManagerOutput.SENDTROOPS_OFFSETTIME * offsetPosScale;
+            var pos = SoldierBase.GetPredictPos(offset, SoldierBuilderManagerOutput.SENDTROOPS_SPEED, startPos, index, path);
             //进度位置加上父亲节点的位置,（copath的位置是全局坐标）,也就说terrain是原点
             transform.position = TerrainPos + pos;
             // The arrow points back from the marker toward the path start.
