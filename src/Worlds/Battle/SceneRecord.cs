@@ -67,9 +67,9 @@ namespace Worlds.Battle
             Dictionary<Vector2Int, int> _repeat = new Dictionary<Vector2Int, int>();
             foreach (KeyValuePair<Vector2Int, int> item in _buildTower)
             {
-                if (towerType == "*")
+                if (towerType == ScorePart.ANYTHING)
                 {
-                    if (towerLevel != "*")
+                    if (towerLevel != ScorePart.ANYTHING)
                     {
                         // With type "*", the level field is a minimum; with a given type, it must
                         // match exactly.
@@ -88,7 +88,7 @@ namespace Worlds.Battle
                 {
                     if (StringHelper.ToInt32(towerType) == item.Key.x)
                     {
-                        if (towerLevel != "*")
+                        if (towerLevel != ScorePart.ANYTHING)
                         {
                             if (StringHelper.ToInt32(towerLevel) != item.Key.y)
                             {

@@ -15,8 +15,7 @@ namespace Worlds.Battle
     public class ScorePart : EVLARO.Play.Part<BattleWorld>
     {
         /// <summary>
-        /// Wildcard token used in rule fields to mean "match any value"; the rule checks below
-        /// compare against the literal "*" rather than this constant.
+        /// Wildcard token used in rule fields to mean "match any value".
         /// </summary>
         public const string ANYTHING = "*";
 
@@ -312,9 +311,9 @@ namespace Worlds.Battle
                             // with a given level, each entry at or above it adds 1.
                             foreach (Vector3Int tower in gameRecordData.ScoreRecord.BuildTowers)
                             {
-                                if (_towerLevel == "*")
+                                if (_towerLevel == ANYTHING)
                                 {
-                                    if (_towerType == "*" || StringHelper.ToInt32(_towerType) == tower.x)
+                                    if (_towerType == ANYTHING || StringHelper.ToInt32(_towerType) == tower.x)
                                     {
                                         if (tower.y == 1)
                                         {
@@ -324,7 +323,7 @@ namespace Worlds.Battle
                                 }
                                 else
                                 {
-                                    if (_towerType == "*" || StringHelper.ToInt32(_towerType) == tower.x)
+                                    if (_towerType == ANYTHING || StringHelper.ToInt32(_towerType) == tower.x)
                                     {
                                         if (StringHelper.ToInt32(_towerLevel) <= tower.y)
                                         {
@@ -367,11 +366,11 @@ namespace Worlds.Battle
                             {
                                 // Fields: skill, soldier type, faction, required kills; "*" in any
                                 // filter matches everything.
-                                if (_rule[1] == "*" || StringHelper.ToEnum<SkillNames>(_rule[1]) == _killSoldier.SkillId)
+                                if (_rule[1] == ANYTHING || StringHelper.ToEnum<SkillNames>(_rule[1]) == _killSoldier.SkillId)
                                 {
-                                    if (_rule[2] == "*" || _rule[2] == _killSoldier.SoldierType)
+                                    if (_rule[2] == ANYTHING || _rule[2] == _killSoldier.SoldierType)
                                     {
-                                        if (_rule[3] == "*" || StringHelper.ToInt32(_rule[3]) == Convert.ToInt32(_killSoldier.SoldierFaction))
+                                        if (_rule[3] == ANYTHING || StringHelper.ToInt32(_rule[3]) == Convert.ToInt32(_killSoldier.SoldierFaction))
                                         {
                                             _soldierCount += _killSoldier.Count;
                                         }
@@ -423,7 +422,7 @@ namespace Worlds.Battle
                             int _lockedLevel = StringHelper.ToInt32(_rule[2]);
                             foreach (HeroRecord _item in gameRecordData.HeroRecords)
                             {
-                                if (_rule[1] == "*" || _rule[1] == _item.SoldierType)
+                                if (_rule[1] == ANYTHING || _rule[1] == _item.SoldierType)
                                 {
                                     // A hero counts only if the scene named in its hero config's
                                     // UnLock is in the played scene list; any matching hero at the
@@ -446,19 +445,19 @@ namespace Worlds.Battle
                             {
                                 if (item.HP > 0)
                                 {
-                                    if (_rule[1] == "*" || StringHelper.ToInt32(_rule[1]) == item.SceneID)
+                                    if (_rule[1] == ANYTHING || StringHelper.ToInt32(_rule[1]) == item.SceneID)
                                     {
-                                        if (_rule[2] == "*" || StringHelper.ToEnum<SceneMode>(_rule[2]) == item.Mode)
+                                        if (_rule[2] == ANYTHING || StringHelper.ToEnum<SceneMode>(_rule[2]) == item.Mode)
                                         {
-                                            if (_rule[3] == "*" || StringHelper.ToInt32(_rule[3]) == item.Diffiuclty)
+                                            if (_rule[3] == ANYTHING || StringHelper.ToInt32(_rule[3]) == item.Diffiuclty)
                                             {
                                                 // Field 4 is a minimum star count for this battle,
                                                 // not for the stored scene; field 6 must equal this
                                                 // battle's exact hero death count. Field 5 is not
                                                 // read.
-                                                if (_rule[4] == "*" || StringHelper.ToInt32(_rule[4]) <= sceneRecord.GetStar())
+                                                if (_rule[4] == ANYTHING || StringHelper.ToInt32(_rule[4]) <= sceneRecord.GetStar())
                                                 {
-                                                    if (_rule[6] == "*" || StringHelper.ToInt32(_rule[6]) == sceneRecord.GetHeroDead())
+                                                    if (_rule[6] == ANYTHING || StringHelper.ToInt32(_rule[6]) == sceneRecord.GetHeroDead())
                                                     {
                                                         return true;
                                                     }
@@ -489,11 +488,11 @@ namespace Worlds.Battle
                                 {
                                     // Difficulty and star fields are minimums; field 4 is the
                                     // number of won scenes required.
-                                    if (_rule[1] == "*" || StringHelper.ToInt32(_rule[1]) <= item.Diffiuclty)
+                                    if (_rule[1] == ANYTHING || StringHelper.ToInt32(_rule[1]) <= item.Diffiuclty)
                                     {
-                                        if (_rule[2] == "*" || StringHelper.ToEnum<SceneMode>(_rule[2]) == item.Mode)
+                                        if (_rule[2] == ANYTHING || StringHelper.ToEnum<SceneMode>(_rule[2]) == item.Mode)
                                         {
-                                            if (_rule[3] == "*" || StringHelper.ToInt32(_rule[3]) <= GameRecordData.GetStar(GlobalConfig.BattleSceneConfigs, item))
+                                            if (_rule[3] == ANYTHING || StringHelper.ToInt32(_rule[3]) <= GameRecordData.GetStar(GlobalConfig.BattleSceneConfigs, item))
                                             {
                                                 _completeCount++;
                                             }
