@@ -19,7 +19,7 @@ namespace Worlds.Battle
                 _ellipseCollider2D.Width = _range;
                 // The ellipse height is the width divided by 1.4, the same ratio used by
                 // OverlapEllipseSoldier, so alert triggers and area checks cover the same shape.
-                _ellipseCollider2D.Height = _range / 1.4f;
+                _ellipseCollider2D.Height = _range / EllipseCollider2D.W_H;
                 _ellipseCollider2D.SetPath();
             }
         }

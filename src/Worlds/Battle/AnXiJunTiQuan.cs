@@ -51,7 +51,7 @@ namespace Worlds.Battle
         {
             // Capsule is flattened horizontally: with DamageRange 100 it is 200 wide and about 143
             // tall.
-            var solder = Physics2D.OverlapCapsuleAll(targetPos, new Vector2(2*SkillConfig.DamageRange, 2*SkillConfig.DamageRange/1.4f), CapsuleDirection2D.Horizontal, 0);
+            var solder = Physics2D.OverlapCapsuleAll(targetPos, new Vector2(2*SkillConfig.DamageRange, 2*SkillConfig.DamageRange/ EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             var sts = new System.Collections.Generic.List<SoldierBase>();
             foreach (var so in solder)
             {

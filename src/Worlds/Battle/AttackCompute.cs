@@ -86,7 +86,7 @@ namespace Worlds.Battle
             List<SoldierBase> soldiers = new List<SoldierBase>();
             // A horizontal capsule 2r wide and 2r/1.4 tall stands in for the ellipse; e.g. r 70
             // gives 140 by 100.
-            var foreignRangeDetection = Physics2D.OverlapCapsuleAll(originPoint, new Vector2(2 * radius, 2 * radius / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var foreignRangeDetection = Physics2D.OverlapCapsuleAll(originPoint, new Vector2(2 * radius, 2 * radius / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             foreach (var item in foreignRangeDetection)
             {
                 SoldierBase soldier = item.GetComponent<SoldierBase>();

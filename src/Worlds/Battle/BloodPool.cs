@@ -76,7 +76,7 @@ namespace Worlds.Battle
 			CapsuleCollider2D polygon = obj.GetComponent<CapsuleCollider2D>();
 			// The capsule is flattened by a factor of 1.4 to look like ground perspective.
 			// Example: range 2 gives a size of 4 by about 2.86.
-			Vector2 size = new Vector2(range * 2, range * 2/1.4f);
+			Vector2 size = new Vector2(range * 2, range * 2/ EllipseCollider2D.W_H);
 			polygon.size = size;
 		}
 	}

@@ -92,7 +92,7 @@ namespace Worlds.Battle
                 _comps.Range.transform.position = _comps.Panel.transform.position;
                 // The height is squashed by 1.4 to match the view angle. For example, a range of
                 // 100 gives a 200 by about 143 ellipse.
-                _comps.Range.sizeDelta = new Vector2(tardiam, tardiam / 1.4f);
+                _comps.Range.sizeDelta = new Vector2(tardiam, tardiam / EllipseCollider2D.W_H);
                 _comps.Range.gameObject.SetActive(true);
                 _comps.Range.GetComponent<Image>().color = config.RangeColor.ToColor();
             }

@@ -95,7 +95,7 @@ namespace Worlds.Battle
             var movings = SkillConfig.MovingTypes.ToArray();
             // The capsule is twice DamageRange wide and 1.4 times flatter in height; with
             // DamageRange 100 it is 200 by about 143.
-            Collider2D[] colliders = Physics2D.OverlapCapsuleAll(_attackData.Target.transform.position, new Vector2(2 * SkillConfig.DamageRange, 2 * SkillConfig.DamageRange / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            Collider2D[] colliders = Physics2D.OverlapCapsuleAll(_attackData.Target.transform.position, new Vector2(2 * SkillConfig.DamageRange, 2 * SkillConfig.DamageRange / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             for (int i = 0; i < colliders.Length; i++)
             {
                 SoldierBase soldier = colliders[i].GetComponent<SoldierBase>();

@@ -150,7 +150,7 @@ namespace Worlds.Battle
         {
             Faction[] factions = _body.Config.AlertFactions;
             MovingType[] movings = SkillConfig.MovingTypes.ToArray();
-            Collider2D[] colliders = Physics2D.OverlapCapsuleAll(point, new Vector2(2 * range, 2 * range / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            Collider2D[] colliders = Physics2D.OverlapCapsuleAll(point, new Vector2(2 * range, 2 * range / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             var list = new List<SoldierBase>();
             for (int i = 0; i < colliders.Length; i++)
             {

@@ -5,7 +5,7 @@ namespace Worlds.Battle
     public class EllipseCollider2D : MonoBehaviour
     {
         /// <summary>
-        /// Unused in this class.
+        /// Width to height ratio of the game's range ellipses.
         /// </summary>
         public const float W_H = 1.4f;
         public float Width = 100;

@@ -75,7 +75,7 @@ namespace Worlds.Battle
                 Collider2D[] objects = 
                     Physics2D.OverlapCapsuleAll(
                         startPos, 
-                        new Vector2(2 * SkillConfig.DamageRange,2 * SkillConfig.DamageRange/1.4f), 
+                        new Vector2(2 * SkillConfig.DamageRange,2 * SkillConfig.DamageRange/ EllipseCollider2D.W_H), 
                         CapsuleDirection2D.Horizontal, 0f);
                 Faction[] factions =
                 {

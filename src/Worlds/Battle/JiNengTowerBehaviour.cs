@@ -127,7 +127,7 @@ namespace Worlds.Battle
             float animLength = go_T.GetComponent<SkeletonGraphic>().skeletonDataAsset.GetAnimationStateData().SkeletonData.FindAnimation("ThunderSky_01").Duration;
             // A horizontal capsule 2r wide and 2r/1.4 tall, so 160 by about 114 for r = 80, giving
             // a flattened area.
-            var res = Physics2D.OverlapCapsuleAll(point, new Vector2(boomRadius * 2, boomRadius * 2 / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var res = Physics2D.OverlapCapsuleAll(point, new Vector2(boomRadius * 2, boomRadius * 2 / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             var soldiers = new List<SoldierBase>();
             foreach (var re in res)
             {

@@ -82,7 +82,7 @@ namespace Worlds.Battle
                 MovingType[] movingTypes = SkillConfig.MovingTypes.ToArray();
                 // The horizontal capsule is 2r wide and 2r/1.4 tall. With r = 70, that is 140 by
                 // 100.
-                Collider2D[] co = Physics2D.OverlapCapsuleAll(pos, new Vector2(2f * radius, 2f * radius/1.4f), CapsuleDirection2D.Horizontal, 0f);
+                Collider2D[] co = Physics2D.OverlapCapsuleAll(pos, new Vector2(2f * radius, 2f * radius/ EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0f);
                 List<SoldierBase> flys = new List<SoldierBase>();
                 foreach (var c in co)
                 {

@@ -177,7 +177,7 @@ namespace Worlds.Battle
             yield return new WaitUntil(GetHurtEvent);
             // Capsule is 1.4 times wider than tall, matching the ellipse the map uses for ranges.
             // Example: radius 100 gives 200 by about 143.
-            Collider2D[] allHit = Physics2D.OverlapCapsuleAll(point, new Vector2(2 * boomRadius, 2 * boomRadius / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            Collider2D[] allHit = Physics2D.OverlapCapsuleAll(point, new Vector2(2 * boomRadius, 2 * boomRadius / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             List<SoldierBase> targets = new List<SoldierBase>();
             foreach (Collider2D hit in allHit)
             {
@@ -222,7 +222,7 @@ namespace Worlds.Battle
                 if (!_world.GamePause)
                 {
                     //每次计算的时候需要重新判断是否有人在范围里面
-                    Collider2D[] allHit = Physics2D.OverlapCapsuleAll(point, new Vector2(2 * boomRadius, 2 * boomRadius / 1.4f), CapsuleDirection2D.Horizontal, 0);
+                    Collider2D[] allHit = Physics2D.OverlapCapsuleAll(point, new Vector2(2 * boomRadius, 2 * boomRadius / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
                     List<SoldierBase> targets = new List<SoldierBase>();
                     foreach (Collider2D hit in allHit)
                     {
@@ -292,7 +292,7 @@ namespace Worlds.Battle
             Faction[] alearFaction = _body.Config.AlertFactions;
             MovingType[] movingState = SkillConfig.MovingTypes.ToArray();
             //伤害
-            Collider2D[] allHit = Physics2D.OverlapCapsuleAll(point, new Vector2(2 * damageRange, 2 * damageRange / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            Collider2D[] allHit = Physics2D.OverlapCapsuleAll(point, new Vector2(2 * damageRange, 2 * damageRange / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             List<SoldierBase> targets = new List<SoldierBase>();
             foreach (Collider2D hit in allHit)
             {

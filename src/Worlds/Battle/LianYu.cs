@@ -155,7 +155,7 @@ namespace Worlds.Battle
             cal2D.transform.position = point;
             // Width is 2r divided by the x scale, and height is that divided by 1.4 to form an
             // ellipse; for r=100 at scale 1, the size is 200 by about 142.9.
-            var size = new Vector2((boomRadius * 2.0f) / calTrans.localScale.x, (boomRadius * 2.0f) / calTrans.localScale.x / 1.4f);
+            var size = new Vector2((boomRadius * 2.0f) / calTrans.localScale.x, (boomRadius * 2.0f) / calTrans.localScale.x / EllipseCollider2D.W_H);
             cali2DC.size = size;
         }
 

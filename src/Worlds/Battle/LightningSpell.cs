@@ -105,7 +105,7 @@ namespace Worlds.Battle
                 // The capsule is horizontal, twice DamageRange wide and 1/1.4 as tall, e.g. range
                 // 5 gives 10 by about 7.14.
                 foreach (var collider2D in Physics2D.OverlapCapsuleAll(pos,
-                    new Vector2(2 * SkillConfig.DamageRange, 2 * SkillConfig.DamageRange / 1.4f),
+                    new Vector2(2 * SkillConfig.DamageRange, 2 * SkillConfig.DamageRange / EllipseCollider2D.W_H),
                     CapsuleDirection2D.Horizontal, 0))
                 {
                     var soldier = collider2D.GetComponent<SoldierBase>();

@@ -35,7 +35,7 @@ namespace Worlds.Battle
             {
                 // The capsule is 2 × DamageRange wide and 1/1.4 of that tall; with DamageRange 5
                 // it is 10 by about 7.14.
-                Collider2D[] enemys = Physics2D.OverlapCapsuleAll(this._body.GetArrowStartPos(), new Vector2(2 * SkillConfig.DamageRange, (2 * SkillConfig.DamageRange) / 1.4f), CapsuleDirection2D.Horizontal, 0);
+                Collider2D[] enemys = Physics2D.OverlapCapsuleAll(this._body.GetArrowStartPos(), new Vector2(2 * SkillConfig.DamageRange, (2 * SkillConfig.DamageRange) / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
 
                 foreach (var item in enemys)
                 {

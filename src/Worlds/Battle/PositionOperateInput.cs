@@ -142,7 +142,7 @@ namespace Worlds.Battle
 					// an ellipse of 4000 by about 2857.
 					diameter = diameter == 0 ? 4000 : diameter;
 
-					isInMovingArea = VectorHelper.PointInEllipse(point, _currentOperate.OriginPoint, diameter, diameter / 1.4f);
+					isInMovingArea = VectorHelper.PointInEllipse(point, _currentOperate.OriginPoint, diameter, diameter / EllipseCollider2D.W_H);
 
 					if (isInMovingArea)
 					{

@@ -109,7 +109,7 @@ namespace Worlds.Battle
 			diameter = diameter == 0 ? 4000 : diameter;
 
 			_comps.Range.gameObject.SetActive(true);
-			_comps.Range.rectTransform.sizeDelta = new Vector2(diameter, diameter / 1.4f);
+			_comps.Range.rectTransform.sizeDelta = new Vector2(diameter, diameter / EllipseCollider2D.W_H);
 			_comps.Range.color = config.Color.ToColor();
 		}
 

@@ -92,7 +92,7 @@ namespace Worlds.Battle
             float width = 2 * this.SkillConfig.DamageRange;
             // Height is width / 1.4, so the hit shape is squashed vertically; with DamageRange 70
             // the capsule is 140 x 100.
-            float height = 2 * this.SkillConfig.DamageRange / 1.4f;
+            float height = 2 * this.SkillConfig.DamageRange / EllipseCollider2D.W_H;
             //对安全范围进行伤害
             Collider2D[] cols = Physics2D.OverlapCapsuleAll(effectPos, new Vector2(width, height), CapsuleDirection2D.Horizontal, 0);
             foreach (var col in cols)

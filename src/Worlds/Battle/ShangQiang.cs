@@ -279,7 +279,7 @@ namespace Worlds.Battle
                     {
                         _duWu_RT.gameObject.SetActive(true);
                     }
-                    Vector2 deltaSize = new Vector2(this.SkillConfig.Damage1, this.SkillConfig.Damage1 / 1.4f);
+                    Vector2 deltaSize = new Vector2(this.SkillConfig.Damage1, this.SkillConfig.Damage1 / EllipseCollider2D.W_H);
                     Vector2 size = _duWu_RT.sizeDelta;
                     size = size + deltaSize * Time.deltaTime;
                     _duWu_RT.sizeDelta = size;
@@ -311,7 +311,7 @@ namespace Worlds.Battle
                         }
                         continue;
                     }
-                    Vector2 deltaSize = new Vector2(shrinkSpeed, shrinkSpeed / 1.4f);
+                    Vector2 deltaSize = new Vector2(shrinkSpeed, shrinkSpeed / EllipseCollider2D.W_H);
                     size = size - deltaSize * Time.deltaTime;
                     _duWu_RT.sizeDelta = size;
                     _duWu_Collider.size = size * 0.97f;

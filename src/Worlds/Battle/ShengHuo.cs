@@ -186,7 +186,7 @@ namespace Worlds.Battle
             buffAddArea.transform.position = point;
             // Ellipse sized from the damage range, with height shrunk by 1.4. For example, range
             // 100 gives 200 by about 142.9.
-            Vector2 vector2 = new Vector2(boomRange * 2, boomRange * 2 / 1.4f);
+            Vector2 vector2 = new Vector2(boomRange * 2, boomRange * 2 / EllipseCollider2D.W_H);
             bulletColl.size = vector2;
         }
 

@@ -276,7 +276,7 @@ namespace Worlds.Battle
             // The capsule is twice the radius wide and that width divided by 1.4 high, which
             // approximates a flattened ground ellipse. For example, radius 5 gives a 10 x 7.14
             // area.
-            var cs = Physics2D.OverlapCapsuleAll(point, new Vector2(radius * 2, radius * 2 / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var cs = Physics2D.OverlapCapsuleAll(point, new Vector2(radius * 2, radius * 2 / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             foreach (var c in cs)
             {
                 var s = c.GetComponent<SoldierBase>();

@@ -317,7 +317,7 @@ namespace Worlds.Battle
                 // Marker width is the diameter; height is scaled by 1/1.4 for the diamond map,
                 // e.g. range 100 gives 200 by about 142.9.
                 float size = town.Range * 2f;
-                comps.Range_RT.sizeDelta = new Vector2(size, size / 1.4f);//菱形锯齿屏，您别较真
+                comps.Range_RT.sizeDelta = new Vector2(size, size / EllipseCollider2D.W_H);//菱形锯齿屏，您别较真
             }
             else
             {
@@ -329,7 +329,7 @@ namespace Worlds.Battle
                 comps.MoveRange_RT.gameObject.SetActive(true);
                 comps.MoveRange_RT.position = tower.transform.position;
                 float size = town.Range * 2f;
-                comps.MoveRange_RT.sizeDelta = new Vector2(size, size / 1.4f);
+                comps.MoveRange_RT.sizeDelta = new Vector2(size, size / EllipseCollider2D.W_H);
             }
             else
             {
@@ -366,7 +366,7 @@ namespace Worlds.Battle
                 comps.Range_RT.gameObject.SetActive(true);
                 comps.Range_RT.position = tower.transform.position;
                 float size = info.Range * 2f;
-                comps.Range_RT.sizeDelta = new Vector2(size, size / 1.4f);//菱形锯齿屏，您别较真
+                comps.Range_RT.sizeDelta = new Vector2(size, size / EllipseCollider2D.W_H);//菱形锯齿屏，您别较真
             }
             else
             {
@@ -377,7 +377,7 @@ namespace Worlds.Battle
                 comps.MoveRange_RT.gameObject.SetActive(true);
                 comps.MoveRange_RT.position = tower.transform.position;
                 float size = info.Range * 2f;
-                comps.MoveRange_RT.sizeDelta = new Vector2(size, size / 1.4f);
+                comps.MoveRange_RT.sizeDelta = new Vector2(size, size / EllipseCollider2D.W_H);
             }
             else
             {

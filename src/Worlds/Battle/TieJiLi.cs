@@ -78,7 +78,7 @@ namespace Worlds.Battle
 
             float Range = SkillConfig.DamageRange;
             // The ellipse is 2R wide and 2R/1.4 tall; R = 70 gives 140 by 100.
-            Vector2 size = new Vector2(Range * 2, Range * 2 / (float)1.4);//宽高比
+            Vector2 size = new Vector2(Range * 2, Range * 2 / EllipseCollider2D.W_H);//宽高比
             area.size = size;
             yield return new WaitForSeconds(SkillConfig.KeepTime);
             Destroy(area.gameObject);

@@ -81,7 +81,7 @@ namespace Worlds.Battle
                             // Ring area is an ellipse flattened vertically. For example,
                             // DamageRange 3 gives semimajor 6 and semiminor 6 / 1.4 ≈ 4.29.
                             float semimajor = config.DamageRange * 2f;
-                            float semiminor = semimajor / 1.4f;
+                            float semiminor = semimajor / EllipseCollider2D.W_H;
                             if (VectorHelper.PointInEllipse(towerPoint, point, semimajor, semiminor)) isInRange = true;
                         }
                     }

@@ -77,7 +77,7 @@ namespace Worlds.Battle
                             // The ellipse is flatter vertically. For example, DamageRange 2 gives
                             // semimajor 4 and semiminor ≈ 2.86.
                             float semimajor = config.DamageRange * 2f;
-                            float semiminor = semimajor / 1.4f;
+                            float semiminor = semimajor / EllipseCollider2D.W_H;
                             if (VectorHelper.PointInEllipse(towerPoint, point, semimajor, semiminor)) isInRange = true;
                         }
                     }

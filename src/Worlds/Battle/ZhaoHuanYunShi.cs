@@ -153,7 +153,7 @@ namespace Worlds.Battle
             var alertMovingState = SkillConfig.MovingTypes.ToArray();
             // The capsule is DamageRange*2 wide and DamageRange*2/1.4 tall, flattened to match the
             // ground perspective. For example, a range of 140 gives 280 by 200.
-            var colliders = Physics2D.OverlapCapsuleAll(endPoint, new Vector2(SkillConfig.DamageRange * 2, SkillConfig.DamageRange * 2 / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var colliders = Physics2D.OverlapCapsuleAll(endPoint, new Vector2(SkillConfig.DamageRange * 2, SkillConfig.DamageRange * 2 / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             var soldiers = new List<SoldierBase>();
             foreach (var collider in colliders)
             {

@@ -58,7 +58,7 @@ namespace Worlds.Battle.Bullet
             var DamageRange = SkillConfig.DamageRange;
             // The area is a horizontal capsule 2×range wide and 2×range/1.4 tall, an ellipse
             // flattened for the view; with range 100 it is 200 by about 143.
-            var collider2Ds = Physics2D.OverlapCapsuleAll(Pos, new Vector2(2 * DamageRange, 2 * DamageRange / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var collider2Ds = Physics2D.OverlapCapsuleAll(Pos, new Vector2(2 * DamageRange, 2 * DamageRange / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             float atkper = _world.BattleTalentConfig.Skill_ArtilleryAttackAttenuation;
             float dizzinessper = _world.BattleTalentConfig.ArtilleryTowerDizziness;
             // One roll per blast: with chance atkper the falloff multiplier becomes 1, which

@@ -46,7 +46,7 @@ namespace Worlds.Battle.Bullet
             }
             var SkillConfig = AttackData.SkillConfig;
             var DamageRange = SkillConfig.DamageRange;
-            var collider2Ds = Physics2D.OverlapCapsuleAll(Pos, new Vector2(2 * DamageRange, 2 * DamageRange / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var collider2Ds = Physics2D.OverlapCapsuleAll(Pos, new Vector2(2 * DamageRange, 2 * DamageRange / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
 
             List<SoldierBase> soldierBases = new List<SoldierBase>();
 

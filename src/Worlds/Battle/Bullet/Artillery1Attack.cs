@@ -46,7 +46,7 @@ namespace Worlds.Battle.Bullet
             var DamageRange = SkillConfig.DamageRange;
 			// Horizontal capsule 2×range by 2×range/1.4, the same flattened ellipse used by the
 			// other area blasts.
-			var collider2Ds = Physics2D.OverlapCapsuleAll(Pos, new Vector2(2 * DamageRange, 2 * DamageRange / 1.4f), CapsuleDirection2D.Horizontal, 0);
+			var collider2Ds = Physics2D.OverlapCapsuleAll(Pos, new Vector2(2 * DamageRange, 2 * DamageRange / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
 		    float atkper = _world.BattleTalentConfig.Skill_ArtilleryAttackAttenuation;
 		    float dizzinessper = _world.BattleTalentConfig.ArtilleryTowerDizziness;
             // A single roll per shell: with chance atkper the multiplier becomes 1, so there is no

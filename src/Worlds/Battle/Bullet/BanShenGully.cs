@@ -40,7 +40,7 @@ namespace Worlds.Battle.Bullet
             Hide();
             var SkillConfig = AttackData.SkillConfig;
             var DamageRange = SkillConfig.DamageRange;
-            var collider2Ds = Physics2D.OverlapCapsuleAll(Pos, new Vector2(2 * DamageRange, 2 * DamageRange / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var collider2Ds = Physics2D.OverlapCapsuleAll(Pos, new Vector2(2 * DamageRange, 2 * DamageRange / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             List<SoldierBase> soldierBases = new List<SoldierBase>();
 
             for (int i = 0; i < collider2Ds.Length; i++)

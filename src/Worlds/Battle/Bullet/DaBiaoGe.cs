@@ -51,7 +51,7 @@ namespace Worlds.Battle.Bullet
 
             var SkillConfig = AttackData.SkillConfig;
             float _boomRadius = SkillConfig.DamageRange;
-            var collider = Physics2D.OverlapCapsuleAll(bulltePos, new Vector2(2 * _boomRadius, 2 * _boomRadius / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var collider = Physics2D.OverlapCapsuleAll(bulltePos, new Vector2(2 * _boomRadius, 2 * _boomRadius / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             var atkper = _world.BattleTalentConfig.Skill_ArtilleryAttackAttenuation;
             float damageAdd = UnityEngine.Random.Range(0, 1f) < atkper ? 1 : SkillConfig.Damage2;
             List<SoldierBase> soldierBases = new List<SoldierBase>();

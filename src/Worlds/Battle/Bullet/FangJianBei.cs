@@ -36,7 +36,7 @@ namespace Worlds.Battle.Bullet
             float _boomRadius = SkillConfig.DamageRange;
             float time = SkillConfig.KeepTime;
 
-            var collider = Physics2D.OverlapCapsuleAll(bulltePos, new Vector2(2 * _boomRadius, 2 * _boomRadius / 1.4f), CapsuleDirection2D.Horizontal, 0);
+            var collider = Physics2D.OverlapCapsuleAll(bulltePos, new Vector2(2 * _boomRadius, 2 * _boomRadius / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0);
             foreach (var collider2D in collider)
             {
                 var soldier = collider2D.GetComponent<SoldierBase>();

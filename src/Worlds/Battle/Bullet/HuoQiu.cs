@@ -41,7 +41,7 @@ namespace Worlds.Battle.Bullet
             Vector3 pos = transform.position;
             // The capsule spans the full range horizontally and is squashed by 1.4 vertically. For
             // example, DamageRange 100 gives a 200 x about 142.9 area.
-            Vector3 size = new Vector3(2 * damage, 2 * damage / 1.4f);
+            Vector3 size = new Vector3(2 * damage, 2 * damage / EllipseCollider2D.W_H);
 
             Collider2D[] hits = Physics2D.OverlapCapsuleAll(pos, size, CapsuleDirection2D.Horizontal, 0);
 

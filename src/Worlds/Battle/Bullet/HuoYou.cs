@@ -40,7 +40,7 @@ namespace Worlds.Battle.Bullet
             Hide();
             SkillConfig sconfig = AttackData.SkillConfig;
             float range = sconfig.DamageRange;
-            Vector3 size = new Vector3(2 * range, 2 * range / 1.4f);
+            Vector3 size = new Vector3(2 * range, 2 * range / EllipseCollider2D.W_H);
             Collider2D[] hitArr = Physics2D.OverlapCapsuleAll(skillc, size, CapsuleDirection2D.Horizontal, 0);
 
             // Both random rolls are made once per blast, so every soldier hit shares the same edge

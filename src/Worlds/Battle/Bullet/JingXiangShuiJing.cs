@@ -31,7 +31,7 @@ namespace Worlds.Battle.Bullet
             Vector3 pos = AttackData.StartPos;
             float damage = AttackData.SkillConfig.DamageRange;
             List<SoldierBase> SoldierList = new List<SoldierBase>();
-            Vector3 size = new Vector3(2 * damage, 2 * damage / 1.4f);
+            Vector3 size = new Vector3(2 * damage, 2 * damage / EllipseCollider2D.W_H);
 
             Collider2D[] hits = Physics2D.OverlapCapsuleAll(pos, size, CapsuleDirection2D.Horizontal, 0);
 

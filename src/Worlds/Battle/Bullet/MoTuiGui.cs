@@ -62,7 +62,7 @@ namespace Worlds.Battle.Bullet
             float damage = AttackData.SkillConfig.DamageRange;
             float startTime = _world.WorldTime;
             var list = new List<SoldierBase>();
-            Vector3 size = new Vector3(2 * damage, 2 * damage / 1.4f);
+            Vector3 size = new Vector3(2 * damage, 2 * damage / EllipseCollider2D.W_H);
 
             Collider2D[] hits = Physics2D.OverlapCapsuleAll(pos, size, CapsuleDirection2D.Horizontal, 0);
 

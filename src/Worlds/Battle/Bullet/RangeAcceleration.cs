@@ -27,7 +27,7 @@ namespace Worlds.Battle.Bullet
             SkillConfig sconfig = AttackData.SkillConfig;
             float range = sconfig.DamageRange;
             float KeepTime = AttackData.SkillConfig.KeepTime;
-            Vector3 size = new Vector3(2 * range, 2 * range / 1.4f);
+            Vector3 size = new Vector3(2 * range, 2 * range / EllipseCollider2D.W_H);
             Collider2D[] hitArr = Physics2D.OverlapCapsuleAll(skillc, size, CapsuleDirection2D.Horizontal, 0);
 
             foreach (var hit1 in hitArr)

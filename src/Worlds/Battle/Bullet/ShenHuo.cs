@@ -45,7 +45,7 @@ namespace Worlds.Battle.Bullet
             
             buffAddAreaItem.transform.position = startPos;
             // Height is the width divided by 1.4; for example, range 7 gives a 14 x 10 area.
-            Vector2 buffAddAreaSize = new Vector2(DamageRange * 2, DamageRange * 2 / 1.4f);
+            Vector2 buffAddAreaSize = new Vector2(DamageRange * 2, DamageRange * 2 / EllipseCollider2D.W_H);
             buffAddArea.size = buffAddAreaSize;
             for (int i = 0; i < 10; i++)
             {

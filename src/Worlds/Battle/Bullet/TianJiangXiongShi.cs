@@ -38,7 +38,7 @@ namespace Worlds.Battle.Bullet
                 {
                     // The capsule is 2 x range wide and 2 x range / 1.4 tall; for example, range 7
                     // gives 14 x 10.
-                    Collider2D[] collider2Ds = Physics2D.OverlapCapsuleAll(bulltePos, new Vector2(2f * _boomRadius, 2f * _boomRadius / 1.4f), CapsuleDirection2D.Horizontal, 0f);
+                    Collider2D[] collider2Ds = Physics2D.OverlapCapsuleAll(bulltePos, new Vector2(2f * _boomRadius, 2f * _boomRadius / EllipseCollider2D.W_H), CapsuleDirection2D.Horizontal, 0f);
 
                     foreach (var col in collider2Ds)
                     {

@@ -28,7 +28,7 @@ namespace Worlds.Battle.NightRaid
                 _range = value;
                 // Capsule size from range, e.g. range 10 gives 18.8 wide by about 14.3 high, a
                 // flattened ellipse.
-                Vector2 vector2 = new Vector2(_range * 2f * 0.94f, _range * 2f / 1.4f);
+                Vector2 vector2 = new Vector2(_range * 2f * 0.94f, _range * 2f / EllipseCollider2D.W_H);
                 _capsuleCollider2D.size = vector2;
             }
         }

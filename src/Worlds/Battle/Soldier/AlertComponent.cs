@@ -54,7 +54,7 @@ namespace Worlds.Battle.Soldier
                 // The ellipse is range wide and range/1.4 high, e.g. 14 gives 14 by 10; SetPath
                 // rebuilds its shape.
                 _ellipseCollider2D.Width = _range;
-                _ellipseCollider2D.Height = _range / 1.4f;
+                _ellipseCollider2D.Height = _range / EllipseCollider2D.W_H;
                 _ellipseCollider2D.SetPath();
             }
         }

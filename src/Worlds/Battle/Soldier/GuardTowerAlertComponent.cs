@@ -35,7 +35,7 @@ namespace Worlds.Battle.Soldier
             set
             {
                 _range = value;
-                Vector2 vector2 = new Vector2(_range * 2f * 0.94f, _range * 2f / 1.4f);
+                Vector2 vector2 = new Vector2(_range * 2f * 0.94f, _range * 2f / EllipseCollider2D.W_H);
                 _capsuleCollider2D.size = vector2;
             }
         }
