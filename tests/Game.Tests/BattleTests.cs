@@ -371,7 +371,7 @@ namespace Game.Tests
             Assert.Equal(2, tower.TopSoldiers.Count);
             // The first tower earns its achievement (rule 5|*|*|1), kept in the record.
             Assert.True(GameHost.Logged("解锁成就:NewArchitect"));
-            Assert.Contains((ScoreName)13, GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].UnlockScore);
+            Assert.Contains(ScoreName.NewArchitect, GameRecordDatas.RecordDatas.Records[world.RecordDataIndex].UnlockScore);
             Operate(tower, 0);
             Assert.Equal((TowerType.Archer, 2, 220f), (tower.TowerType, tower.TowerLevel, data.Gold));
             Operate(tower, 4);

@@ -28,7 +28,7 @@ namespace Game.Tests
                 Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => flags.GetChild(i).gameObject.activeSelf));
                 // The second hero unlocks with the second level: its row shows the unlock text, no select button.
                 var hall = ViewSecondHero();
-                Assert.Equal(MultiLanguage.ToCL("4102").Replace("*", "Xuanwu Gate"), hall.gUseText.GetComponent<Text>().text);
+                Assert.Equal(MultiLanguage.ToCL(((int)MultiLanguageKeyID.HeroHall_Unlock).ToString()).Replace("*", "Xuanwu Gate"), hall.gUseText.GetComponent<Text>().text);
                 Assert.False(hall.SelectHero.gameObject.activeSelf);
                 EventSystem.Click(hall.Complete.gameObject);
 
