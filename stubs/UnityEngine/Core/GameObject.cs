@@ -15,7 +15,7 @@ namespace UnityEngine
         internal SceneData _scene;
         private string _tag = "Untagged";
 
-        /// <summary>Set on blank objects made for missing scene and prefab content (design point 4).</summary>
+        /// <summary>Set on blank objects made for missing scene and prefab content.</summary>
         internal bool IsPlaceholder;
 
         public GameObject() : this("New Game Object")
