@@ -124,7 +124,7 @@ namespace Worlds.Battle
                     if (LightHelper.IsNight(_world.Terrain.LightType))
                     {
                         NightRaidLogic nr = (NightRaidLogic)item.skillManager.Skills.Find(k => k.ID == SkillNames.NightRaidLogic);
-                        nr?.HideGood(false);
+                        nr?.ShowGood(false);
                     }
                 };
             }
@@ -140,7 +140,7 @@ namespace Worlds.Battle
                 if (LightHelper.IsNight(_world.Terrain.LightType))
                 {
                     NightRaidLogic nr = (NightRaidLogic)element.skillManager.Skills.Find(k => k.ID == SkillNames.NightRaidLogic);
-                    nr?.HideGood(true);
+                    nr?.ShowGood(true);
                 }
                 // The 2 second wait sits inside the loop, so with three units the last reappears
                 // about 5 seconds after the first.

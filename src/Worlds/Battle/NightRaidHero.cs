@@ -266,15 +266,13 @@ namespace Worlds.Battle
         }
 
         /// <summary>
-        /// 隐藏货物
+        /// 显示或隐藏货物
         /// </summary>
-        public void HideGood(bool isHide)
+        public void ShowGood(bool isShow)
         {
             if (good == null)
                 return;
-            // The argument is passed straight to SetActive, so true shows the good and false hides
-            // it.
-            good.gameObject.SetActive(isHide);
+            good.gameObject.SetActive(isShow);
         }
     }
 }

@@ -375,13 +375,13 @@ namespace Worlds.Battle
         }
 
         /// <summary>
-        /// 隐藏货物
+        /// 显示或隐藏货物
         /// </summary>
-        public void HideGood(bool isHide)
+        public void ShowGood(bool isShow)
         {
             if (good == null)
                 return;
-            good.gameObject.SetActive(isHide);
+            good.gameObject.SetActive(isShow);
         }
     }
 }
