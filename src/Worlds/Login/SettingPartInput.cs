@@ -115,7 +115,7 @@ namespace Worlds.Login
             IReadOnlyList<string> names = MultiLanguage.GetLanguageNames();
             var list = new List<Dropdown.OptionData>();
 
-            // Starts at 1, so the first language name is never offered.
+            // Starts at 1, past the key column's name.
             for (int i = 1; i < names.Count; i++)
             {
                 Dropdown.OptionData optionData = new Dropdown.OptionData();
