@@ -108,13 +108,12 @@ public class WeatherSystem : MonoBehaviour
         }
 
         // Drop the result when Remove ran, or a newer Show started, during the load.
-        var current = loadingWeathers.TryGetValue(wn, out var t) && t == token;
-        if (current) loadingWeathers.Remove(wn);
-        if (!current)
+        if (!loadingWeathers.TryGetValue(wn, out var t) || t != token)
         {
             if (obj != null) Object.Destroy(obj);
             return;
         }
+        loadingWeathers.Remove(wn);
 
         // A failed load reaches this point too, because the catch only logs. A prefab without a
         // Weather component also stops here.
