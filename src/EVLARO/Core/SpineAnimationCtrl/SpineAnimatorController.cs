@@ -51,13 +51,11 @@ namespace EVLARO.Core.SpineAnimationCtrl
                 Nodes[i].Index = i;
                 var connections = Nodes[i].Connections;
                 connections.RemoveAll(c => c.NextIndex == index);
-                for (int j = 0; j < connections.Count; j++)
+                foreach (var connection in connections)
                 {
-                    var connection = connections[j];
                     if (connection.NextIndex > index)
                     {
                         connection.NextIndex--;
-                        connections[j] = connection;
                     }
                 }
             }
