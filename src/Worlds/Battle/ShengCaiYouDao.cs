@@ -96,10 +96,7 @@ namespace Worlds.Battle
         {
             // Each coin is destroyed 1s after it spawns.
             yield return new WaitForSeconds(1f);
-            if (!Addressables.ReleaseInstance(go))
-            {
-                Object.Destroy(go);
-            }
+            Addressables.ReleaseInstance(go);
         }
     }
 }
