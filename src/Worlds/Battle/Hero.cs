@@ -263,7 +263,7 @@ namespace Worlds.Battle
                 return;
             if (soldier.Config.Faction != Faction.Offensive)
                 return;
-            if ((soldier.transform.position - (_world.Terrain.transform.position + _heroPoints[0])).magnitude > _world.BattleTalentConfig.HeroGraveCD.x)
+            if ((soldier.LocalPos - _heroPoints[0]).magnitude > _world.BattleTalentConfig.HeroGraveCD.x)
                 return;
             if (HeroReviveTime[_world.MainHero] - _world.WorldTime - _world.BattleTalentConfig.HeroGraveCD.y < MinRebirthsTime)
                 return;
