@@ -226,8 +226,8 @@ namespace Game.Tests
         public void ASkillMoveThatEndsMidPathArrivesAndKeepsItsPathIndex()
         {
             var world = Start();
-            var mc = world.Part<Hero>().Heros[0].moveComponent;
             var hero = world.Part<Hero>().Heros[0];
+            var mc = hero.moveComponent;
             var p = hero.LocalPos;
             hero.TerrainPath = new List<Vector3> { p, p + new Vector3(100, 0, 0), p + new Vector3(200, 0, 0) };
             mc.CurPathIdx = 0;
