@@ -35,12 +35,14 @@ public class MyCanPoint : Conditional
             {
                 // Any tap sets IsWolfCome, even before TouchMax is reached.
                 IsWolfCome.Value = true;
-                // TouchCount is never reset here, so taps carry over when the task restarts.
+                // Taps carry over when the task restarts after a failure; a success starts the
+                // count again.
                 TouchCount++;
             });
         }
 
         startTime = Time.time;
+        gameObject.GetComponent<Button>().enabled = true;
 
     }
 
@@ -50,6 +52,7 @@ public class MyCanPoint : Conditional
         if (TouchCount >= TouchMax)
         {
             gameObject.GetComponent<Button>().enabled = false;
+            TouchCount = 0;
             return TaskStatus.Success;
         }
         
