@@ -31,12 +31,9 @@ public class MyCanSeeObject : Conditional
 
                 if (num < viewDistance && ang < fieldOfViewAngle)
                 {
+                    target.Value = obj;
                     return TaskStatus.Success;
                 }
-
-                // A target is only stored after it fails the view test, so target ends up as the
-                // last target that was out of view.
-                target.Value = obj;
             }
         
         }
