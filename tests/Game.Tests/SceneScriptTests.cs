@@ -111,6 +111,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TapTaskSucceedsAtItsTapsAndCountsAfreshWhenRunAgain()
+        {
+            GameHost.Reset();
+            var sheep = new GameObject("Sheep");
+            var tap = new MyCanPoint { TouchMax = 2, waitDuration = 10 };
+            var tree = sheep.AddComponent<BehaviorTree>();
+            tree.SetTasks(tap);
+            FrameDriver.Step();
+            var button = sheep.GetComponent<UnityEngine.UI.Button>();
+            button.onClick.Invoke();
+            FrameDriver.Step();
+            Assert.Equal(TaskStatus.Running, tree.ExecutionStatus);
+            button.onClick.Invoke();
+            FrameDriver.Step();
+            Assert.Equal((TaskStatus.Success, false), (tree.ExecutionStatus, button.enabled));
+
+            // The tree runs the task again: it waits for two new taps on a usable button.
+            tree.SetTasks(tap);
+            FrameDriver.Step();
+            Assert.Equal((TaskStatus.Running, true), (tree.ExecutionStatus, button.enabled));
+        }
+
+        [Fact]
+        public void SeeTaskStoresTheTargetInViewNotOneBehind()
+        {
+            GameHost.Reset();
+            var behind = new GameObject("Behind");
+            behind.transform.position = new Vector3(0, 0, -3);
+            var ahead = new GameObject("Ahead");
+            ahead.transform.position = new Vector3(0, 0, 3);
+            var see = new MyCanSeeObject { targets = new[] { behind.transform, ahead.transform }, target = new SharedTransform() };
+            var tree = new GameObject("Guard").AddComponent<BehaviorTree>();
+            tree.SetTasks(see);
+            FrameDriver.Step();
+            Assert.Equal((TaskStatus.Success, ahead.transform), (tree.ExecutionStatus, see.target.Value));
+        }
+
+        [Fact]
         public void RoadManagerShowsArrowsAlongTheSoldiersRoute()
         {
             GameHost.Reset();
