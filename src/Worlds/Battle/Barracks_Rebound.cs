@@ -38,7 +38,7 @@ namespace Worlds.Battle
 			// only the sound and animation play.
 			foreach (var soldier in DamageRangeSoldiers(SkillConfig.DamageRange))
 			{
-				BulletAttackData atkData = CreateBulletAttackData(BallisticType.None);
+				BulletAttackData atkData = CreateBulletAttackData(BallisticType.None, soldier);
 				if (atkData != null)
 				{
 					atkData.GeneralAttack();
