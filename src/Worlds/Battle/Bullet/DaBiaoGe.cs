@@ -19,9 +19,7 @@ namespace Worlds.Battle.Bullet
         {
             base.LogicStart();
             AlertFactions = AttackData.Origin.Config.AlertFactions;
-            // This is the skill config's own list, not a copy, so each start adds Invisible to it
-            // again.
-            AlertMovingState = AttackData.SkillConfig.MovingTypes;
+            AlertMovingState = AttackData.SkillConfig.MovingTypes.ToList();
             AlertMovingState.Add(MovingType.Invisible);
         }
         /// <summary>
