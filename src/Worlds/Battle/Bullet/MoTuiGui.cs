@@ -21,8 +21,8 @@ namespace Worlds.Battle.Bullet
             AlertMovingState = AttackData.SkillComp.Data.MovingTypes.ToArray();
             BonePos = GetComponent<BoneFollowerGraphic>();
             base.LogicStart();
-            SetPosMtg(AttackData.Target);
             KeepTime = AttackData.SkillConfig.KeepTime;
+            SetPosMtg(AttackData.Target);
             StartCoroutine(CallSkill());
         }
 
