@@ -16,6 +16,8 @@ namespace Worlds.Battle
         public override void LogicRun()
         {
             base.LogicRun();
+            SetAttackData();
+            StartCoroutine(Next(SoldierAnimState.DirectedSkill_Ready, Charge));
         }
 
         /// <summary>
@@ -29,8 +31,6 @@ namespace Worlds.Battle
 
         private void Charge(SoldierAnimState state)
         {
-            // Charge and Cast are private and are reached only through the chain that
-            // base.LogicRun may start.
             StartCoroutine(Next(SoldierAnimState.DirectedSkill_Charge, Cast));
         }
 
