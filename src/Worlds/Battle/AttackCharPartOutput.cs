@@ -29,7 +29,7 @@ namespace Worlds.Battle
         {
             // Assumes OnEnable has run and found the panel; otherwise _panel is null and this
             // throws.
-            GameObject.Destroy(_panel.gameObject);
+            Addressables.ReleaseInstance(_panel.gameObject);
             _panel = null;
             _world = null;
         }

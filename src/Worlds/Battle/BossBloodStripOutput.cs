@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using EVLARO.Core;
 using EVLARO.Play;
@@ -28,9 +29,9 @@ namespace Worlds.Battle
 
         public void Dispose()
         {
-            // This part owns the panel and destroys it, so nothing may use _bbsComps after
+            // This part owns the panel and releases it, so nothing may use _bbsComps after
             // Dispose.
-            UnityEngine.Object.Destroy(_bbsComps.gameObject);
+            Addressables.ReleaseInstance(_bbsComps.gameObject);
             _bbsComps = null;
             _world = null;
         }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using EVLARO.Play;
 using EVLARO.Core;
@@ -28,7 +29,7 @@ namespace Worlds.Battle
 
         public void Dispose()
         {
-            UnityEngine.Object.Destroy(_comps.gameObject);
+            Addressables.ReleaseInstance(_comps.gameObject);
             _comps = null;
             _world = null;
         }

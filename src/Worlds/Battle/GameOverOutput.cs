@@ -3,6 +3,7 @@ using EVLARO.Core;
 using EVLARO.Play;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Worlds.GameMap;
 
@@ -26,7 +27,7 @@ namespace Worlds.Battle
 
         public void Dispose()
         {
-            GameObject.Destroy(_comps.gameObject);
+            Addressables.ReleaseInstance(_comps.gameObject);
             _comps = null;
             _world = null;
         }

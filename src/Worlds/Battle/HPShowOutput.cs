@@ -2,6 +2,7 @@ using EVLARO;
 using EVLARO.Play;
 using System;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 namespace Worlds.Battle
 {
     /// <summary>
@@ -19,7 +20,7 @@ namespace Worlds.Battle
 
         public void Dispose()
         {
-            GameObject.Destroy(_hpComps.gameObject);
+            Addressables.ReleaseInstance(_hpComps.gameObject);
             _hpComps = null;
             _world = null;
         }

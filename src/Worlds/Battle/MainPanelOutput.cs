@@ -2,6 +2,7 @@ using EVLARO;
 using EVLARO.Core;
 using EVLARO.Play;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Worlds.GameMap;
 
@@ -30,7 +31,7 @@ namespace Worlds.Battle
 
         public void Dispose()
         {
-            GameObject.Destroy(_comps.gameObject);
+            Addressables.ReleaseInstance(_comps.gameObject);
             _comps = null;
             _world = null;
         }

@@ -2,6 +2,7 @@ using EVLARO.Core;
 using EVLARO.Play;
 
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 
 namespace Worlds.Battle
 {
@@ -23,7 +24,7 @@ namespace Worlds.Battle
 
 		public void Dispose()
 		{
-			Object.Destroy(_comps.gameObject);
+			Addressables.ReleaseInstance(_comps.gameObject);
 			_comps = null;
 			_world = null;
 		}

@@ -3,6 +3,7 @@ using EVLARO.Play;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using Worlds.GameMap;
 
 namespace Worlds.Battle
@@ -24,7 +25,7 @@ namespace Worlds.Battle
 
         public void Dispose()
         {
-            UnityEngine.Object.Destroy(_comps.gameObject);
+            Addressables.ReleaseInstance(_comps.gameObject);
 
             _comps = null;
             _world = null;

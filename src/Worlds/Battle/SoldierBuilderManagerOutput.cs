@@ -6,6 +6,7 @@ using EVLARO;
 using EVLARO.Core;
 using EVLARO.Play;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using PelneVik;
 using static EVLARO.Core.MultiLanguage;
@@ -41,7 +42,7 @@ namespace Worlds.Battle
 
         public void Dispose()
         {
-            GameObject.Destroy(_comps.gameObject);
+            Addressables.ReleaseInstance(_comps.gameObject);
             _comps = null;
             _world = null;
         }

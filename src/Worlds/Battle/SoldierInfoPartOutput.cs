@@ -5,6 +5,7 @@ using EVLARO.Core;
 using EVLARO.Play;
 using Spine.Unity;
 using UnityEngine;
+using UnityEngine.AddressableAssets;
 using UnityEngine.UI;
 using Worlds.GameMap;
 using Object = UnityEngine.Object;
@@ -38,8 +39,8 @@ namespace Worlds.Battle
         }
         public void Dispose()
         {
-            // Destroys the panel object itself, so this output cannot be reused after Dispose.
-            GameObject.Destroy(_comps.gameObject);
+            // Releases the panel object itself, so this output cannot be reused after Dispose.
+            Addressables.ReleaseInstance(_comps.gameObject);
             _comps = null;
             _world = null;
         }
