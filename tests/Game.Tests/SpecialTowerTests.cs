@@ -119,8 +119,9 @@ namespace Game.Tests
             // the cast costs 30 (what the tower took in counts it).
             BattleJobsTests.ClickMap(enemy.transform.position + new Vector3(0, 300, 0));
             Assert.Equal((400f, 0), (data.Gold, tower.Gold));
-            BattleJobsTests.ClickMap(enemy.transform.position);
+            // Read before the click's frames, so the cast's own time is never earlier.
             float cast = world.WorldTime;
+            BattleJobsTests.ClickMap(enemy.transform.position);
             Assert.Equal(30, tower.Gold);
             Assert.True(FrameDriver.RunUntil(() => enemy.HP < enemy.MaxHP, 2), "the fire did not strike");
             // Cooling down (10 s of world time), it is refused; the tower's other skill is not.
@@ -131,7 +132,7 @@ namespace Game.Tests
             Assert.Equal(30, tower.Gold);
             Time.timeScale = 8;
             Assert.True(FrameDriver.RunUntil(() => tower.TowerBehaviour.ItemActive(items[0]), 3), "the cooldown did not end");
-            Assert.InRange(world.WorldTime - cast, 10, 10.5f);
+            Assert.InRange(world.WorldTime - cast, 10, 11);
         }
 
         [Fact]
